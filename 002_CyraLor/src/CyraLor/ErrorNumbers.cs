@@ -91,6 +91,10 @@ namespace CyraLor
         /// when appending.
         /// </summary>
         [EnumMember]
-        CertificateExpired
+        CertificateExpired,
+        /// <summary>
+        /// Second name of Success (value 0), used by the command line.
+        /// </summary>
+        No_Error = Success
     };
 }
