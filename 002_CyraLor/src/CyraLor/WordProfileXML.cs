@@ -1,5 +1,6 @@
 using System.Xml;
 using NLog;
+using CyraLor.classes;
 
 namespace CyraLor
 {

@@ -1,4 +1,5 @@
 using NLog;
+using CyraLor.classes;
 using System;
 using System.Xml;
 
