@@ -63,7 +63,7 @@ namespace CyraLor.Wacom
                 CreateHandle(new CreateParams());
             }
 
-            protected override void WndProc(ref Message m)
+            protected override void WndProc(ref System.Windows.Forms.Message m)
             {
                 if (m.Msg >= (int)EWintabEventMessage.WT_PACKET && m.Msg <= (int)EWintabEventMessage.WT_PACKETEXT)
                 {

@@ -231,7 +231,7 @@ namespace CyraLor.slots
                     iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(int.Parse(profileXML.left), int.Parse(profileXML.top), int.Parse(profileXML.left) + int.Parse(profileXML.width), int.Parse(profileXML.top) + int.Parse(profileXML.height));
                     PdfAnnotation ink_annot = PdfAnnotation.CreateInk(stamper.Writer, rect, "", retval);
                     ink_annot.Flags = iTextSharp.text.pdf.PdfAnnotation.FLAGS_PRINT;
-                    ink_annot.Color = iTextSharp.text.Color.BLUE;
+                    ink_annot.Color = iTextSharp.text.BaseColor.Blue;
                     stamper.AddAnnotation(ink_annot, int.Parse(profileXML.page));
                 }
                 else
@@ -241,7 +241,7 @@ namespace CyraLor.slots
                     iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(0, 0, 0, 0);
                     PdfAnnotation ink_annot = PdfAnnotation.CreateInk(stamper.Writer, rect, "", profileXML.inkPoints);
                     ink_annot.Flags = iTextSharp.text.pdf.PdfAnnotation.FLAGS_PRINT;
-                    iTextSharp.text.Color c = new iTextSharp.text.Color(profileXML.penColor.ToArgb());
+                    iTextSharp.text.BaseColor c = new iTextSharp.text.BaseColor(profileXML.penColor.ToArgb());
                     ink_annot.Color = c;
                     stamper.AddAnnotation(ink_annot, int.Parse(profileXML.page));
 
