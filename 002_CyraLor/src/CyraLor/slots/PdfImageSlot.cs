@@ -169,7 +169,8 @@ namespace CyraLor.slots
 
                 // For example, an 842 page height, top 100 and height 50 gives 842 - 100 - 50 =
                 // 692.
-                profileXML.top = (height - float.Parse(profileXML.top) - float.Parse(profileXML.height)).ToString();
+                // Rounded, as the box is read with int.Parse below (A4 is 841.89 high).
+                profileXML.top = Math.Round(height - float.Parse(profileXML.top) - float.Parse(profileXML.height)).ToString();
             }
 
             byte[] imageContent = null;
@@ -210,9 +211,10 @@ namespace CyraLor.slots
                     Matrix m = new Matrix();
                     m.Reset();
                     // The order matters: move the bottom-left corner to the origin, then scale,
-                    // then move to the box, so scaling does not also scale the offset.
+                    // then move to the box, so scaling does not also scale the offset. Ink y grows
+                    // downward and PDF y upward, so y is scaled negative to keep it upright.
                     m.Translate(-r.Left, -r.Bottom, MatrixOrder.Append);
-                    m.Scale(compositeRatio, compositeRatio, MatrixOrder.Append);
+                    m.Scale(compositeRatio, -compositeRatio, MatrixOrder.Append);
                     m.Translate(SigBoxLeft, SigBoxTop, MatrixOrder.Append);
                     ink.Strokes.Transform(m);
 
