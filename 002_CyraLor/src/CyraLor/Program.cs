@@ -10,11 +10,22 @@ namespace CyraLor
         public static ResourceManager s_ResourceManager = Localization.ResourceManager;
         public static CultureInfo m_hebrewCulture = new CultureInfo("he-IL");
 
+        /// <summary>
+        /// Start-up: settings, logging, licence, then either the command line (with arguments;
+        /// its result is the exit code) or the main window.
+        /// </summary>
         [STAThread]
         static int Main(string[] args)
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+
+            // PENDING (start): CTLocalSettings.CheckLocalSettings(); once classes/CTLocalSettings.cs compiles (it needs CLicense).
+            // PENDING (logs): LogForm.InitLog(); once LogForm.cs compiles.
+            // PENDING (licence): CLicense.Instance(); once Licensing.cs compiles.
+            // PENDING (pdf): if (args.Length > 0) return (int)new CommandLine(args).Process(); once CommandLine.cs compiles.
+
+            Application.Run(new MainForm());
             return 0;
         }
     }
