@@ -21,6 +21,7 @@ namespace CyraLor
         AUTOMATION_ALL_CERTS = 12u,
         LAWYERS = 13u,
         AUTOMATION_LAWYERS = 14u,
+        OFFLINE = 16u,
         EXPIRED = 128u,
         /// <summary>
         /// 192 is 128 | 64, so HasFlag(EXPIRED) is also true for DEACTIVATED.

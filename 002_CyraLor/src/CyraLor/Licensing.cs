@@ -123,6 +123,8 @@ namespace CyraLor
 
         public virtual bool IsTokenLicense() { return false; }
 
+        public virtual LicenseType GetLicenseType() => IsEvaluation() ? LicenseType.EVALUATION : CanRunCMD() ? LicenseType.AUTOMATION : LicenseType.PROFESSIONAL;
+
         public virtual void Init()
         {
             logger.AuditDebug("Initialiazing...");
@@ -295,10 +297,11 @@ namespace CyraLor
         {
             logger.AuditDebug("SubmitLicenseRequest 1");
             Request req = UserInformation.GetRequestDetails();
-            // Lets a request be submitted before any CLicense has been constructed.
+            // Lets a request be submitted before any CLicense has been constructed; the first
+            // construction then hands the trial defaults on.
             if (LMSLicense == null)
             {
-                LMSLicense = LMS.LMSLicense.GetInstance(DEFAULT_TRIAL_LICENSE_PROPERTY);
+                return LMS.LMSLicense.GetInstance(DEFAULT_TRIAL_LICENSE_PROPERTY).SubmitLicenseRequest(req);
             }
             return LMSLicense.SubmitLicenseRequest(req);
         }

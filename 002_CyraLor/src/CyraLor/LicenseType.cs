@@ -1,0 +1,12 @@
+namespace CyraLor
+{
+    /// <summary>
+    /// The kind of licence a CLicense grants (GetLicenseType).
+    /// </summary>
+    public enum LicenseType
+    {
+        EVALUATION,
+        PROFESSIONAL,
+        AUTOMATION
+    }
+}
