@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using NLog;
@@ -131,6 +132,29 @@ namespace CyraLor
             }
         }
         #endregion
+
+        /// <summary>
+        /// From the main window: the picked image becomes the signature image of the "Default"
+        /// profiles that have one (pdf, word, excel), stored by file name as in the images folder.
+        /// </summary>
+        internal static void ChooseForDefaultProfiles(IWin32Window owner)
+        {
+            ProfileXML pdfDefault = ProfileXML.GetProfile("Default", "pdf");
+            using (ImageChooser chooser = new ImageChooser())
+            {
+                chooser.CurrentImage = pdfDefault == null ? string.Empty : ((PDFProfileXML)pdfDefault).image;
+                if (chooser.ShowDialog(owner) != DialogResult.OK || string.IsNullOrEmpty(chooser.m_selectedImage))
+                    return;
+                foreach (string type in new[] { "pdf", "word", "excel" })
+                {
+                    if (!ProfileXML.GetProfileNames(type).Contains("Default"))
+                        continue;
+                    ProfileXML profile = ProfileXML.GetProfile("Default", type);
+                    profile.SetField("image", Path.GetFileName(chooser.m_selectedImage));
+                    profile.Save();
+                }
+            }
+        }
 
         private void OK__Button_Click(object sender, EventArgs e)
         {

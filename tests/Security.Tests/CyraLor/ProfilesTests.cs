@@ -1,0 +1,127 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
+using CyraLor;
+using CyraLor.classes;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
+using Xunit;
+
+namespace Security.Tests.CyraLor
+{
+    // Profiles live in the local config.xml and certificates in the user's store; both are put
+    // under a throwaway XDG_CONFIG_HOME (Mono's ApplicationData) before the code first reads them.
+    public class ProfilesTests
+    {
+        static readonly string[] Types = { "pdf", "pdf envelope", "word", "excel", "powerpoint", "xml", "xps", "openoffice", "detached" };
+
+        public ProfilesTests()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id));
+            string path = CTLocalSettings.GetLocalConfigPath();
+            var doc = new XmlDocument();
+            doc.LoadXml("<root><profile type=\"xps\" name=\"Other\"><certificate>x</certificate></profile></root>");
+            SafeXML.SaveXML(doc, path);
+        }
+
+        [Fact]
+        public void EveryTypeSavesAndLoadsItsFields_SavingAgainReplacesTheNode()
+        {
+            foreach (string type in Types)
+            {
+                ProfileXML cached = null;
+                foreach (string round in new[] { "1", "2" })
+                {
+                    ProfileXML profile = ProfileXML.GetProfile("New", type);
+                    foreach (FieldInfo f in profile.GetType().GetFields().Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
+                        f.SetValue(profile, f.Name + round);
+                    profile.name = "P<&" + type;
+                    profile.Save();
+
+                    XmlNodeList nodes = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath()).SelectNodes("//profile[@type='" + type + "']");
+                    Assert.Equal(type == "xps" ? 2 : 1, nodes.Count);
+                    XmlNode node = nodes.Cast<XmlNode>().Single(n => n.Attributes["name"].Value == profile.name);
+                    ProfileXML loaded = ProfileXML.GetProfile(profile.name, type);
+                    Assert.NotSame(cached, loaded);
+                    cached = loaded;
+                    Assert.NotEmpty(node.ChildNodes);
+                    foreach (XmlNode child in node.ChildNodes)
+                        Assert.Equal(child.Name + round, loaded.GetType().GetField(child.Name).GetValue(loaded));
+                }
+            }
+        }
+
+        [Fact]
+        public void ProfileNamesAndExistenceFollowTheConfig()
+        {
+            var xml = new XMLProfileXML { name = "Mine", sigLevel = "XMLDsig" };
+            xml.Save();
+            Assert.Equal(new[] { "Mine" }, ProfileXML.GetProfileNames("xml"));
+            Assert.Equal(new[] { "Other" }, XpsProfileXML.GetProfileNames());
+            Assert.Empty(ProfileXML.GetProfileNames("word"));
+            Assert.True(ProfileXML.DoesProfileExist("Mine"));
+            Assert.True(ProfileXML.DoesProfileExist("Other"));
+            Assert.False(ProfileXML.DoesProfileExist("mine"));
+            Assert.Null(ProfileXML.GetProfile("Mine", "xps"));
+        }
+
+#if CARDS
+        [Fact]
+        public void CardActionsFindsTheStoreCertificateAndItsPkcs7SignatureVerifies()
+        {
+            var keys = new RsaKeyPairGenerator();
+            keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
+            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+            var gen = new X509V3CertificateGenerator();
+            var dn = new X509Name("CN=Profiles Test Signer " + Guid.NewGuid().ToString("N").Substring(0, 8));
+            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
+            gen.SetIssuerDN(dn);
+            gen.SetSubjectDN(dn);
+            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
+            gen.SetPublicKey(pair.Public);
+            X509Certificate cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+
+            var p12 = new Pkcs12StoreBuilder().Build();
+            p12.SetKeyEntry("k", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(cert) });
+            string pfx = Path.GetTempFileName();
+            using (var s = File.Create(pfx)) p12.Save(s, "pw".ToCharArray(), new SecureRandom());
+            var certmgr = Process.Start(new ProcessStartInfo("certmgr", "-add -c -p pw My " + pfx) { UseShellExecute = false, RedirectStandardOutput = true });
+            certmgr.StandardOutput.ReadToEnd();
+            certmgr.WaitForExit();
+            File.Delete(pfx);
+
+            string thumbprint = new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetEncoded()).Thumbprint;
+            CardActions actions = CardActions.Instance();
+            Assert.IsType<CapiCardActions>(actions);
+            CertContainer listed = actions.GetCertificates().Single(c => c.Thumbprint == thumbprint);
+            Assert.False(string.IsNullOrEmpty(listed.m_cryptographicProviderName));
+            Assert.True(actions.IsDeviceConencted(new DetachedProfileXML { certificate = thumbprint }));
+            Assert.False(actions.IsDeviceConencted(new DetachedProfileXML { certificate = "00" }));
+            Assert.Equal(dn.ToString(), actions.GetCertificateDN(thumbprint));
+
+            byte[] content = Encoding.UTF8.GetBytes("content to sign");
+            SHA256 sha = SHA256.Create();
+            byte[] p7 = actions.SignPkcs7(actions.GetCertificate(thumbprint), sha.ComputeHash(content), null, sha, false, null);
+            var signed = new CmsSignedData(new CmsProcessableByteArray(content), p7);
+            SignerInformation signer = signed.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+            Assert.True(signer.Verify(cert));
+            Assert.False(new CmsSignedData(new CmsProcessableByteArray(Encoding.UTF8.GetBytes("other")), p7)
+                .GetSignerInfos().GetSigners().Cast<SignerInformation>().Single().Verify(cert));
+        }
+#endif
+    }
+}
