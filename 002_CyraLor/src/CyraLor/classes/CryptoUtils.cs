@@ -303,9 +303,9 @@ namespace CyraLor.classes
             RSA rsaPrivateKey = null;
             try
             {
-                // Only CNG RSA keys are used; any other key type returns null, and so does a
-                // certificate whose key access throws.
-                if (xcer.GetRSAPrivateKey() is RSACng)
+                // Any RSA private key is used (CNG, or CAPI as the store gives it under Mono); other
+                // key types return null, and so does a certificate whose key access throws.
+                if (xcer.GetRSAPrivateKey() is RSA)
                 {
                     rsaPrivateKey = xcer.GetRSAPrivateKey();
                 }

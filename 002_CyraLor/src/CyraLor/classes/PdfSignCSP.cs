@@ -360,7 +360,7 @@ namespace CyraLor.classes
 				appearance.Layer2Text = "Signed by: " + signerCertificate + ", " + string.Format("Date: {0:dd.MM.yyyy HH:mm:ss zzz}",
 					appearance.SignDate);
 
-				appearance.Layer2Font = new Font(Font.COURIER, 0, Font.BOLD, Color.BLACK);
+				appearance.Layer2Font = new Font(Font.COURIER, 0, Font.BOLD, BaseColor.Black);
 
 				appearance.RunDirection = PdfWriter.RUN_DIRECTION_LTR;
 				appearance.SignatureGraphic = dImage;
@@ -484,7 +484,7 @@ namespace CyraLor.classes
 			// This is to bypass iTextSharp's certificates chain builder which
 			// can get stuck while building the chain when using user certificate
 			// from a hardware token.
-			appearance.SetCrypto(null, chain, null, PdfSignatureAppearance.WINCER_SIGNED);
+			appearance.SetCrypto(null, chain, null, PdfSignatureAppearance.WincerSigned);
 
 			// Set the certification level.
 			appearance.CertificationLevel = context.certificationLevel;
@@ -493,15 +493,15 @@ namespace CyraLor.classes
 			PdfSignature dic = null;
 			if (context.signatureFilterType == PADES_FILTER)
                 {
-				dic = new PdfSignature(PdfName.ADOBE_PPKLITE, new PdfName("ETSI.CAdES.detached"));
+				dic = new PdfSignature(PdfName.AdobePpklite, new PdfName("ETSI.CAdES.detached"));
 			}
             else
             {
-				dic = new PdfSignature(PdfName.ADOBE_PPKLITE, PdfName.ADBE_PKCS7_DETACHED);
+				dic = new PdfSignature(PdfName.AdobePpklite, PdfName.AdbePkcs7Detached);
 			}
 
 			dic.Date = new PdfDate(appearance.SignDate);
-			dic.Name = PdfPKCS7.GetSubjectFields(chain[0]).GetField("CN");
+			dic.Name = PdfPkcs7.GetSubjectFields(chain[0]).GetField("CN");
 			if (appearance.Reason != null)
 				dic.Reason = appearance.Reason;
 			if (appearance.Location != null)
@@ -539,9 +539,9 @@ namespace CyraLor.classes
 			int estimatedSize = CryptoBouncy.GetSigSize(context.signCert, hashAlg, context.addTimeStamp, context.tsaServer);
 			logger.AuditDebug("size: " + estimatedSize);
 
-			var exclusions = new Hashtable();
+			var exclusions = new System.util.NullValueDictionary<PdfName, int>();
 			// Give two times the space, in case the hash alg is truncated etc.
-			exclusions.Add(PdfName.CONTENTS, ((int)estimatedSize * 2) + 2);
+			exclusions.Add(PdfName.Contents, ((int)estimatedSize * 2) + 2);
 			// PreClose must run before the range stream is read, since it fixes the byte ranges
 			// around the reserved gap.
 			appearance.PreClose(exclusions);
@@ -620,7 +620,7 @@ namespace CyraLor.classes
 			Array.Copy(encodedCms, 0, paddedSig, 0, encodedCms.Length);
 
 			// Write into PDF.
-			dic2.Put(PdfName.CONTENTS, new PdfString(paddedSig).SetHexWriting(true));
+			dic2.Put(PdfName.Contents, new PdfString(paddedSig).SetHexWriting(true));
 
 			stamper.Writer.CloseStream = false;
 			appearance.Close(dic2);

@@ -297,20 +297,20 @@ namespace CyraLor.classes
             foreach (string name in af.GetSignatureNames())
             {
                 PdfDictionary pkcs7 = af.GetSignatureDictionary(name);
-                PdfString contents = (PdfString)PdfReader.GetPdfObject(pkcs7.Get(PdfName.CONTENTS));
+                PdfString contents = (PdfString)PdfReader.GetPdfObject(pkcs7.Get(PdfName.Contents));
 
                 CmsSignedData c = new CmsSignedData(contents.GetOriginalBytes());
 
-                var certificates = c.GetCertificates("COLLECTION");
-                ArrayList certificatesNew = certificates.GetMatches(null) as ArrayList;
+                var certificates = c.GetCertificates();
+                var certificatesNew = certificates.EnumerateMatches(null);
 
                 foreach (Org.BouncyCastle.X509.X509Certificate x in certificatesNew)
                 {
-                    if (!x.SubjectDN.GetValues(X509Name.CN)[0].ToString().ToLower().Contains("velladex"))
+                    if (!x.SubjectDN.GetValueList(X509Name.CN)[0].ToString().ToLower().Contains("velladex"))
                     {
                         try
                         {
-                            string serial = x.SubjectDN.GetValues(X509Name.SerialNumber)[0].ToString();
+                            string serial = x.SubjectDN.GetValueList(X509Name.SerialNumber)[0].ToString();
                             if (!serial.Contains("-"))
                             {
                                 signersIds.Add(serial);
@@ -326,7 +326,7 @@ namespace CyraLor.classes
                         catch
                         {
                             // Handle systems where serialNumber is part of the CN
-                            String cn = x.SubjectDN.GetValues(X509Name.CN)[0].ToString();
+                            String cn = x.SubjectDN.GetValueList(X509Name.CN)[0].ToString();
 
                             Regex r = new Regex(".*?([0-9]*)$");
                             Match m = r.Match(cn);
@@ -358,7 +358,7 @@ namespace CyraLor.classes
             int scribblesCount = 0;
             for (var i = 1; i <= pdfReader.NumberOfPages; i++)
             {
-                PdfArray annots = pdfReader.GetPageN(i).GetAsArray(PdfName.ANNOTS);
+                PdfArray annots = pdfReader.GetPageN(i).GetAsArray(PdfName.Annots);
 
                 if (annots != null)
                 {
@@ -367,7 +367,7 @@ namespace CyraLor.classes
                         try
                         {
                             var annotsDict = annots.GetAsDict(j);
-                            if (annotsDict.Get(PdfName.SUBTYPE).Equals(PdfName.INK))
+                            if (annotsDict.Get(PdfName.Subtype).Equals(PdfName.Ink))
                             {
                                 scribblesCount++;
                             }

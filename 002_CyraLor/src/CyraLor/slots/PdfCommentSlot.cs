@@ -30,7 +30,7 @@ namespace CyraLor.slots
                     iTextSharp.text.Rectangle destRectangle = new iTextSharp.text.Rectangle(left, top, left + width, top + height);
 
                     //use the requested pen color for the text
-                    iTextSharp.text.Color red = new iTextSharp.text.Color(penColor);
+                    iTextSharp.text.BaseColor red = new iTextSharp.text.BaseColor(penColor);
 
                     //add annotation layer to PDf
                     PdfAppearance string_apperance_layer = PdfAppearance.CreateAppearance(signer.Writer, width, height);
@@ -60,7 +60,7 @@ namespace CyraLor.slots
 
                     //set date
                     PdfDate pdfDate = new PdfDate();
-                    customAnnotation.Put(PdfName.CREATIONDATE, pdfDate);
+                    customAnnotation.Put(PdfName.Creationdate, pdfDate);
 
                     //add to page
                     signer.AddAnnotation(customAnnotation, page);

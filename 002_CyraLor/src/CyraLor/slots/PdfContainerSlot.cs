@@ -29,7 +29,7 @@ namespace CyraLor.slots
 
             logger.AuditDebug("Retrieved pdf container");
 
-            Document document = new Document(PageSize.LETTER);
+            Document document = new Document(PageSize.Letter);
             PdfWriter writer = PdfWriter.GetInstance(document, intermediatePDF);
             document.Open();
 

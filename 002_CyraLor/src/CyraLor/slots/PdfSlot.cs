@@ -136,7 +136,7 @@ namespace CyraLor.slots
 					// failing.
 					if(!File.Exists(imagePath))
                     {
-						imageToSign = iTextSharp.text.Image.GetInstance(Resources1.signatureEU, iTextSharp.text.Color.BLACK);
+						imageToSign = iTextSharp.text.Image.GetInstance(Resources1.signatureEU, iTextSharp.text.BaseColor.Black);
 
                     }
                     else
@@ -148,7 +148,7 @@ namespace CyraLor.slots
                     // in load order. The certificate may be null here.
                     foreach (object plugin in PluginLoader.Instance().GetPlugins("ICustomImage"))
                         using (MemoryStream ms = new MemoryStream(imageToSign.OriginalData))
-                            imageToSign = iTextSharp.text.Image.GetInstance(((ICustomImage)plugin).GetCustomImage(System.Drawing.Image.FromStream(ms), cert), iTextSharp.text.Color.BLACK);
+                            imageToSign = iTextSharp.text.Image.GetInstance(((ICustomImage)plugin).GetCustomImage(System.Drawing.Image.FromStream(ms), cert), iTextSharp.text.BaseColor.Black);
                 }
 
                 iTextSharp.text.Image handWrittenImage = null;
@@ -209,7 +209,7 @@ namespace CyraLor.slots
             catch (Exception ex)
             {
                 
-                ClassExtensions.AuditError(logger, errorMessage:"Error in siginng PDF.");
+                ClassExtensions.AuditError(logger, message:"Error in siginng PDF.");
                 ClassExtensions.Sign(logger, Path.GetFileName(InputFileName), CN, Profile, ex.Message, 0);
                 return ErrorNumbers.SigningProcessError;
             }

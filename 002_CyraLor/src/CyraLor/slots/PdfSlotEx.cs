@@ -6,6 +6,7 @@ using System.Security.Cryptography.Xml;
 using CyraLor.classes;
 using CTHooks;
 using NLog;
+using iTextSharp.text;
 
 namespace CyraLor.slots
 {
@@ -109,13 +110,13 @@ namespace CyraLor.slots
                     }
                     catch
                     {
-                        op_logo = iTextSharp.text.Image.GetInstance(Resources1.signatureEU, iTextSharp.text.Color.BLACK);
+                        op_logo = iTextSharp.text.Image.GetInstance(Resources1.signatureEU, iTextSharp.text.BaseColor.Black);
                     }
                     foreach (var item in PluginLoader.Instance().GetPlugins("ICustomImage"))
                     {
                         using (MemoryStream ms = new MemoryStream(op_logo.OriginalData))
                         {
-                            op_logo = iTextSharp.text.Image.GetInstance(((ICustomImage)item).GetCustomImage(System.Drawing.Image.FromStream(ms), cert), iTextSharp.text.Color.BLACK);
+                            op_logo = iTextSharp.text.Image.GetInstance(((ICustomImage)item).GetCustomImage(System.Drawing.Image.FromStream(ms), cert), iTextSharp.text.BaseColor.Black);
                         }
                     }
                 }

@@ -58,7 +58,7 @@ namespace CyraLor.slots
             {
                 logger.Debug("In GetCertificateCN");
                 var bcert = Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(xcer);
-                var cn = bcert.SubjectDN.GetValues(X509Name.CN);
+                var cn = bcert.SubjectDN.GetValueList(X509Name.CN);
 
                 if (cn.Count > 0)
                 {
