@@ -299,7 +299,7 @@ namespace CyraLor.classes
                 PdfDictionary pkcs7 = af.GetSignatureDictionary(name);
                 PdfString contents = (PdfString)PdfReader.GetPdfObject(pkcs7.Get(PdfName.Contents));
 
-                CmsSignedData c = new CmsSignedData(contents.GetOriginalBytes());
+                CmsSignedData c = new CmsSignedData(new MemoryStream(contents.GetOriginalBytes()));
 
                 var certificates = c.GetCertificates();
                 var certificatesNew = certificates.EnumerateMatches(null);
