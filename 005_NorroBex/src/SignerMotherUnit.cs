@@ -199,7 +199,7 @@ namespace NorroBex
             try {
                 //Get needed types
                 Type CLicenseType = desktopAssembly.GetType("CyraLor.CLicense");
-                Type ProfileXMLType = desktopAssembly.GetType("CyraLor.ProfileXML");
+                Type ProfileXMLType = desktopAssembly.GetType("CyraLor.classes.ProfileXML");
                 Type CTVersionType = desktopAssembly.GetType("CyraLor.classes.CTVersion");
                 Type CryptoBouncyType = desktopAssembly.GetType("CyraLor.classes.CryptoBouncy");
 
@@ -539,7 +539,7 @@ namespace NorroBex
             if (!this.CheckCtdUiClosed()) { return Result.ACTION_CANCELED; }
 
             using (var pdfStream = pdfBytes.ToStream()) {
-                Result res = PdfImage.SignPDFImage(this.desktopAssembly, pdfStream, filename, image.ToBase64(), left, width, height, bottom, page, reverseCoordinates, isInk, ref resBytes);
+                Result res = PdfImage.SignPDFImage(this.desktopAssembly, pdfStream, filename, image.ToBase64(), left, bottom, width, height, page, reverseCoordinates, isInk, ref resBytes);
                 logger.Debug($"Result: {res}");
                 return res;
             }
