@@ -116,12 +116,12 @@ namespace ConvertToPdfExtension
                             newFileName = currCnt == 0 ? string.Format(postfix, fileTemp, string.Empty, fileExt) :
                                              currCnt == 1 ? string.Format(postfix, fileTemp, " - Copy", fileExt) :
                                              string.Format(postfix, fileTemp, string.Format(" - Copy ({0})", currCnt), fileExt);
-                            if (File.Exists(Path.GetDirectoryName(path) + "\\" + newFileName))
+                            if (File.Exists(Path.Combine(Path.GetDirectoryName(path), newFileName)))
                                 currCnt++;
                             else
                                 finish = true;
                         }
-                        string dstFilename = Path.GetDirectoryName(path) + "\\" + newFileName;
+                        string dstFilename = Path.Combine(Path.GetDirectoryName(path), newFileName);
                         string errMsg = ConvertImageToPdf(path, dstFilename);
                         if (!string.IsNullOrEmpty(errMsg))
                         {
@@ -137,6 +137,11 @@ namespace ConvertToPdfExtension
                             }
                         }
                         successCnt++;
+                    }
+                    else if (!isMultipleMode)
+                    {
+                        MessageBox.Show(string.Format(AppStrings.ConvertToPdfFailureMessage, Path.GetFileName(path), "File not found."), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 // The summary reports successes against every selected path, not just the existing
@@ -183,12 +188,12 @@ namespace ConvertToPdfExtension
                             dstFileName = currCnt == 0 ? string.Format(postfix, fileTemp, string.Empty, fileExt) :
                                              currCnt == 1 ? string.Format(postfix, fileTemp, " - Copy", fileExt) :
                                              string.Format(postfix, fileTemp, string.Format(" - Copy ({0})", currCnt), fileExt);
-                            if (File.Exists(Path.GetDirectoryName(path) + "\\" + dstFileName))
+                            if (File.Exists(Path.Combine(Path.GetDirectoryName(path), dstFileName)))
                                 currCnt++;
                             else
                                 finish = true;
                         }
-                        string dstFilename = Path.GetDirectoryName(path) + "\\" + dstFileName;
+                        string dstFilename = Path.Combine(Path.GetDirectoryName(path), dstFileName);
                         string errMsg = ConvertImageToPdf(path, dstFilename);
                         if (!string.IsNullOrEmpty(errMsg))
                         {
@@ -217,13 +222,13 @@ namespace ConvertToPdfExtension
                                 signFileName = currCnt == 0 ? string.Format(postfix, fileTemp, string.Empty, fileExt) :
                                                  currCnt == 1 ? string.Format(postfix, fileTemp, " - Copy", fileExt) :
                                                  string.Format(postfix, fileTemp, string.Format(" - Copy ({0})", currCnt), fileExt);
-                                if (File.Exists(Path.GetDirectoryName(path) + "\\" + signFileName))
+                                if (File.Exists(Path.Combine(Path.GetDirectoryName(path), signFileName)))
                                     currCnt++;
                                 else
                                     finish = true;
                             }
                             var result = Result.SUCCESS;
-                            result = SignPDF(dstFilename, Path.GetDirectoryName(path) + "\\" + signFileName);
+                            result = SignPDF(dstFilename, Path.Combine(Path.GetDirectoryName(path), signFileName));
                             // In multi mode only a successful signature counts, so a converted but
                             // unsigned file does not add to the total.
                             if (isMultipleMode)
@@ -246,6 +251,11 @@ namespace ConvertToPdfExtension
                             if (!isMultipleMode)
                                 MessageBox.Show(string.Format(AppStrings.ConvertToPdfFailureMessage, srcFilename, "File " + dstFilename + " not found."), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
+                    }
+                    else if (!isMultipleMode)
+                    {
+                        MessageBox.Show(string.Format(AppStrings.ConvertToPdfFailureMessage, Path.GetFileName(path), "File not found."), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 if (isMultipleMode)
