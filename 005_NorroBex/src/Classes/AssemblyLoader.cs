@@ -24,7 +24,8 @@ namespace NorroBex.Classes
         /// </summary>
         public static Assembly LoadVelladexTrustAssembly(out Result result)
         {
-            string path = Path.Combine(Path.GetDirectoryName(typeof(AssemblyLoader).Assembly.Location), DesktopFileName);
+            // CodeBase, not Location: a host that shadow-copies NorroBex.dll runs it from elsewhere.
+            string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(AssemblyLoader).Assembly.CodeBase).LocalPath), DesktopFileName);
             if (!File.Exists(path))
             {
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Torrelia\CyraLor"))

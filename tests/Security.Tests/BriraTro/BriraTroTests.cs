@@ -10,7 +10,7 @@ namespace Security.Tests.BriraTro
     /// </summary>
     public class BriraTroTests
     {
-        internal static readonly string OutputDir = Path.GetDirectoryName(typeof(BriraTroTests).Assembly.Location);
+        internal static readonly string OutputDir = AppDomain.CurrentDomain.BaseDirectory;
 
         internal static int Run(string exe, string args, out string output, string home = null)
         {
