@@ -169,7 +169,8 @@ namespace CyraLor.slots
 
                 // For example, an 842 page height, top 100 and height 50 gives 842 - 100 - 50 =
                 // 692.
-                profileXML.top = (height - float.Parse(profileXML.top) - float.Parse(profileXML.height)).ToString();
+                // Rounded, as the box is read with int.Parse below (A4 is 841.89 high).
+                profileXML.top = Math.Round(height - float.Parse(profileXML.top) - float.Parse(profileXML.height)).ToString();
             }
 
             byte[] imageContent = null;
@@ -210,9 +211,10 @@ namespace CyraLor.slots
                     Matrix m = new Matrix();
                     m.Reset();
                     // The order matters: move the bottom-left corner to the origin, then scale,
-                    // then move to the box, so scaling does not also scale the offset.
+                    // then move to the box, so scaling does not also scale the offset. Ink y grows
+                    // downward and PDF y upward, so y is scaled negative to keep it upright.
                     m.Translate(-r.Left, -r.Bottom, MatrixOrder.Append);
-                    m.Scale(compositeRatio, compositeRatio, MatrixOrder.Append);
+                    m.Scale(compositeRatio, -compositeRatio, MatrixOrder.Append);
                     m.Translate(SigBoxLeft, SigBoxTop, MatrixOrder.Append);
                     ink.Strokes.Transform(m);
 
@@ -231,7 +233,7 @@ namespace CyraLor.slots
                     iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(int.Parse(profileXML.left), int.Parse(profileXML.top), int.Parse(profileXML.left) + int.Parse(profileXML.width), int.Parse(profileXML.top) + int.Parse(profileXML.height));
                     PdfAnnotation ink_annot = PdfAnnotation.CreateInk(stamper.Writer, rect, "", retval);
                     ink_annot.Flags = iTextSharp.text.pdf.PdfAnnotation.FLAGS_PRINT;
-                    ink_annot.Color = iTextSharp.text.Color.BLUE;
+                    ink_annot.Color = iTextSharp.text.BaseColor.Blue;
                     stamper.AddAnnotation(ink_annot, int.Parse(profileXML.page));
                 }
                 else
@@ -241,7 +243,7 @@ namespace CyraLor.slots
                     iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(0, 0, 0, 0);
                     PdfAnnotation ink_annot = PdfAnnotation.CreateInk(stamper.Writer, rect, "", profileXML.inkPoints);
                     ink_annot.Flags = iTextSharp.text.pdf.PdfAnnotation.FLAGS_PRINT;
-                    iTextSharp.text.Color c = new iTextSharp.text.Color(profileXML.penColor.ToArgb());
+                    iTextSharp.text.BaseColor c = new iTextSharp.text.BaseColor(profileXML.penColor.ToArgb());
                     ink_annot.Color = c;
                     stamper.AddAnnotation(ink_annot, int.Parse(profileXML.page));
 
