@@ -308,13 +308,13 @@ namespace CyraLor.Pkcs11
                         if (tex.ErrorCode == CKR.PIN_INCORRECT)
                         {
                             ResetCache();
-                            throw new CTDException("Incorrect PIN");
+                            throw new CTDException(ErrorNumbers.PasswordIncorrect, "Incorrect PIN");
                         }
 
                         if (tex.ErrorCode == CKR.PIN_LOCKED)
                         {
                             ResetCache();
-                            throw new CTDException("PIN Locked");
+                            throw new CTDException(ErrorNumbers.PasswordIncorrect, "PIN Locked");
                         }
 
                         // Every other login error also drops the cached session before it is

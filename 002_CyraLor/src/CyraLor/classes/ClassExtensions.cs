@@ -216,5 +216,12 @@ namespace CyraLor.classes
 
         }
 
+        /// <summary>
+        /// Lower-case hex of the bytes; empty for null.
+        /// </summary>
+        public static string ToHexString(this byte[] bytes)
+        {
+            return bytes == null ? string.Empty : Org.BouncyCastle.Utilities.Encoders.Hex.ToHexString(bytes);
+        }
     }
 }
