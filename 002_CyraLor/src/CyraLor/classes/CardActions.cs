@@ -35,7 +35,10 @@ namespace CyraLor
             {
                 if (s_instance == null)
                 {
-                    s_instance = new CapiCardActions();
+                    if (CTLocalSettings.UsePkcs11())
+                        s_instance = new Pkcs11CardActions();
+                    else
+                        s_instance = new CapiCardActions();
                 }
                 return s_instance;
             }
