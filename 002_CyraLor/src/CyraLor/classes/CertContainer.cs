@@ -11,10 +11,9 @@ namespace CyraLor.classes
         public string m_cryptographicProviderName;
         public string m_containerName;
 
-        public CertContainer(X509Certificate2 xcer)
+        public CertContainer(X509Certificate2 xcer) : base(xcer.RawData)
         {
-            // Only the encoded certificate bytes are imported; the two extra fields start as null.
-            this.Import(xcer.RawData);
+            // Only the encoded certificate bytes are taken; the two extra fields start as null.
         }
         public CertContainer() { }
 

@@ -82,11 +82,11 @@ namespace CyraLor.classes
 
         /// <summary>
         /// Depends on m_digestOID having been set by the caller just before, because the field is
-        /// shared by both signing methods.
+        /// shared by both signing methods. The NULL parameters are part of the PKCS#1 v1.5 DigestInfo.
         /// </summary>
         private byte[] DerEncode(byte[] hash)
         {
-          return new DigestInfo(new AlgorithmIdentifier(m_digestOID), hash).GetDerEncoded();
+          return new DigestInfo(new AlgorithmIdentifier(new DerObjectIdentifier(m_digestOID), DerNull.Instance), hash).GetDerEncoded();
         }
 
     }
