@@ -78,7 +78,7 @@ namespace Security.Tests.CyraLor
             Assert.Null(ProfileXML.GetProfile("Mine", "xps"));
         }
 
-#if CARDS
+
         [Fact]
         public void CardActionsFindsTheStoreCertificateAndItsPkcs7SignatureVerifies()
         {
@@ -95,13 +95,14 @@ namespace Security.Tests.CyraLor
             gen.SetPublicKey(pair.Public);
             X509Certificate cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
 
-            var p12 = new Pkcs12StoreBuilder().Build();
+            var p12 = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
             p12.SetKeyEntry("k", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(cert) });
-            string pfx = Path.GetTempFileName();
+            string pfx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pfx");
             using (var s = File.Create(pfx)) p12.Save(s, "pw".ToCharArray(), new SecureRandom());
-            var certmgr = Process.Start(new ProcessStartInfo("certmgr", "-add -c -p pw My " + pfx) { UseShellExecute = false, RedirectStandardOutput = true });
-            certmgr.StandardOutput.ReadToEnd();
+            var certmgr = Process.Start(new ProcessStartInfo("certmgr", "-add -c -p pw My " + pfx) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            string added = certmgr.StandardOutput.ReadToEnd() + certmgr.StandardError.ReadToEnd();
             certmgr.WaitForExit();
+            Assert.Contains("1 certificate(s) added", added);
             File.Delete(pfx);
 
             string thumbprint = new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetEncoded()).Thumbprint;
@@ -116,12 +117,13 @@ namespace Security.Tests.CyraLor
             byte[] content = Encoding.UTF8.GetBytes("content to sign");
             SHA256 sha = SHA256.Create();
             byte[] p7 = actions.SignPkcs7(actions.GetCertificate(thumbprint), sha.ComputeHash(content), null, sha, false, null);
-            var signed = new CmsSignedData(new CmsProcessableByteArray(content), p7);
-            SignerInformation signer = signed.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
-            Assert.True(signer.Verify(cert));
-            Assert.False(new CmsSignedData(new CmsProcessableByteArray(Encoding.UTF8.GetBytes("other")), p7)
-                .GetSignerInfos().GetSigners().Cast<SignerInformation>().Single().Verify(cert));
+            bool Verifies(byte[] data)
+            {
+                SignerInformation signer = new CmsSignedData(new CmsProcessableByteArray(data), p7).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+                try { return signer.Verify(cert); } catch (CmsException) { return false; }
+            }
+            Assert.True(Verifies(content));
+            Assert.False(Verifies(Encoding.UTF8.GetBytes("other")));
         }
-#endif
     }
 }
