@@ -89,14 +89,13 @@ namespace LMS
 
         /// <summary>
         /// Validates the stored licence on this machine; any mode but OfflineCheck first contacts
-        /// the licence server, and an online licence that stays unreachable too long is locked.
+        /// the licence server.
         /// </summary>
         public LMSResult Validate(out bool connected, CheckLicenseOnlineOrOffline mode)
         {
             connected = false;
             DateTime utcNow = CtdTime.Now();
             UsageInformation license = SavingLicense.GetInstance(this, utcNow);
-            bool online = ((LicenseType)license.Type).HasFlag(LicenseType.internet) && license.WebLicenseUses != null;
             if (mode != CheckLicenseOnlineOrOffline.OfflineCheck)
             {
                 try
@@ -108,13 +107,12 @@ namespace LMS
                 {
                     logger.AuditError("Not connected to the licence server: " + ex.Message);
                 }
-                if (online)
-                {
-                    license.WebLicenseUses.LastPing = utcNow;
-                    license.WebLicenseUses.NumberOfAttempts = connected ? 0 : license.WebLicenseUses.NumberOfAttempts + 1;
-                    if (connected) license.WebLicenseUses.LastActiveLicense = utcNow;
-                    SavingLicense.Save(license);
-                }
+            }
+            if (!license.IsTrial)
+            {
+                // A licence other than the trial carries the licence issuer's signature, which this
+                // build cannot verify (see ActivateLicense).
+                return LMSResult.VerifySignatureFailure;
             }
             if (license.IsDeactivated)
             {
@@ -123,14 +121,6 @@ namespace LMS
             if (license.ExpirationTime < utcNow)
             {
                 return LMSResult.Expired;
-            }
-            if (!license.IsTrial && !UniqueID.VerifyMachineUniqueID(license))
-            {
-                return LMSResult.WrongMachineData;
-            }
-            if (online && DaysLeftBeforeLockingOnlineLicense(license, utcNow) <= 0)
-            {
-                return LMSResult.Deactivated;
             }
             return LMSResult.Success;
         }

@@ -33,6 +33,11 @@ namespace LMS
             }
 
             UsageInformation license = Json.Deserialize(File.ReadAllText(FilePath), utcNow, null);
+            if (license.IsTrial && lmsLicense.TrialDefaults != null)
+            {
+                // The trial's limits are the program's; only its usage is kept in the file.
+                license.LicenseProperty = lmsLicense.TrialDefaults;
+            }
             bool reset = false;
             foreach (PropertyUses uses in license.LicensePropertyUses.Values)
             {
