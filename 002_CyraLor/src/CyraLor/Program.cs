@@ -22,7 +22,7 @@ namespace CyraLor
 
             // PENDING (start): CTLocalSettings.CheckLocalSettings(); once classes/CTLocalSettings.cs compiles (it needs CLicense).
             // PENDING (logs): LogForm.InitLog(); once LogForm.cs compiles.
-            // PENDING (licence): CLicense.Instance(); once Licensing.cs compiles.
+            CLicense.Instance();
             // PENDING (pdf): if (args.Length > 0) return (int)new CommandLine(args).Process(); once CommandLine.cs compiles.
 
             Application.Run(new MainForm());

@@ -219,19 +219,27 @@ namespace LMS
 
         private static string CallLicenseServer(string path, string json)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(new Uri(CTLocalSettings.LicenseUrl()), path));
-            request.Method = "POST";
-            request.ContentType = "application/json";
-            request.Timeout = 15000;
-            byte[] body = Encoding.UTF8.GetBytes(json);
-            using (Stream stream = request.GetRequestStream())
+            Uri uri = new Uri(new Uri(CTLocalSettings.LicenseUrl()), path);
+            try
             {
-                stream.Write(body, 0, body.Length);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+                request.Method = "POST";
+                request.ContentType = "application/json";
+                request.Timeout = 15000;
+                byte[] body = Encoding.UTF8.GetBytes(json);
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(body, 0, body.Length);
+                }
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    return reader.ReadToEnd();
+                }
             }
-            using (WebResponse response = request.GetResponse())
-            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+            catch (WebException ex) when (ex.Response == null)
             {
-                return reader.ReadToEnd();
+                throw new WebException("Not connected to the licence server " + uri.GetLeftPart(UriPartial.Authority) + " (" + ex.Message + ")", ex, ex.Status, null);
             }
         }
     }
