@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using CyraLor;
+using CyraLor.classes;
+using CyraLor.license;
+using MimeKit;
+using Xunit;
+
+namespace Security.Tests.CyraLor
+{
+    public class MailTests
+    {
+        static readonly string[][] Rules =
+        {
+            new[] { "acme", @"^(\w+)_(\d+)\.pdf$", "acme", "acme@example.test" },
+            new[] { "beta", @"^(\w+)_(\d+)\.pdf$", "beta", "beta@example.test" },
+            new[] { "number 17", @"^(\w+)_(\d+)\.pdf$", "17", "seventeen@example.test" },
+        };
+
+        // Writes the account into the user's config.xml as MailAccountsForm saves it.
+        static void SetAccount(string name, int port, params string[][] rules)
+        {
+            string path = CTLocalSettings.GetLocalConfigPath();
+            XmlDocument doc = SafeXML.LoadXML(path);
+            foreach (XmlNode old in doc.SelectNodes("//mail[@name='" + name + "']"))
+                old.ParentNode.RemoveChild(old);
+            XmlElement mail = doc.CreateElement("mail");
+            string[] attributes = { "name", name, "smtp", "127.0.0.1", "port", port.ToString(), "ssl", "False", "from", "signer@example.test",
+                "subject", "Signed file", "body", "<p>Attached.</p>", "username", "", "password", "", "useOutlook", "False" };
+            for (int i = 0; i < attributes.Length; i += 2)
+                mail.SetAttribute(attributes[i], attributes[i + 1]);
+            foreach (string[] r in rules)
+            {
+                XmlElement rule = doc.CreateElement("mailRule");
+                rule.SetAttribute("name", r[0]);
+                rule.SetAttribute("expression", r[1]);
+                rule.SetAttribute("value", r[2]);
+                rule.SetAttribute("email", r[3]);
+                mail.AppendChild(rule);
+            }
+            doc.SelectSingleNode("//root").AppendChild(mail);
+            SafeXML.SaveXML(doc, path);
+        }
+
+        static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        static void Call(object o, string handler) => o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { null, System.EventArgs.Empty });
+
+        [Fact]
+        public void SignedFileIsMailedWithItsAttachmentToTheRecipientsTheRulesChoose()
+        {
+            UserFolder.Init();
+            // The registration the first start asks for (the trial licence itself decides CanSendMail).
+            if (!UserInformation.LicenseUserDataExists())
+                foreach (var kv in new Dictionary<string, string> { { "CompanyName", "Test Company" }, { "FullName", "Test User" }, { "Phone", "0123456789" }, { "Email", "user@example.test" }, { "Comments", "" } })
+                    UserInformation.WriteUserInfoValue(kv.Key, kv.Value);
+
+            using (var smtp = new SmtpListener())
+            {
+                SetAccount("rules", smtp.Port, Rules);
+                byte[] signed = { 37, 80, 68, 70 };
+                new MailSender().SendMail(Path.Combine(Path.GetTempPath(), "acme_17.pdf"), new MemoryStream(signed), "rules");
+                new MailSender().SendMail("gamma_2.pdf", new MemoryStream(signed), "rules");   // no rule's value: nothing is sent
+
+                var mail = Assert.Single(smtp.Mails);
+                Assert.Equal(new[] { "acme@example.test", "seventeen@example.test" }, mail.To);
+                Assert.Equal("Signed file", mail.Message.Subject);
+                Assert.Contains("Attached.", mail.Message.HtmlBody);
+                MimePart attachment = Assert.Single(mail.Message.Attachments.OfType<MimePart>());
+                Assert.Equal("acme_17.pdf", attachment.FileName);
+                var content = new MemoryStream();
+                attachment.Content.DecodeTo(content);
+                Assert.Equal(signed, content.ToArray());
+            }
+        }
+
+        [Fact]
+        public void AccountFormRefusesAnEmptyServerOrSubjectAndSendsTheTestMail()
+        {
+            UserFolder.Init();
+            using (var smtp = new SmtpListener())
+            using (var form = new MailAccountsForm())
+            {
+                form.Show();
+                var error = Field<ErrorProvider>(form, "mailAccountErrorProvider");
+                Field<TextBox>(form, "emailAccountNameTextBox").Text = "local";
+                Field<TextBox>(form, "portTextBox").Text = smtp.Port.ToString();
+                Field<TextBox>(form, "fromMailTextBox").Text = "signer@example.test";
+                Field<TextBox>(form, "testAddrTextBox").Text = "to@example.test";
+                Field<TextBox>(form, "subjectTextBox").Text = "Hello";
+
+                Call(form, "testSendLabel_Click");
+                Assert.Equal(Translator.TranslateWord("SMTP_CANNOT_BE_EMPTY"), error.GetError(Field<TextBox>(form, "smtpServerTextBox")));
+
+                Field<TextBox>(form, "smtpServerTextBox").Text = "127.0.0.1";
+                Field<TextBox>(form, "subjectTextBox").Text = " ";
+                Call(form, "testSendLabel_Click");
+                Assert.Equal(Translator.TranslateWord("SUBJECT_CANNOT_BE_EMPTY"), error.GetError(Field<TextBox>(form, "subjectTextBox")));
+                Assert.Empty(smtp.Mails);
+
+                Field<TextBox>(form, "subjectTextBox").Text = "Hello";
+                Call(form, "testSendLabel_Click");
+                var mail = Assert.Single(smtp.Mails);
+                Assert.Equal(new[] { "to@example.test" }, mail.To);
+                Assert.Equal("Hello", mail.Message.Subject);
+            }
+        }
+
+        [Fact]
+        public void RecipientsExportedToExcelImportBackTheSame()
+        {
+            UserFolder.Init();
+            SetAccount("export", 25, Rules);
+            SetAccount("import", 25);
+            string xlsx = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".xlsx");
+            using (var form = new MailAccountsForm())
+            using (var driver = new DialogDriver(xlsx))
+            {
+                form.Show();
+                ListView accounts = Field<ListView>(form, "mailsListView");
+                accounts.Items.Cast<ListViewItem>().First(i => i.Text == "export").Selected = true;
+                Call(form, "exportToExcelButton_Click");
+                accounts.Items.Cast<ListViewItem>().First(i => i.Text == "import").Selected = true;
+                Call(form, "importFromExcelButton_Click");
+                Assert.Contains(string.Format(Program.s_ResourceManager.GetString("IMPORT_RECIPIENTS_SUCCESS"), xlsx), driver.Shown);
+            }
+            XmlNodeList imported = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath()).SelectNodes("//mail[@name='import']/mailRule");
+            Assert.Equal(Rules, imported.Cast<XmlNode>().Select(r => new[] { "name", "expression", "value", "email" }.Select(a => r.Attributes[a].Value).ToArray()));
+        }
+
+        // Answers the modal dialogs the forms open: a file dialog gets the file name and Save/Open,
+        // a message box OK (its text is kept in Shown).
+        sealed class DialogDriver : System.IDisposable
+        {
+            readonly Timer timer = new Timer { Interval = 100 };
+            public readonly List<string> Shown = new List<string>();
+
+            static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+            public DialogDriver(string fileName)
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    {
+                        List<Control> all = All(f).ToList();
+                        ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                        if (name != null)
+                            name.Text = fileName;
+                        else
+                            Shown.Add(string.Join(" ", all.OfType<Label>().Select(l => l.Text)));
+                        all.OfType<Button>().First(b => b.DialogResult == DialogResult.OK || b.Text == "Save" || b.Text == "Open").PerformClick();
+                    }
+                };
+                timer.Start();
+            }
+
+            public void Dispose() { timer.Dispose(); }
+        }
+    }
+}
