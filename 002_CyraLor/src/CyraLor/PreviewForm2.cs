@@ -317,6 +317,7 @@ namespace CyraLor
             set
             {
                 m_width = value;
+                m_right = m_left + value;
             }
         }
         public int PictureHeight
@@ -328,6 +329,7 @@ namespace CyraLor
             set
             {
                 m_height = value;
+                m_bottom = m_top + value;
             }
         }
         /// <summary>
@@ -634,8 +636,8 @@ namespace CyraLor
                 float pageWidth = this.m_pdfReader.GetPageSizeWithRotation(m_selectedPage).Height;
                 float pageHeight = this.m_pdfReader.GetPageSizeWithRotation(m_selectedPage).Width;
                 // PictureLeft and PictureTop recompute width and height from the stored right and
-                // bottom edges. PictureWidth and PictureHeight must therefore be assigned after
-                // them, or the scaled size would be overwritten.
+                // bottom edges. PictureWidth and PictureHeight are assigned after them and move the
+                // right and bottom edges, so ReversedPictureBottom below is the box's lower edge.
                 this.PictureLeft = Convert.ToInt32(pageHeight * leftInPage / m_page2wpfImage[m_selectedPage].ActualWidth);
                 this.PictureWidth = Convert.ToInt32(pageHeight * widthInPage / m_page2wpfImage[m_selectedPage].ActualWidth);
                 this.PictureTop = Convert.ToInt32(pageWidth * topInPage / m_page2wpfImage[m_selectedPage].ActualHeight);
