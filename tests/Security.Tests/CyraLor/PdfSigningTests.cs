@@ -1,0 +1,228 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using CyraLor;
+using CyraLor.classes;
+using CyraLor.slots;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Tsp;
+using Xunit;
+using BcCert = Org.BouncyCastle.X509.X509Certificate;
+
+namespace Security.Tests.CyraLor
+{
+    // A throwaway RSA certificate (a self-signed test name) and a time-stamp authority on 127.0.0.1,
+    // made with BouncyCastle. The config and certificate store sit under a throwaway XDG_CONFIG_HOME.
+    public sealed class PdfSigningFixture : IDisposable
+    {
+        public readonly X509Certificate2 Cert;
+        public readonly string TsaUrl;
+        readonly HttpListener listener = new HttpListener();
+
+        static AsymmetricCipherKeyPair Keys()
+        {
+            var g = new RsaKeyPairGenerator();
+            g.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
+            return g.GenerateKeyPair();
+        }
+
+        static BcCert SelfSigned(AsymmetricCipherKeyPair k, string dn, KeyPurposeID usage)
+        {
+            var g = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+            g.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
+            g.SetIssuerDN(new X509Name(dn));
+            g.SetSubjectDN(new X509Name(dn));
+            g.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            g.SetNotAfter(DateTime.UtcNow.AddDays(30));
+            g.SetPublicKey(k.Public);
+            if (usage != null)
+                g.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(usage));
+            return g.Generate(new Asn1SignatureFactory("SHA256WITHRSA", k.Private));
+        }
+
+        public PdfSigningFixture()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id));
+
+            var k = Keys();
+            var store = new Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry("k", new AsymmetricKeyEntry(k.Private), new[] { new X509CertificateEntry(SelfSigned(k, "CN=Pdf Test Signer,SERIALNUMBER=ID-123456789", null)) });
+            var pfx = new MemoryStream();
+            store.Save(pfx, "pw".ToCharArray(), new SecureRandom());
+            Cert = new X509Certificate2(pfx.ToArray(), "pw", X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+
+            var tk = Keys();
+            var tc = SelfSigned(tk, "CN=Local Test TSA", KeyPurposeID.id_kp_timeStamping);
+            int port = 20000 + Process.GetCurrentProcess().Id % 20000;
+            TsaUrl = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(TsaUrl);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        var ctx = listener.GetContext();
+                        var body = new MemoryStream();
+                        ctx.Request.InputStream.CopyTo(body);
+                        var gen = new TimeStampTokenGenerator(tk.Private, tc, "2.16.840.1.101.3.4.2.1", "1.2.3.4");
+                        var resp = new TimeStampResponseGenerator(gen, TspAlgorithms.Allowed)
+                            .Generate(new TimeStampRequest(body.ToArray()), BigInteger.ValueOf(DateTime.Now.Ticks), DateTime.UtcNow).GetEncoded();
+                        ctx.Response.ContentType = "application/timestamp-reply";
+                        ctx.Response.OutputStream.Write(resp, 0, resp.Length);
+                        ctx.Response.Close();
+                    }
+                    catch (Exception) { }
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        // The certificate goes to the user's store and into the pdf profile "Default"; the pdf envelope
+        // profile "Box" wraps files with the LTV profile "Ltv" (document timestamp of the local TSA).
+        public void SaveProfiles(string certificate)
+        {
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(Cert);
+            store.Close();
+            new PDFProfileXML { name = "Default", certificate = certificate, digestAlgorithm = "SHA256", visible = "0" }.Save();
+            new PDFProfileXML { name = "Ltv", ltvEnable = "1", useTsa = "1", tsaServer = TsaUrl, visible = "0" }.Save();
+            new PDFContainerProfileXML { name = "Box", pdfContainerProfile = "Ltv", pdfText = "Attached", attachmentDesc = "original" }.Save();
+            // The registration details the first start asks for (not a licence).
+            if (!global::CyraLor.license.UserInformation.LicenseUserDataExists())
+                foreach (var v in new[] { "CompanyName=Test Company", "FullName=Test Person", "Comments=tests", "Phone=0501234567", "Email=tests@example.com" })
+                    global::CyraLor.license.UserInformation.WriteUserInfoValue(v.Split('=')[0], v.Split('=')[1]);
+        }
+
+        public void Dispose() => listener.Stop();
+    }
+
+    public class PdfSigningTests : IClassFixture<PdfSigningFixture>
+    {
+        readonly PdfSigningFixture f;
+
+        public PdfSigningTests(PdfSigningFixture fixture) { f = fixture; }
+
+        internal static byte[] NewPdf()
+        {
+            var ms = new MemoryStream();
+            var doc = new Document();
+            PdfWriter.GetInstance(doc, ms);
+            doc.Open();
+            doc.Add(new Paragraph("Hello"));
+            doc.Close();
+            return ms.ToArray();
+        }
+
+        // The engine past the licence check, with the settings a PDF profile gives (PdfSlot.Sign).
+        byte[] Sign(byte[] pdf, bool visible, bool tsa, PdfSignCSP.DigestAlgorithm alg = PdfSignCSP.DigestAlgorithm.SHA256)
+        {
+            var ctx = new PdfSignCSP.Context
+            {
+                inStream = new MemoryStream(pdf), outStream = new MemoryStream(), signCert = f.Cert, isVisible = visible,
+                rectangle = new[] { 10, 10, 110, 60 }, page = 1, dAlg = alg, addTimeStamp = tsa, tsaServer = f.TsaUrl,
+                reason = "test", contact = "", location = "", signatureFilterType = PdfSignCSP.PADES_FILTER
+            };
+            Image image = visible ? Image.GetInstance(Resources1.signatureEU, BaseColor.Black) : null;
+            Assert.Equal(ErrorNumbers.Success, PdfSignCSP.SignPDF(ctx, image));
+            return ctx.outStream.ToArray();
+        }
+
+        static PdfPkcs7 Verified(byte[] pdf, int index = 0)
+        {
+            var fields = new PdfReader(pdf).AcroFields;
+            var pk = fields.VerifySignature(fields.GetSignatureNames()[index]);
+            Assert.True(pk.Verify());
+            return pk;
+        }
+
+        [Fact]
+        public void SignPDF_VisibleProfile_ValidSignatureWithImage()
+        {
+            byte[] signed = Sign(NewPdf(), true, false);
+            var pk = Verified(signed);
+            Assert.Equal(f.Cert.Thumbprint, new X509Certificate2(pk.SigningCertificate.GetEncoded()).Thumbprint);
+            var widget = new PdfReader(signed).AcroFields.GetFieldItem("Signature1").GetWidget(0);
+            var rect = widget.GetAsArray(PdfName.Rect);
+            Assert.Equal(100f, rect.GetAsNumber(2).FloatValue - rect.GetAsNumber(0).FloatValue, 0);
+            Assert.Contains("/Subtype/Image", System.Text.Encoding.ASCII.GetString(signed));
+            // A document that is already signed is refused unless the profile is appendable.
+            Assert.Equal(ErrorNumbers.DocumentAlreadySigned, PdfSignCSP.SignPDF(new PdfSignCSP.Context { inStream = new MemoryStream(signed), outStream = new MemoryStream(), signCert = f.Cert }, (Image)null));
+        }
+
+        [Fact]
+        public void SignPDF_WithTsaUrl_CarriesTimestampOfTheLocalTsa()
+        {
+            byte[] signed = Sign(NewPdf(), false, true);
+            var pk = Verified(signed);
+            Assert.NotNull(pk.TimeStampToken);
+            Assert.Contains("Local Test TSA", pk.TimeStampToken.SignerID.Issuer.ToString());
+            // The token stamps the signature value (RFC 3161 appendix A).
+            byte[] contents = new PdfReader(signed).AcroFields.GetSignatureDictionary("Signature1").GetAsString(PdfName.Contents).GetOriginalBytes();
+            var signer = new Org.BouncyCastle.Cms.CmsSignedData(new MemoryStream(contents)).GetSignerInfos().GetSigners().Cast<Org.BouncyCastle.Cms.SignerInformation>().Single();
+            Assert.Equal(System.Security.Cryptography.SHA256.Create().ComputeHash(signer.GetSignature()), pk.TimeStampToken.TimeStampInfo.GetMessageImprintDigest());
+        }
+
+        [Fact]
+        public void AddLTV_AddsValidationDataAndDocumentTimestamp()
+        {
+            var ctx = new PdfSignCSP.Context
+            {
+                inStream = new MemoryStream(Sign(NewPdf(), false, false)), outStream = new MemoryStream(), tsaServer = f.TsaUrl,
+                certOption = LtvVerification.CertificateOption.WHOLE_CHAIN, level = LtvVerification.Level.OCSP_OPTIONAL_CRL,
+                certInclusion = LtvVerification.CertificateInclusion.YES
+            };
+            PdfSignCSP.AddLTV(ctx);
+            byte[] result = ctx.outStream.ToArray();
+            var reader = new PdfReader(result);
+            Assert.NotNull(reader.Catalog.GetAsDict(new PdfName("DSS")).Get(new PdfName("Certs")));
+            Verified(result, 0);
+            var stamp = reader.AcroFields.GetSignatureDictionary(reader.AcroFields.GetSignatureNames()[1]);
+            Assert.Equal(new PdfName("ETSI.RFC3161"), stamp.GetAsName(PdfName.Subfilter));
+            new TimeStampToken(new Org.BouncyCastle.Cms.CmsSignedData(new MemoryStream(stamp.GetAsString(PdfName.Contents).GetOriginalBytes())));
+        }
+
+        [Fact]
+        public void CryptoBouncy_GetSigners_ListsTheSignerId()
+        {
+            Assert.Equal(new[] { "123456789" }, CryptoBouncy.GetSigners(Sign(NewPdf(), false, false, PdfSignCSP.DigestAlgorithm.SHA1)));
+            Assert.Empty(CryptoBouncy.GetSigners(NewPdf()));
+        }
+
+        [Fact]
+        public void PdfCommentSlot_AddFreeText_AddsLockedAnnotation()
+        {
+            // The slot reads the Windows font path "c:/windows/fonts/arial.ttf"; off Windows that is a
+            // relative path, so a folder with a TrueType font under that name becomes the working folder.
+            string cwd = Environment.CurrentDirectory;
+            string dir = Path.Combine(Path.GetTempPath(), "pdf-fonts-" + Process.GetCurrentProcess().Id);
+            Directory.CreateDirectory(Path.Combine(dir, "c:/windows/fonts"));
+            File.Copy("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf", Path.Combine(dir, "c:/windows/fonts/arial.ttf"), true);
+            byte[] result;
+            try
+            {
+                Environment.CurrentDirectory = dir;
+                Assert.True(new PdfCommentSlot().AddFreeText(NewPdf(), System.Drawing.Color.Red, 10, 10, 100, 30, 1, "note", 12, true, out result));
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+            var annot = new PdfReader(result).GetPageN(1).GetAsArray(PdfName.Annots).GetAsDict(0);
+            Assert.Equal(PdfName.Freetext, annot.GetAsName(PdfName.Subtype));
+            Assert.Equal("note", annot.GetAsString(PdfName.Contents).ToUnicodeString());
+            Assert.Equal(PdfAnnotation.FLAGS_LOCKED | PdfAnnotation.FLAGS_PRINT, annot.GetAsNumber(PdfName.F).IntValue);
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using CyraLor;
+using CyraLor.slots;
+using iTextSharp.text.pdf;
+using Xunit;
+
+namespace Security.Tests.CyraLor
+{
+    // The slots and the command line with the profiles of the fixture: the certificate check, then
+    // the licence (a trial today refuses the test certificate, which is the right result).
+    public class PdfSlotTests : IClassFixture<PdfSigningFixture>
+    {
+        readonly PdfSigningFixture f;
+
+        public PdfSlotTests(PdfSigningFixture fixture)
+        {
+            f = fixture;
+            f.SaveProfiles(f.Cert.Thumbprint);
+        }
+
+        static byte[] NewPdf() => PdfSigningTests.NewPdf();
+
+        [Fact]
+        public void PdfContainerSlot_WrapsFileInTimestampedPdf()
+        {
+            var output = new MemoryStream();
+            var slot = new PdfContainerSlot("notes.txt", null, new MemoryStream(System.Text.Encoding.ASCII.GetBytes("plain text")), output, null, "Box");
+            Assert.Equal(ErrorNumbers.Success, slot.Sign());
+            var reader = new PdfReader(output.ToArray());
+            Assert.NotNull(reader.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
+            Assert.Contains("notes.txt", System.Text.Encoding.ASCII.GetString(output.ToArray()));
+            var stamp = reader.AcroFields.GetSignatureDictionary(reader.AcroFields.GetSignatureNames().Single());
+            Assert.Equal(new PdfName("ETSI.RFC3161"), stamp.GetAsName(PdfName.Subfilter));
+        }
+
+        [Fact]
+        public void PdfSlot_StopsAtMissingCertificate_ElseAtTheLicence()
+        {
+            string output = Path.GetTempFileName();
+            f.SaveProfiles("00" + f.Cert.Thumbprint.Substring(2));
+            Assert.Equal(ErrorNumbers.DeviceIsDisconnected, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
+            Assert.False(File.Exists(output));
+
+            f.SaveProfiles(f.Cert.Thumbprint);
+            File.WriteAllText(output, "");
+            ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
+            Assert.NotEqual(ErrorNumbers.Success, licence); // a trial today refuses this certificate
+            Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
+            Assert.False(File.Exists(output));
+        }
+
+        [Fact]
+        public void CommandLine_Inp_ReachesTheLicenceAndLogsItsRefusal_LockedOutputIsReleased()
+        {
+            var log = new NLog.Targets.MemoryTarget { Layout = "${message}" };
+            NLog.Config.SimpleConfigurator.ConfigureForTargetLogging(log, NLog.LogLevel.Trace);
+            string dir = Path.Combine(Path.GetTempPath(), "pdf-cmd-" + Process.GetCurrentProcess().Id);
+            Directory.CreateDirectory(dir);
+            string input = Path.Combine(dir, "a.pdf"), output = Path.Combine(dir, "b.pdf");
+            File.WriteAllBytes(input, NewPdf());
+            using (new FileStream(output, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+                Assert.Equal(CommandLine.RESULT.SUCCESS, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Default", "/password", "x" }).Process());
+            Assert.False(File.Exists(output));
+            Assert.Contains("TrySign , Error = " + CLicense.Instance().CanSignCert(f.Cert), log.Logs);
+            Assert.Contains("Signing failed!", log.Logs);
+        }
+    }
+}
