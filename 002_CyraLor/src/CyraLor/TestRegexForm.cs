@@ -63,17 +63,17 @@ namespace CyraLor
         private void InitializeComponent()
         {
             RegexLabel = new Label { AutoSize = true, Location = new System.Drawing.Point(12, 16), Name = "RegexLabel", Text = "Expression" };
-            regexTextBox = new TextBox { Location = new System.Drawing.Point(130, 13), Name = "regexTextBox", RightToLeft = RightToLeft.No, Size = new System.Drawing.Size(250, 20), TabIndex = 0 };
+            regexTextBox = new TextBox { Location = new System.Drawing.Point(190, 13), Name = "regexTextBox", RightToLeft = RightToLeft.No, Size = new System.Drawing.Size(260, 20), TabIndex = 0 };
             FileNameLabel = new Label { AutoSize = true, Location = new System.Drawing.Point(12, 46), Name = "FileNameLabel", Text = "File name" };
-            fileNameTextBox = new TextBox { Location = new System.Drawing.Point(130, 43), Name = "fileNameTextBox", RightToLeft = RightToLeft.No, Size = new System.Drawing.Size(250, 20), TabIndex = 1 };
-            testButton = new Button { Location = new System.Drawing.Point(130, 73), Name = "testButton", Size = new System.Drawing.Size(90, 25), TabIndex = 2, Text = "Test" };
+            fileNameTextBox = new TextBox { Location = new System.Drawing.Point(190, 43), Name = "fileNameTextBox", RightToLeft = RightToLeft.No, Size = new System.Drawing.Size(260, 20), TabIndex = 1 };
+            testButton = new Button { Location = new System.Drawing.Point(190, 73), Name = "testButton", Size = new System.Drawing.Size(90, 25), TabIndex = 2, Text = "Test" };
             testButton.Click += new EventHandler(testButton_Click);
-            resultLabel = new Label { AutoSize = true, Location = new System.Drawing.Point(230, 79), Name = "resultLabel" };
-            OkButton = new Button { DialogResult = DialogResult.OK, Location = new System.Drawing.Point(305, 110), Name = "OkButton", Size = new System.Drawing.Size(75, 25), TabIndex = 3, Text = "OK" };
+            resultLabel = new Label { AutoSize = true, Location = new System.Drawing.Point(290, 79), Name = "resultLabel" };
+            OkButton = new Button { DialogResult = DialogResult.OK, Location = new System.Drawing.Point(375, 110), Name = "OkButton", Size = new System.Drawing.Size(75, 25), TabIndex = 3, Text = "OK" };
 
             AcceptButton = OkButton;
             CancelButton = OkButton;
-            ClientSize = new System.Drawing.Size(394, 147);
+            ClientSize = new System.Drawing.Size(464, 147);
             Controls.AddRange(new Control[] { RegexLabel, regexTextBox, FileNameLabel, fileNameTextBox, testButton, resultLabel, OkButton });
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
