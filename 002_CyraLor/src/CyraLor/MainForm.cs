@@ -30,6 +30,8 @@ namespace CyraLor
 
             // Screens: caption key, and how the screen opens.
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
+            AddScreen("CHOOSE_CERTIFICATE", () => { if (CardActions.Instance().SetDefaultProfilesCertificate() == ErrorNumbers.CertificateNotFound) Error2Message.ShowError(ErrorNumbers.CertificateNotFound); });
+            AddScreen("CHOOSE_IMAGE", () => ImageChooser.ChooseForDefaultProfiles(this));
 
             // Settings: one dialog with a tab per page.
 
