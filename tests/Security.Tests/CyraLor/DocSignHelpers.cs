@@ -1,0 +1,165 @@
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Tsp;
+using Org.BouncyCastle.Utilities.Collections;
+using Org.BouncyCastle.X509;
+using System;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
+using System.Threading;
+using System.Xml;
+using X509Certificate2 = System.Security.Cryptography.X509Certificates.X509Certificate2;
+using X509KeyStorageFlags = System.Security.Cryptography.X509Certificates.X509KeyStorageFlags;
+
+namespace Security.Tests.CyraLor
+{
+    /// <summary>Throwaway certificates, a timestamp server on 127.0.0.1 and an OPC signature checker.</summary>
+    static class DocSignHelpers
+    {
+        static readonly SecureRandom random = new SecureRandom();
+
+        static X509Certificate MakeCert(AsymmetricCipherKeyPair keys, string name, bool timeStamping)
+        {
+            var gen = new X509V3CertificateGenerator();
+            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
+            gen.SetIssuerDN(new X509Name(name));
+            gen.SetSubjectDN(new X509Name(name));
+            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
+            gen.SetPublicKey(keys.Public);
+            if (timeStamping)
+                gen.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(KeyPurposeID.id_kp_timeStamping));
+            return gen.Generate(new Asn1SignatureFactory("SHA256WithRSA", keys.Private));
+        }
+
+        static AsymmetricCipherKeyPair Keys()
+        {
+            var kpg = new RsaKeyPairGenerator();
+            kpg.Init(new KeyGenerationParameters(random, 1024));
+            return kpg.GenerateKeyPair();
+        }
+
+        /// <summary>A self-signed signing certificate with its private key, made for the test.</summary>
+        public static X509Certificate2 SigningCert()
+        {
+            var keys = Keys();
+            var cert = MakeCert(keys, "CN=Throwaway Test Signer, O=Example Test", false);
+            var store = new Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry("k", new AsymmetricKeyEntry(keys.Private), new[] { new X509CertificateEntry(cert) });
+            var pfx = new MemoryStream();
+            store.Save(pfx, "pw".ToCharArray(), random);
+            return new X509Certificate2(pfx.ToArray(), "pw", X509KeyStorageFlags.Exportable);
+        }
+
+        /// <summary>An RFC 3161 timestamp server on 127.0.0.1; dispose stops it.</summary>
+        public sealed class LocalTsa : IDisposable
+        {
+            readonly HttpListener listener = new HttpListener();
+            public string Url { get; }
+            public int Requests;
+
+            public LocalTsa()
+            {
+                var keys = Keys();
+                var cert = MakeCert(keys, "CN=Throwaway Test TSA", true);
+                var tokens = new TimeStampTokenGenerator(keys.Private, cert, TspAlgorithms.Sha256, "1.2.3.4.1");
+                tokens.SetCertificates(CollectionUtilities.CreateStore(new[] { cert }));
+                var responses = new TimeStampResponseGenerator(tokens, TspAlgorithms.Allowed);
+                int port = new Random().Next(20000, 40000);
+                Url = "http://127.0.0.1:" + port + "/tsa/";
+                listener.Prefixes.Add(Url);
+                listener.Start();
+                new Thread(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        try
+                        {
+                            var ctx = listener.GetContext();
+                            var body = new MemoryStream();
+                            ctx.Request.InputStream.CopyTo(body);
+                            byte[] answer = responses.Generate(new TimeStampRequest(body.ToArray()), BigInteger.ValueOf(Interlocked.Increment(ref Requests)), DateTime.UtcNow).GetEncoded();
+                            ctx.Response.ContentType = "application/timestamp-reply";
+                            ctx.Response.OutputStream.Write(answer, 0, answer.Length);
+                            ctx.Response.Close();
+                        }
+                        catch (Exception) { }
+                    }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Dispose() { listener.Close(); }
+        }
+
+        static byte[] Read(PackagePart part)
+        {
+            var ms = new MemoryStream();
+            using (var s = part.GetStream(FileMode.Open, FileAccess.Read)) s.CopyTo(ms);
+            return ms.ToArray();
+        }
+
+        /// <summary>
+        /// Checks every signature of an OPC package: the SignedXml signature, and each manifest
+        /// digest recomputed from the part (relationship parts through the relationship transform).
+        /// Returns the number of signatures; throws when one fails.
+        /// </summary>
+        public static int VerifyOpc(byte[] file)
+        {
+            using (var package = Package.Open(new MemoryStream(file), FileMode.Open, FileAccess.Read))
+            {
+                var origin = package.GetRelationshipsByType("http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/origin").Single();
+                var originPart = package.GetPart(PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), origin.TargetUri));
+                int count = 0;
+                foreach (var rel in originPart.GetRelationshipsByType("http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/signature"))
+                {
+                    var doc = new XmlDocument { PreserveWhitespace = true };
+                    doc.Load(new MemoryStream(Read(package.GetPart(PackUriHelper.ResolvePartUri(originPart.Uri, rel.TargetUri)))));
+                    var signed = new SignedXml(doc);
+                    signed.LoadXml(doc.DocumentElement);
+                    if (!signed.CheckSignature())
+                        throw new CryptographicException("SignedXml check failed");
+                    var ns = new XmlNamespaceManager(doc.NameTable);
+                    ns.AddNamespace("ds", SignedXml.XmlDsigNamespaceUrl);
+                    foreach (XmlElement reference in doc.SelectNodes("//ds:Manifest/ds:Reference", ns))
+                    {
+                        var uri = reference.GetAttribute("URI");
+                        byte[] data = Read(package.GetPart(new Uri(uri.Substring(0, uri.IndexOf('?')), UriKind.Relative)));
+                        var ids = reference.SelectNodes(".//*[local-name()='RelationshipReference']").Cast<XmlElement>().Select(e => e.GetAttribute("SourceId")).ToList();
+                        if (ids.Count > 0)
+                        {
+                            var rels = new XmlDocument();
+                            rels.Load(new MemoryStream(data));
+                            foreach (var r in rels.DocumentElement.ChildNodes.OfType<XmlElement>().Where(e => !ids.Contains(e.GetAttribute("Id"))).ToList())
+                                rels.DocumentElement.RemoveChild(r);
+                            var kept = rels.DocumentElement.ChildNodes.OfType<XmlElement>().OrderBy(e => e.GetAttribute("Id"), StringComparer.Ordinal).ToList();
+                            rels.DocumentElement.RemoveAll();
+                            foreach (var r in kept)
+                            {
+                                if (!r.HasAttribute("TargetMode")) r.SetAttribute("TargetMode", "Internal");
+                                rels.DocumentElement.AppendChild(r);
+                            }
+                            var c14n = new XmlDsigC14NTransform();
+                            c14n.LoadInput(rels);
+                            data = ((MemoryStream)c14n.GetOutput(typeof(Stream))).ToArray();
+                        }
+                        var alg = reference.SelectSingleNode("ds:DigestMethod/@Algorithm", ns).Value;
+                        var hash = alg.EndsWith("sha256") ? (HashAlgorithm)SHA256.Create() : SHA1.Create();
+                        if (Convert.ToBase64String(hash.ComputeHash(data)) != reference.SelectSingleNode("ds:DigestValue", ns).InnerText)
+                            throw new CryptographicException("digest of " + uri + " differs");
+                    }
+                    count++;
+                }
+                return count;
+            }
+        }
+    }
+}
