@@ -66,6 +66,7 @@ namespace Security.Tests.CyraLor
             readonly HttpListener listener = new HttpListener();
             public string Url { get; }
             public int Requests;
+            readonly TimeStampResponseGenerator responses;
 
             public LocalTsa()
             {
@@ -73,28 +74,28 @@ namespace Security.Tests.CyraLor
                 var cert = MakeCert(keys, "CN=Throwaway Test TSA", true);
                 var tokens = new TimeStampTokenGenerator(keys.Private, cert, TspAlgorithms.Sha256, "1.2.3.4.1");
                 tokens.SetCertificates(CollectionUtilities.CreateStore(new[] { cert }));
-                var responses = new TimeStampResponseGenerator(tokens, TspAlgorithms.Allowed);
+                responses = new TimeStampResponseGenerator(tokens, TspAlgorithms.Allowed);
                 int port = new Random().Next(20000, 40000);
                 Url = "http://127.0.0.1:" + port + "/tsa/";
                 listener.Prefixes.Add(Url);
                 listener.Start();
-                new Thread(() =>
+                listener.BeginGetContext(OnRequest, null);
+            }
+
+            void OnRequest(IAsyncResult ar)
+            {
+                try
                 {
-                    while (listener.IsListening)
-                    {
-                        try
-                        {
-                            var ctx = listener.GetContext();
-                            var body = new MemoryStream();
-                            ctx.Request.InputStream.CopyTo(body);
-                            byte[] answer = responses.Generate(new TimeStampRequest(body.ToArray()), BigInteger.ValueOf(Interlocked.Increment(ref Requests)), DateTime.UtcNow).GetEncoded();
-                            ctx.Response.ContentType = "application/timestamp-reply";
-                            ctx.Response.OutputStream.Write(answer, 0, answer.Length);
-                            ctx.Response.Close();
-                        }
-                        catch (Exception) { }
-                    }
-                }) { IsBackground = true }.Start();
+                    var ctx = listener.EndGetContext(ar);
+                    var body = new MemoryStream();
+                    ctx.Request.InputStream.CopyTo(body);
+                    byte[] answer = responses.Generate(new TimeStampRequest(body.ToArray()), BigInteger.ValueOf(Interlocked.Increment(ref Requests)), DateTime.UtcNow).GetEncoded();
+                    ctx.Response.ContentType = "application/timestamp-reply";
+                    ctx.Response.OutputStream.Write(answer, 0, answer.Length);
+                    ctx.Response.Close();
+                    listener.BeginGetContext(OnRequest, null);
+                }
+                catch (Exception) { }
             }
 
             public void Dispose() { listener.Close(); }
