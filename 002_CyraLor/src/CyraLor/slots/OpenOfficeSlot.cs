@@ -115,6 +115,15 @@ namespace CyraLor.slots
 
             TimeMeasure measure = new TimeMeasure();
             measure.Start();
+            ErrorNumbers signResult = SignPackage(cert, signerCN);
+            if (signResult != ErrorNumbers.Success)
+                return signResult;
+            return AfterSigning(signerCN, measure, profileXml);
+        }
+
+        /// <summary>Writes the signed ODF package into OutputStream; Sign() calls it once the licence allows the certificate.</summary>
+        internal ErrorNumbers SignPackage(X509Certificate2 cert, String signerCN)
+        {
 
             // Now we add the document-signature, META-INF-files etc. in zipped 
             // document-structure
@@ -239,6 +248,11 @@ namespace CyraLor.slots
                 logger.Sign(InputFileName, signerCN, Profile, exc.Message, 0);
                 return ErrorNumbers.SigningProcessError;
             }
+            return ErrorNumbers.Success;
+        }
+
+        private ErrorNumbers AfterSigning(String signerCN, TimeMeasure measure, OpenOfficeProfileXML profileXml)
+        {
 
             logger.Sign(Path.GetFileName(InputFileName), signerCN, Profile, "", measure.Stop());
             CLicense.Instance().Update();

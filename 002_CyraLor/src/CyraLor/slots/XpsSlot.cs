@@ -134,7 +134,7 @@ namespace CyraLor.slots
             }
             catch (Exception exc)
             {
-                logger.Sign(InputFileName, userName, this.Profile, exc.Message);
+                logger.Sign(InputFileName, userName, this.Profile, exc.Message, 0);
                 return ErrorNumbers.SigningProcessError;
             }
 
