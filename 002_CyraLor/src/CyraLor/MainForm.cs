@@ -29,6 +29,7 @@ namespace CyraLor
             Translator.TranslateDirection(this);
 
             // Screens: caption key, and how the screen opens.
+            AddScreen("MANAGE_FOLDER_RULES", () => { using (EditFolder editFolder = new EditFolder()) editFolder.ShowDialog(this); });
 
             // Settings: one dialog with a tab per page.
 
