@@ -29,7 +29,8 @@ namespace CyraLor
             Translator.TranslateDirection(this);
 
             // Screens: caption key, and how the screen opens.
-            AddScreen("MANAGE_FOLDER_RULES", () => { using (EditFolder editFolder = new EditFolder()) editFolder.ShowDialog(this); });
+            AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
+            AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
 
             // Settings: one dialog with a tab per page.
 
