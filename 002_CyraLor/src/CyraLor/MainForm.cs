@@ -30,6 +30,7 @@ namespace CyraLor
 
             // Screens: caption key, and how the screen opens.
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
+            AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
 
             // Settings: one dialog with a tab per page.
 
