@@ -31,6 +31,7 @@ namespace CyraLor
             // Screens: caption key, and how the screen opens.
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
             AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
+            AddScreen("MANAGE_PROFILES", () => new ManageProfiles().ShowDialog(this));
             AddScreen("CHOOSE_CERTIFICATE", () => { if (CardActions.Instance().SetDefaultProfilesCertificate() == ErrorNumbers.CertificateNotFound) Error2Message.ShowError(ErrorNumbers.CertificateNotFound); });
             AddScreen("CHOOSE_IMAGE", () => ImageChooser.ChooseForDefaultProfiles(this));
 

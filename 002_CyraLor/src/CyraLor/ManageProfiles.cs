@@ -165,8 +165,6 @@ namespace CyraLor
             this.AutoScaleDimensions = new SizeF(96F, 96F);
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.BackColor = Color.AliceBlue;
-            this.BackgroundImage = Resources1.center_bg;
-            this.BackgroundImageLayout = ImageLayout.Stretch;
             this.ClientSize = new Size(790, 480);
             this.Controls.Add(this.editorPanel);
             this.Controls.Add(this.profilesTreeView);

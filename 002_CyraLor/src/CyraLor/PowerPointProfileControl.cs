@@ -71,7 +71,8 @@ namespace CyraLor
 
             TsaCheckBox.Checked = (p.useTSA.Equals("1"));
             tsaServerTextBox.Text = p.tsaURL;
-            sigLevelCombo.SelectedItem = p.sigLevel;
+            // Only a listed level is selected (as WinForms on .NET does; Mono would clear the selection).
+            if (sigLevelCombo.Items.Contains(p.sigLevel)) sigLevelCombo.SelectedItem = p.sigLevel;
 
 
         }

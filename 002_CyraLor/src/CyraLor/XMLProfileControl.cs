@@ -72,7 +72,8 @@ namespace CyraLor
 
             TsaCheckBox.Checked = profile.useTSA.Equals("1");
             tsaServerTextBox.Text = profile.tsaURL;
-            sigLevelCombo.SelectedItem = profile.sigLevel;
+            // Only a listed level is selected (as WinForms on .NET does; Mono would clear the selection).
+            if (sigLevelCombo.Items.Contains(profile.sigLevel)) sigLevelCombo.SelectedItem = profile.sigLevel;
         }
 
         void SaveButton_Click(object sender, System.EventArgs e)

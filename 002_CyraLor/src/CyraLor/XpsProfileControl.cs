@@ -60,7 +60,8 @@ namespace CyraLor
                 tsaServerTextBox.Text = xpsProfile.tsaURL;
                 // Assigning the level fires the selection handler, which enables or disables the
                 // timestamp fields for it.
-                sigLevelCombo.SelectedItem = xpsProfile.sigLevel;                
+                // Only a listed level is selected (as WinForms on .NET does; Mono would clear the selection).
+                if (sigLevelCombo.Items.Contains(xpsProfile.sigLevel)) sigLevelCombo.SelectedItem = xpsProfile.sigLevel;
                 intentTextBox.Text = xpsProfile.intent;
                 locationTextBox.Text = xpsProfile.location;
                 restrictionsComboBox.SelectedItem = xpsProfile.restriction;            

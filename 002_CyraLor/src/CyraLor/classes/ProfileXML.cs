@@ -122,7 +122,8 @@ namespace CyraLor.classes
             for (int i = 0; i < childNames.Length; i++)
             {
                 XmlElement child = doc.CreateElement(childNames[i]);
-                child.InnerText = childValues[i] ?? string.Empty;
+                if (!string.IsNullOrEmpty(childValues[i]))
+                    child.InnerText = childValues[i];
                 node.AppendChild(child);
             }
 
