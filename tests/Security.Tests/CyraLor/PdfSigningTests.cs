@@ -28,6 +28,8 @@ namespace Security.Tests.CyraLor
     public sealed class PdfSigningFixture : IDisposable
     {
         public readonly X509Certificate2 Cert;
+        readonly byte[] Pfx;
+        bool inStore;
         public readonly string TsaUrl;
         readonly HttpListener listener = new HttpListener();
 
@@ -58,11 +60,12 @@ namespace Security.Tests.CyraLor
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id));
 
             var k = Keys();
-            var store = new Pkcs12StoreBuilder().Build();
+            var store = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
             store.SetKeyEntry("k", new AsymmetricKeyEntry(k.Private), new[] { new X509CertificateEntry(SelfSigned(k, "CN=Pdf Test Signer,SERIALNUMBER=ID-123456789", null)) });
             var pfx = new MemoryStream();
             store.Save(pfx, "pw".ToCharArray(), new SecureRandom());
-            Cert = new X509Certificate2(pfx.ToArray(), "pw", X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+            Pfx = pfx.ToArray();
+            Cert = new X509Certificate2(Pfx, "pw", X509KeyStorageFlags.Exportable);
 
             var tk = Keys();
             var tc = SelfSigned(tk, "CN=Local Test TSA", KeyPurposeID.id_kp_timeStamping);
@@ -95,10 +98,21 @@ namespace Security.Tests.CyraLor
         // profile "Box" wraps files with the LTV profile "Ltv" (document timestamp of the local TSA).
         public void SaveProfiles(string certificate)
         {
-            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadWrite);
-            store.Add(Cert);
-            store.Close();
+            if (!inStore)
+            {
+                // Mono's certmgr keeps the private key with the certificate in the user's store.
+                string file = Path.Combine(Path.GetTempPath(), Cert.Thumbprint + ".pfx");
+                File.WriteAllBytes(file, Pfx);
+                Process.Start(new ProcessStartInfo("certmgr", "-add -c -p pw My " + file) { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
+                File.Delete(file);
+                inStore = true;
+            }
+            if (!File.Exists(CTLocalSettings.GetLocalConfigPath()))
+            {
+                var config = new System.Xml.XmlDocument();
+                config.LoadXml("<root/>");
+                SafeXML.SaveXML(config, CTLocalSettings.GetLocalConfigPath());
+            }
             new PDFProfileXML { name = "Default", certificate = certificate, digestAlgorithm = "SHA256", visible = "0" }.Save();
             new PDFProfileXML { name = "Ltv", ltvEnable = "1", useTsa = "1", tsaServer = TsaUrl, visible = "0" }.Save();
             new PDFContainerProfileXML { name = "Box", pdfContainerProfile = "Ltv", pdfText = "Attached", attachmentDesc = "original" }.Save();

@@ -25,8 +25,12 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void PdfContainerSlot_WrapsFileInTimestampedPdf()
         {
+            // The cover page looks for Arial in the Windows folder and falls back to the standard font.
+            System.Environment.SetEnvironmentVariable("windir", Path.GetTempPath());
+            var input = new MemoryStream();
+            input.Write(System.Text.Encoding.ASCII.GetBytes("plain text"), 0, 10);
             var output = new MemoryStream();
-            var slot = new PdfContainerSlot("notes.txt", null, new MemoryStream(System.Text.Encoding.ASCII.GetBytes("plain text")), output, null, "Box");
+            var slot = new PdfContainerSlot("notes.txt", null, input, output, null, "Box");
             Assert.Equal(ErrorNumbers.Success, slot.Sign());
             var reader = new PdfReader(output.ToArray());
             Assert.NotNull(reader.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
