@@ -30,8 +30,11 @@ namespace CyraLor
 
             // Screens: caption key, and how the screen opens.
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
+            AddScreen("LOG", () => new LogForm().ShowDialog(this));
 
             // Settings: one dialog with a tab per page.
+            AddSettingsPage("GENERAL_SETTINGS", () => new GeneralSettings());
+            AddSettingsPage("LOG_SETTINGS", () => new userControls.LogSettings());
 
             if (m_settingsPages.Count > 0)
             {

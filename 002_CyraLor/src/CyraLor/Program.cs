@@ -21,7 +21,7 @@ namespace CyraLor
             Application.SetCompatibleTextRenderingDefault(false);
 
             // PENDING (start): CTLocalSettings.CheckLocalSettings(); once classes/CTLocalSettings.cs compiles (it needs CLicense).
-            // PENDING (logs): LogForm.InitLog(); once LogForm.cs compiles.
+            LogForm.InitLog();
             CLicense.Instance();
             // PENDING (pdf): if (args.Length > 0) return (int)new CommandLine(args).Process(); once CommandLine.cs compiles.
 
