@@ -234,8 +234,8 @@ namespace CyraLor
         {
             var c = new Cell();
             c.DataType = CellValues.InlineString;
-            // The reference is the column text joined to the number, e.g. ("B", 3) gives "B3".
-            c.CellReference = header + index;
+            // No cell reference: the callers pass no column letter or row number, and a cell
+            // without one takes the next column of its row.
 
             var inlineString = new InlineString();
             var t = new Text();
