@@ -32,6 +32,8 @@ namespace CyraLor
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
             AddScreen("LOG", () => new LogForm().ShowDialog(this));
             AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
+            AddScreen("CHOOSE_CERTIFICATE", () => { if (CardActions.Instance().SetDefaultProfilesCertificate() == ErrorNumbers.CertificateNotFound) Error2Message.ShowError(ErrorNumbers.CertificateNotFound); });
+            AddScreen("CHOOSE_IMAGE", () => ImageChooser.ChooseForDefaultProfiles(this));
 
             // Settings: one dialog with a tab per page.
             AddSettingsPage("GENERAL_SETTINGS", () => new GeneralSettings());
