@@ -216,7 +216,9 @@ namespace NorroBex
                 this.CanSign = (Func<bool>)Delegate.CreateDelegate(typeof(Func<bool>), instance, "CanSign");
                 this.Update = (Action)Delegate.CreateDelegate(typeof(Action), instance, "Update");
 
-                this.GetLicenseTypeStatus = (Func<LicenseTypeStatus>)Delegate.CreateDelegate(typeof(Func<LicenseTypeStatus>), instance, "GetAnyLicenseType");
+                //The desktop returns its own LicenseTypeStatus (same uint values); Mono cannot bind that to ours, so it is converted.
+                MethodInfo anyLicenseType = instance.GetType().GetMethod("GetAnyLicenseType");
+                this.GetLicenseTypeStatus = () => (LicenseTypeStatus)Convert.ToUInt32(anyLicenseType.Invoke(instance, null));
                 this.GetSystemInfo = (Func<string>)Delegate.CreateDelegate(typeof(Func<string>), instance, "GetSystemInfo");
                 this.ApplyNewLicense = (Func<string, string, string, bool>)Delegate.CreateDelegate(typeof(Func<string, string, string, bool>), instance, "ApplyNewLicense");
 
