@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
 using CyraLor;
@@ -14,7 +15,7 @@ using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using Xunit;
@@ -93,19 +94,28 @@ namespace Security.Tests.CyraLor
             gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
             gen.SetPublicKey(pair.Public);
-            X509Certificate cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+            var cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
 
-            var p12 = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
-            p12.SetKeyEntry("k", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(cert) });
-            string pfx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pfx");
-            using (var s = File.Create(pfx)) p12.Save(s, "pw".ToCharArray(), new SecureRandom());
-            var certmgr = Process.Start(new ProcessStartInfo("certmgr", "-add -c -p pw My " + pfx) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            string added = certmgr.StandardOutput.ReadToEnd() + certmgr.StandardError.ReadToEnd();
-            certmgr.WaitForExit();
-            Assert.Contains("1 certificate(s) added", added);
-            File.Delete(pfx);
+            // Into the user's store as Mono keeps it (what certmgr -add does): the certificate, and its
+            // key in the key container named by the hex hash of the certificate's signed part.
+            string container = string.Concat(DigestUtilities.CalculateDigest("SHA256", cert.GetTbsCertificate()).Select(b => b.ToString("X2")));
+            using (var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+            {
+                key.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+                key.PersistKeyInCsp = true;
+            }
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(new X509Certificate2(cert.GetEncoded()));
+            store.Close();
+            // Mono keeps the certificates it has read in memory; drop them so the store is read again
+            // with the key, as a new process reads it.
+            Type manager = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security").GetType("Mono.Security.X509.X509StoreManager");
+            object stores = manager.GetProperty("CurrentUser").GetValue(null);
+            object personal = stores.GetType().GetProperty("Personal").GetValue(stores);
+            personal.GetType().GetMethod("Clear").Invoke(personal, null);
 
-            string thumbprint = new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetEncoded()).Thumbprint;
+            string thumbprint = new X509Certificate2(cert.GetEncoded()).Thumbprint;
             CardActions actions = CardActions.Instance();
             Assert.IsType<CapiCardActions>(actions);
             CertContainer listed = actions.GetCertificates().Single(c => c.Thumbprint == thumbprint);
