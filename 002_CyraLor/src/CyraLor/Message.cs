@@ -1,4 +1,5 @@
 using System;
+using CyraLor.classes;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -31,13 +32,27 @@ namespace CyraLor
             }
         }
 
+        /// <summary>
+        /// A console run (CommandLine's CMD mode) writes the message to the error output instead
+        /// of waiting for a click.
+        /// </summary>
         public static void Show(string text)
         {
+            if (CTLocalSettings.GetRunMode() == RUN_MODE.CMD)
+            {
+                Console.Error.WriteLine(text);
+                return;
+            }
             MessageBox.Show(text, Application.ProductName);
         }
 
         public static void Show(string text, string details)
         {
+            if (CTLocalSettings.GetRunMode() == RUN_MODE.CMD)
+            {
+                Console.Error.WriteLine(text + Environment.NewLine + details);
+                return;
+            }
             using (Form form = new Form())
             {
                 form.Text = Application.ProductName;

@@ -1,4 +1,5 @@
 using System;
+using CyraLor.classes;
 using System.Globalization;
 using System.Resources;
 using System.Windows.Forms;
@@ -20,9 +21,9 @@ namespace CyraLor
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            // PENDING (start): CTLocalSettings.CheckLocalSettings(); once classes/CTLocalSettings.cs compiles (it needs CLicense).
+            CTLocalSettings.CheckLocalSettings();
             // PENDING (logs): LogForm.InitLog(); once LogForm.cs compiles.
-            // PENDING (licence): CLicense.Instance(); once Licensing.cs compiles.
+            CLicense.Instance();
             // PENDING (pdf): if (args.Length > 0) return (int)new CommandLine(args).Process(); once CommandLine.cs compiles.
 
             Application.Run(new MainForm());

@@ -594,7 +594,7 @@ namespace CyraLor.classes
                 // was just checked to be absent.
                 if (!File.Exists(Path.Combine(CTLocalSettings.GetConfigDir(), "nlog.config")))
                 {
-                    File.Copy(Path.Combine(CTLocalSettings.GetRegistryDesktopPath(), "nlog.config"), Path.Combine(CTLocalSettings.GetConfigDir(), "nlog.config"), true);
+                    File.Copy(Path.Combine(CTLocalSettings.GetWorkingDir(), "nlog.config"), Path.Combine(CTLocalSettings.GetConfigDir(), "nlog.config"), true);
                 }
                 // The second argument makes NLog ignore errors in this file, so a broken per-user
                 // nlog.config does not fail start-up.
@@ -611,9 +611,9 @@ namespace CyraLor.classes
                     {
                         Directory.CreateDirectory(localImagesXmlPath);
                     }
-                    // The seed source is the registry install path. When that path is empty, this
-                    // resolves to a relative "images" folder under the current directory.
-                    string[] files = Directory.GetFiles(Path.Combine(CTLocalSettings.GetRegistryDesktopPath(), "images"));
+                    // The seed source is the install folder: the assembly folder when it holds
+                    // config.xml, else the registry install path.
+                    string[] files = Directory.GetFiles(Path.Combine(CTLocalSettings.GetWorkingDir(), "images"));
                     if (files.Length > 0)
                     {
                         string fileName = String.Empty;
@@ -631,7 +631,7 @@ namespace CyraLor.classes
                     // CreateDirectory does nothing when the folder already exists, so it needs no
                     // existence check here, unlike the images branch.
                     Directory.CreateDirectory(localSpecImagesXmlPath);
-                    string[] files = Directory.GetFiles(Path.Combine(CTLocalSettings.GetRegistryDesktopPath(), "spec-images"));
+                    string[] files = Directory.GetFiles(Path.Combine(CTLocalSettings.GetWorkingDir(), "spec-images"));
                     if (files.Length > 0)
                     {
                         string fileName = String.Empty;

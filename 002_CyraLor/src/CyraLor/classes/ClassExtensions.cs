@@ -123,12 +123,12 @@ namespace CyraLor.classes
             catch { }
         }
 
-        public static void AuditError(this Logger logger, string message)
+        public static void AuditError(this Logger logger, string errorMessage)
         {
             try
             { 
 
-                LogEventInfo eLog = new LogEventInfo(LogLevel.Error, logger.Name, message);
+                LogEventInfo eLog = new LogEventInfo(LogLevel.Error, logger.Name, errorMessage);
                 eLog.Properties.Add("EventID", 2);
                 logger.Log(eLog);
 
@@ -163,7 +163,7 @@ namespace CyraLor.classes
 
         }
 
-        public static void Sign(this Logger logger, string filename, string commonName, string profile, string error, double measuredTime)
+        public static void Sign(this Logger logger, string filename, string commonName, string profile, string error, double measuredTime = 0)
         {
             try
             { 
@@ -200,6 +200,11 @@ namespace CyraLor.classes
 
             }
             catch { }
+        }
+
+        public static string ToHexString(this byte[] bytes)
+        {
+            return BitConverter.ToString(bytes).Replace("-", "");
         }
 
         public static void Email(this Logger logger, string filename, string toAddress, string fromAddress, int result, string errMessage)

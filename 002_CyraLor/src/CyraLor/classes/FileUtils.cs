@@ -9,7 +9,7 @@ namespace CyraLor.classes
         /// </summary>
         /// <param name="file">File to check</param>
         /// <returns>If the file is locked (true) or not (false)</returns>
-        public static bool IsFileLocked(FileInfo file)
+        public static bool IsFileLocked(this FileInfo file)
         {
             FileStream stream = null;
 
