@@ -20,6 +20,9 @@ namespace Security.Tests.CyraLor
                 Directory.CreateDirectory(root);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
                 typeof(CTLocalSettings).GetField("s_localConfigPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                // Without the shipped config.xml the program would stop on an error message box.
+                if (!File.Exists(CTLocalSettings.GetGlobalConfigPath()))
+                    throw new FileNotFoundException("config.xml is not beside " + typeof(CTLocalSettings).Assembly.Location);
                 CTLocalSettings.CheckLocalSettings();
                 s_path = Path.Combine(root, "CyraLor");
             }

@@ -202,11 +202,6 @@ namespace CyraLor.classes
             catch { }
         }
 
-        public static string ToHexString(this byte[] bytes)
-        {
-            return BitConverter.ToString(bytes).Replace("-", "");
-        }
-
         public static void Email(this Logger logger, string filename, string toAddress, string fromAddress, int result, string errMessage)
         {
             try
@@ -221,5 +216,12 @@ namespace CyraLor.classes
 
         }
 
+        /// <summary>
+        /// Lower-case hex of the bytes; empty for null.
+        /// </summary>
+        public static string ToHexString(this byte[] bytes)
+        {
+            return bytes == null ? string.Empty : Org.BouncyCastle.Utilities.Encoders.Hex.ToHexString(bytes);
+        }
     }
 }
