@@ -31,8 +31,11 @@ namespace CyraLor
             // Screens: caption key, and how the screen opens.
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
             AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
+            AddScreen("LOG", () => new LogForm().ShowDialog(this));
+            AddScreen("CHOOSE_IMAGE", () => ImageChooser.ChooseForDefaultProfiles(this));
 
             // Settings: one dialog with a tab per page.
+            AddSettingsPage("LOG_SETTINGS", () => new userControls.LogSettings());
 
             if (m_settingsPages.Count > 0)
             {
@@ -65,11 +68,11 @@ namespace CyraLor
                 foreach (KeyValuePair<string, Func<Control>> page in m_settingsPages)
                 {
                     Control control = page.Value();
+                    size = new Size(Math.Max(size.Width, control.Width), Math.Max(size.Height, control.Height));
                     control.Dock = DockStyle.Fill;
                     TabPage tab = new TabPage(Translator.TranslateWord(page.Key));
                     tab.Controls.Add(control);
                     tabs.TabPages.Add(tab);
-                    size = new Size(Math.Max(size.Width, control.Width), Math.Max(size.Height, control.Height));
                 }
                 dialog.ClientSize = new Size(size.Width + 16, size.Height + 32);
                 dialog.Controls.Add(tabs);

@@ -22,7 +22,7 @@ namespace CyraLor
             Application.SetCompatibleTextRenderingDefault(false);
 
             CTLocalSettings.CheckLocalSettings();
-            // PENDING (logs): LogForm.InitLog(); once LogForm.cs compiles.
+            LogForm.InitLog();
             CLicense.Instance();
             // PENDING (pdf): if (args.Length > 0) return (int)new CommandLine(args).Process(); once CommandLine.cs compiles.
 
