@@ -2,12 +2,15 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using CyraLor;
 using CyraLor.classes;
 using CyraLor.Pkcs11;
+using iTextSharp.text.pdf;
+using Org.BouncyCastle.Cms;
 using Xunit;
 
 namespace Security.Tests.CyraLor
@@ -102,6 +105,44 @@ done";
             byte[] hash = SHA1.Create().ComputeHash(data);
             byte[] raw = new Pkcs11Utils(unit).SignHashRaw(xcer, hash, SHA1.Create());
             Assert.True(publicKey.VerifyHash(hash, raw, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+        }
+        // usePkcs11=1: CardActions.Instance() hands out the PKCS#11 CardActions, and the PDF and detached
+        // engines (past the licence check) sign with the token's key.
+        [Fact]
+        public void EnginesSignWithTheTokenKey()
+        {
+            FieldInfo instance = typeof(CardActions).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            instance.SetValue(null, null);
+            CTLocalSettings.s_configKeys[CONFIG_KEY.USE_PKCS11] = true;
+            try
+            {
+                CardActions actions = CardActions.Instance();
+                Assert.IsType<Pkcs11CardActions>(actions);
+                string thumbprint = token.Certificate.Thumbprint;
+                actions.SetCertificatePassword(thumbprint, SoftHsmTokens.Module, SoftHsmTokens.Pin);
+                X509Certificate2 xcer = actions.GetCertificate(thumbprint);
+
+                var ctx = new PdfSignCSP.Context
+                {
+                    inStream = new MemoryStream(PdfSigningTests.NewPdf()), outStream = new MemoryStream(), signCert = xcer, page = 1,
+                    dAlg = PdfSignCSP.DigestAlgorithm.SHA256, reason = "test", contact = "", location = "", signatureFilterType = PdfSignCSP.PADES_FILTER
+                };
+                Assert.Equal(ErrorNumbers.Success, PdfSignCSP.SignPDF(ctx, (iTextSharp.text.Image)null));
+                AcroFields fields = new PdfReader(ctx.outStream.ToArray()).AcroFields;
+                PdfPkcs7 pdfSignature = fields.VerifySignature(fields.GetSignatureNames().Single());
+                Assert.True(pdfSignature.Verify());
+                Assert.Equal(xcer.RawData, pdfSignature.SigningCertificate.GetEncoded());
+
+                var p7 = new MemoryStream();
+                Assert.Equal(DetachedSignature.ResEnum.SUCCESS, DetachedSignature.SignMsg(new MemoryStream(Encoding.UTF8.GetBytes("detached")), p7, "SHA256", "attached", xcer, false, null));
+                SignerInformation signer = new CmsSignedData(p7.ToArray()).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+                Assert.True(signer.Verify(new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(xcer.RawData)));
+            }
+            finally
+            {
+                CTLocalSettings.s_configKeys.Remove(CONFIG_KEY.USE_PKCS11);
+                instance.SetValue(null, null);
+            }
         }
     }
 }

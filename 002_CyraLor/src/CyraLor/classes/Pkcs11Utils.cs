@@ -22,6 +22,7 @@ namespace CyraLor.classes
         public byte[] SignPkcs7(X509Certificate2 xcer, byte[] hash, byte[] data, HashAlgorithm hashAlg, bool useTsa, string tsaUrl)
         {
             //create signed Attr
+            // cerOID is the signature algorithm (RSA or ECDSA with the digest), set in each branch below.
             string cerOID = null;
             string digestName = CardActions.GetAlgorithmName(hashAlg).ToString();
             m_digestOID = CardActions.ToOid(CardActions.GetAlgorithmName(hashAlg));
@@ -31,9 +32,9 @@ namespace CyraLor.classes
             byte[] signedAttr = CryptoUtils.BuildMessageDigestAndAuthAttrs(hash, xcer);
 
             byte[] signData;
-            // GetECDsaPublicKey returns null for certificates without an EC key, so those take the
-            // other branch.
-            if (xcer.GetECDsaPublicKey() != null)
+            // Certificates with an EC key (id-ecPublicKey) take this branch, all others the RSA one.
+            // The key's OID is read because GetECDsaPublicKey is not implemented under Mono.
+            if (xcer.PublicKey.Oid.Value == "1.2.840.10045.2.1")
             {
                 using (ECDsa ecdsa = xcer.GetECDsaPublicKey())
                 {
@@ -41,12 +42,14 @@ namespace CyraLor.classes
                 }
 
 
+                cerOID = Org.BouncyCastle.Security.SignerUtilities.GetObjectIdentifier(digestName + "withECDSA").Id;
                 signData = m_pkcs11Unit.Sign(signedAttr, xcer, digestName, false);
             }
             else
             {
                 signData = new byte[xcer.PublicKey.Key.KeySize >> 3];
 
+                CardActions.RsaPkcs1Oids.TryGetValue(digestName, out cerOID);
                 signData = m_pkcs11Unit.Sign(signedAttr, xcer, digestName, true);
             }
             // Convert ASN.1 "set-tag" to ASN.1 "explicit context-specific-tag-0".
