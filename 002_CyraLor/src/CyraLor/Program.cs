@@ -1,7 +1,9 @@
 using System;
 using CyraLor.classes;
+using Microsoft.Win32;
 using System.Globalization;
 using System.Resources;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace CyraLor
@@ -21,6 +23,12 @@ namespace CyraLor
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            if (args.Length == 0 && !TakeSingleInstance())
+            {
+                Message.Show(Translator.TranslateWord("APPLICATION_RUNNING"));
+                return 1;
+            }
+
             CTLocalSettings.CheckLocalSettings();
             LogForm.InitLog();
             CLicense.Instance();
@@ -28,6 +36,25 @@ namespace CyraLor
 
             Application.Run(new MainForm());
             return 0;
+        }
+
+        private static Mutex s_mainWindowMutex;
+
+        /// <summary>
+        /// The main window runs once per session. A restart through the web service (WebService.cs
+        /// AfterRestartThread) marks itself with HKCU\Software\Torrelia\CyraLor\isRestarting = 1,
+        /// because the old process may still hold the mutex; the mark is used once.
+        /// </summary>
+        private static bool TakeSingleInstance()
+        {
+            bool createdNew;
+            s_mainWindowMutex = new Mutex(true, "CyraLor.MainWindow", out createdNew);
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\Torrelia\\CyraLor"))
+            {
+                bool restarting = 1.Equals(key.GetValue("isRestarting", 0));
+                key.SetValue("isRestarting", 0, RegistryValueKind.DWord);
+                return createdNew || restarting;
+            }
         }
     }
 }
