@@ -384,7 +384,9 @@ namespace CyraLor
         /// <param name="e"></param>
         private void profilesComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var profile = DetachedProfileXML.GetDetachedProfile(SettingsManager.Instance.DetachedDefaultProfile);
+            // The selected value is read from the combo: Mono raises this event before the binding
+            // has written it to DetachedDefaultProfile.
+            var profile = DetachedProfileXML.GetDetachedProfile(profilesComboBox.SelectedValue as string ?? SettingsManager.Instance.DetachedDefaultProfile);
             // The button caption follows the stored profile, reading "Extract" for extract
             // profiles.
             if (profile.toExtract == "1")

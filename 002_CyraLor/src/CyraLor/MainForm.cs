@@ -32,6 +32,7 @@ namespace CyraLor
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
             AddScreen("LOG", () => new LogForm().ShowDialog(this));
             AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
+            AddScreen("SIGN_DETACHED", () => new DetachedSign().ShowDialog(this));
             AddScreen("MANAGE_PROFILES", () => new ManageProfiles().ShowDialog(this));
             AddScreen("CHOOSE_CERTIFICATE", () => { if (CardActions.Instance().SetDefaultProfilesCertificate() == ErrorNumbers.CertificateNotFound) Error2Message.ShowError(ErrorNumbers.CertificateNotFound); });
             AddScreen("CHOOSE_IMAGE", () => ImageChooser.ChooseForDefaultProfiles(this));

@@ -101,7 +101,7 @@ namespace CyraLor.slots
                 }
                 else
                 {
-                    ErrorNumbers retVal = DetachedSignature.ExtractMsg(InputStream, OutputStream);
+                    ErrorNumbers retVal = (ErrorNumbers)DetachedSignature.ExtractMsg(InputStream, OutputStream);
 
                     if (retVal != ErrorNumbers.Success)
                     {
@@ -175,7 +175,7 @@ namespace CyraLor.slots
                 }
                 else
                 {
-                    ErrorNumbers retVal = DetachedSignature.SignMsg(InputStream, OutputStream, m_profile.digestAlgorithm, m_profile.signaturePosition, cert, m_profile.useTsa == "1", m_profile.tsaServer);
+                    ErrorNumbers retVal = (ErrorNumbers)DetachedSignature.SignMsg(InputStream, OutputStream, m_profile.digestAlgorithm, m_profile.signaturePosition, cert, m_profile.useTsa == "1", m_profile.tsaServer);
                     if (retVal != ErrorNumbers.Success)
                         return ErrorNumbers.DigestAlgorithmIsNotSupported;
                 }
