@@ -70,11 +70,11 @@ namespace CyraLor
                 foreach (KeyValuePair<string, Func<Control>> page in m_settingsPages)
                 {
                     Control control = page.Value();
+                    size = new Size(Math.Max(size.Width, control.Width), Math.Max(size.Height, control.Height));
                     control.Dock = DockStyle.Fill;
                     TabPage tab = new TabPage(Translator.TranslateWord(page.Key));
                     tab.Controls.Add(control);
                     tabs.TabPages.Add(tab);
-                    size = new Size(Math.Max(size.Width, control.Width), Math.Max(size.Height, control.Height));
                 }
                 dialog.ClientSize = new Size(size.Width + 16, size.Height + 32);
                 dialog.Controls.Add(tabs);
