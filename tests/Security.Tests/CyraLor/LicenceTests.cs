@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -18,7 +17,7 @@ namespace Security.Tests.CyraLor
     // that rewrites it puts it back.
     public class LicenceTests
     {
-        static readonly string LicenceFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CyraLor", "license.lic");
+        static readonly string LicenceFile = Path.Combine(UserFolder.Init(), "license.lic");
 
         static ILicense Licence()
         {
@@ -29,9 +28,8 @@ namespace Security.Tests.CyraLor
                 UserInformation.WriteUserInfoValue("Phone", "0501234567");
                 UserInformation.WriteUserInfoValue("Email", "john@acme.test");
             }
-            // No licence server here: its URL points at a closed port of this machine.
-            var keys = (Dictionary<CONFIG_KEY, object>)typeof(CLicense).Assembly.GetType("CyraLor.classes.CTLocalSettings").GetField("s_configKeys").GetValue(null);
-            keys[CONFIG_KEY.LICENSE_URL] = "http://127.0.0.1:1/";
+            // No licence server here: CyraLor.ini points its URL at this machine.
+            Assert.StartsWith("http://127.0.0.1", CTLocalSettings.LicenseUrl());
             return CLicense.Instance();
         }
 

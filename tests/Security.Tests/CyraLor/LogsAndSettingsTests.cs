@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,17 +15,15 @@ using Xunit;
 namespace Security.Tests.CyraLor
 {
     // The logs screen and the profile import / export of the general settings, each driven through
-    // its button with its file dialog answered. Settings go to a throwaway XDG_CONFIG_HOME, the
-    // event log to a local folder (MONO_EVENTLOG_TYPE).
-    public class LogsAndSettingsTests
+    // its button with its file dialog answered. The event log is kept in the user folder
+    // (MONO_EVENTLOG_TYPE).
+    public class LogsAndSettingsTests : IDisposable
     {
-        static readonly string Temp = Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id);
+        static readonly string Temp = UserFolder.Init();
+        readonly string m_config = File.ReadAllText(CTLocalSettings.GetLocalConfigPath());
 
-        public LogsAndSettingsTests()
-        {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Temp);
-        }
+        // Other tests read the shipped settings: put them back.
+        public void Dispose() => WriteConfig(m_config);
 
         static void WriteConfig(string xml)
         {
@@ -75,7 +72,7 @@ namespace Security.Tests.CyraLor
         public void LogScreenShowsSignEntriesAndExportsThem()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Temp, "eventlog"));
-            LogManager.Configuration = new NLog.Config.XmlLoggingConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "nlog.config"));
+            LogManager.Configuration = new NLog.Config.XmlLoggingConfiguration(Path.Combine(Temp, "nlog.config"));
             WriteConfig("<root />");
             string file = "signed-" + Guid.NewGuid() + ".pdf";
             LogManager.GetLogger("PdfSlot").Sign(file, "CN=Tester", "Default", "", 1.5);
