@@ -22,20 +22,29 @@ using Xunit;
 
 namespace Security.Tests.CyraLor
 {
-    // Profiles live in the local config.xml and certificates in the user's store; both are put
-    // under a throwaway XDG_CONFIG_HOME (Mono's ApplicationData) before the code first reads them.
-    public class ProfilesTests
+    // Profiles live in the local config.xml (of the tests' user folder; its shipped content is put
+    // back after each test) and certificates in the user's store.
+    public class ProfilesTests : IDisposable
     {
         static readonly string[] Types = { "pdf", "pdf envelope", "word", "excel", "powerpoint", "xml", "xps", "openoffice", "detached" };
 
+        readonly string m_shipped;
+
         public ProfilesTests()
         {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id));
+            UserFolder.Init();
             string path = CTLocalSettings.GetLocalConfigPath();
+            m_shipped = File.ReadAllText(path);
             var doc = new XmlDocument();
             doc.LoadXml("<root><profile type=\"xps\" name=\"Other\"><certificate>x</certificate></profile></root>");
             SafeXML.SaveXML(doc, path);
+        }
+
+        public void Dispose()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(m_shipped);
+            SafeXML.SaveXML(doc, CTLocalSettings.GetLocalConfigPath());
         }
 
         [Fact]
