@@ -115,6 +115,11 @@ namespace CyraLor
 
             logger.AuditWarning($"The license type is : {status}");
 
+            if (isEnabled)
+            {
+                InitializeStandardWCF(ip, port);
+            }
+
             m_isFirstRun = false;
         }
         public static void StopWCFHosting()
