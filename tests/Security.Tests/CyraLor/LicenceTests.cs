@@ -19,7 +19,7 @@ namespace Security.Tests.CyraLor
     {
         static readonly string LicenceFile = Path.Combine(UserFolder.Init(), "license.lic");
 
-        static ILicense Licence()
+        internal static ILicense Licence()
         {
             if (!UserInformation.LicenseUserDataExists())
             {

@@ -1,0 +1,87 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
+using System.ServiceModel;
+using System.Text;
+using System.Xml;
+using CyraLor;
+using CyraLor.classes;
+using Xunit;
+
+namespace Security.Tests.CyraLor
+{
+    // The WCF sign service as the program opens it from config.xml, called by a net.tcp client on
+    // 127.0.0.1:8001. The Default profiles use the demo certificate, which the trial may not sign with.
+    public class WebServiceTests : IDisposable
+    {
+        static readonly string Folder = UserFolder.Init();
+        readonly string m_config = File.ReadAllText(CTLocalSettings.GetLocalConfigPath());
+
+        public void Dispose()
+        {
+            WebService.StopWCFHosting();
+            var doc = new XmlDocument();
+            doc.LoadXml(m_config);
+            SafeXML.SaveXML(doc, CTLocalSettings.GetLocalConfigPath());
+        }
+
+        [Fact]
+        public void ServiceListsProfilesRefusesTheTrialAndVerifiesSignatures()
+        {
+            LicenceTests.Licence();
+            // Mono's certmgr keeps the demo PFX's key with the certificate in the user's store; Mono's
+            // cached copy of the store is dropped so it is read again with the key.
+            string pfx = Path.Combine(Folder, "demo.pfx");
+            File.WriteAllBytes(pfx, global::CyraLor.Resources1.VelladexTrustDemoPFX);
+            Process.Start(new ProcessStartInfo("certmgr", "-add -c -p \"\" My " + pfx) { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
+            object stores = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security").GetType("Mono.Security.X509.X509StoreManager").GetProperty("CurrentUser").GetValue(null);
+            object personal = stores.GetType().GetProperty("Personal").GetValue(stores);
+            personal.GetType().GetMethod("Clear").Invoke(personal, null);
+            var demo = new X509Certificate2(global::CyraLor.Resources1.VelladexTrustDemoPFX, "", X509KeyStorageFlags.Exportable);
+            using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(new X509Certificate2(demo.RawData));
+            }
+            PDFProfileXML pdf = PDFProfileXML.GetPDFProfile("Default");
+            pdf.certificate = demo.Thumbprint;
+            pdf.Save();
+            DetachedProfileXML detached = DetachedProfileXML.GetDetachedProfile("Default");
+            detached.certificate = demo.Thumbprint;
+            detached.Save();
+            XmlDocument config = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
+            config.SelectSingleNode("//webservice").Attributes["isEnabled"].Value = "1";
+            SafeXML.SaveXML(config, CTLocalSettings.GetLocalConfigPath());
+
+            WebService.InitializeWCFHosting();
+            var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
+            var factory = new ChannelFactory<WebService.ISignService>(binding, "net.tcp://127.0.0.1:8001/SignService");
+            WebService.ISignService service = factory.CreateChannel();
+            try
+            {
+                Assert.Contains(service.GetProfilesList("pdf"), p => p.ProfileName == "Default" && p.IsConnected);
+                Assert.Equal(ErrorNumbers.LicenseExpiredOrDeactivated, service.SignPDF(Encoding.ASCII.GetBytes("%PDF-1.4"), "Default", "", "a.pdf").ResCode);
+                Assert.Equal(ErrorNumbers.LicenseExpiredOrDeactivated, service.SignPlain(Encoding.ASCII.GetBytes("text"), "Default", "", "a.txt").ResCode);
+
+                var xml = new XmlDocument();
+                xml.LoadXml("<doc><amount>100</amount></doc>");
+                var signed = new SignedXml(xml) { SigningKey = demo.PrivateKey };
+                var reference = new Reference("");
+                reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
+                signed.AddReference(reference);
+                signed.KeyInfo.AddClause(new KeyInfoX509Data(demo));
+                signed.ComputeSignature();
+                xml.DocumentElement.AppendChild(xml.ImportNode(signed.GetXml(), true));
+                Assert.True(service.VerifyPlain(Encoding.UTF8.GetBytes(xml.OuterXml), "Default", "a.xml"));
+                Assert.False(service.VerifyPlain(Encoding.UTF8.GetBytes(xml.OuterXml.Replace("100", "900")), "Default", "a.xml"));
+            }
+            finally
+            {
+                factory.Abort();
+            }
+        }
+    }
+}
