@@ -9,15 +9,10 @@ using System.Text;
 using System.Xml;
 using CyraLor;
 using CyraLor.classes;
-using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 using Xunit;
 
 namespace Security.Tests.CyraLor
@@ -92,18 +87,7 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void CardActionsFindsTheStoreCertificateAndItsPkcs7SignatureVerifies()
         {
-            var keys = new RsaKeyPairGenerator();
-            keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
-            var gen = new X509V3CertificateGenerator();
-            var dn = new X509Name("CN=Profiles Test Signer " + Guid.NewGuid().ToString("N").Substring(0, 8));
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            gen.SetIssuerDN(dn);
-            gen.SetSubjectDN(dn);
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
-            gen.SetPublicKey(pair.Public);
-            var cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+            var cert = TestCertificate.Create("Profiles Test Signer", out AsymmetricCipherKeyPair pair);
 
             // Into the user's store as Mono keeps it (what certmgr -add does): the certificate, and its
             // key in the key container named by the hex hash of the certificate's signed part.
@@ -131,7 +115,7 @@ namespace Security.Tests.CyraLor
             Assert.False(string.IsNullOrEmpty(listed.m_cryptographicProviderName));
             Assert.True(actions.IsDeviceConencted(new DetachedProfileXML { certificate = thumbprint }));
             Assert.False(actions.IsDeviceConencted(new DetachedProfileXML { certificate = "00" }));
-            Assert.Equal(dn.ToString(), actions.GetCertificateDN(thumbprint));
+            Assert.Equal(cert.SubjectDN.ToString(), actions.GetCertificateDN(thumbprint));
 
             byte[] content = Encoding.UTF8.GetBytes("content to sign");
             SHA256 sha = SHA256.Create();
