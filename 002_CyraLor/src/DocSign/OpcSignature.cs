@@ -59,7 +59,7 @@ namespace DocSign
             if (originRel == null)
             {
                 origin = package.CreatePart(new Uri("/_xmlsignatures/origin.sigs", UriKind.Relative), OriginContentType);
-                package.CreateRelationship(origin.Uri, TargetMode.Internal, OriginRelType);
+                package.CreateRelationship(new Uri("_xmlsignatures/origin.sigs", UriKind.Relative), TargetMode.Internal, OriginRelType);
             }
             else
             {
@@ -79,8 +79,15 @@ namespace DocSign
             Uri sigUri;
             while (package.PartExists(sigUri = new Uri("/_xmlsignatures/sig" + n + ".xml", UriKind.Relative)))
                 n++;
+            // Readers of the relationship transform differ on whitespace between the elements of a
+            // relationship part; touching the relationships makes the package write each part again without it.
+            Uri placeholder = new Uri("/_xmlsignatures", UriKind.Relative);
+            package.DeleteRelationship(package.CreateRelationship(placeholder, TargetMode.Internal, SignatureRelType).Id);
+            foreach (PackagePart part in package.GetParts().Where(p => p.ContentType != RelsContentType && p.GetRelationships().Any()).ToList())
+                part.DeleteRelationship(part.CreateRelationship(placeholder, TargetMode.Internal, SignatureRelType).Id);
             PackagePart sigPart = package.CreatePart(sigUri, SignatureContentType);
-            origin.CreateRelationship(sigUri, TargetMode.Internal, SignatureRelType);
+            // Targets relative to the source, as readers that follow the relationships by name expect.
+            origin.CreateRelationship(new Uri("sig" + n + ".xml", UriKind.Relative), TargetMode.Internal, SignatureRelType);
             // Writes the relationship parts, whose bytes are signed below.
             package.Flush();
 
