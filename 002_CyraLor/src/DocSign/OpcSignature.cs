@@ -113,7 +113,9 @@ namespace DocSign
                 if (ids.Count == 0 || !package.PartExists(source.Item2))
                     continue;
                 string transforms = "<Transforms><Transform Algorithm=\"" + RelationshipTransformUrl + "\">"
-                    + string.Concat(ids.Select(id => "<mdssi:RelationshipReference xmlns:mdssi=\"" + MdssiNs + "\" SourceId=\"" + SecurityElement.Escape(id) + "\" />"))
+                    // The origin's relationships are signed by type, so that one more signature breaks this one.
+                    + (source.Item1 == origin.Uri ? "<mdssi:RelationshipsGroupReference xmlns:mdssi=\"" + MdssiNs + "\" SourceType=\"" + SignatureRelType + "\" />"
+                        : string.Concat(ids.Select(id => "<mdssi:RelationshipReference xmlns:mdssi=\"" + MdssiNs + "\" SourceId=\"" + SecurityElement.Escape(id) + "\" />")))
                     + "</Transform><Transform Algorithm=\"" + SignedXml.XmlDsigC14NTransformUrl + "\" /></Transforms>";
                 byte[] transformed = RelationshipTransform(ReadPart(package.GetPart(source.Item2)), ids);
                 AppendReference(manifest, source.Item2.OriginalString + "?ContentType=" + RelsContentType, transforms, digestUri, Digest(digestUri, transformed));

@@ -135,11 +135,12 @@ namespace Security.Tests.CyraLor
                         var uri = reference.GetAttribute("URI");
                         byte[] data = Read(package.GetPart(new Uri(uri.Substring(0, uri.IndexOf('?')), UriKind.Relative)));
                         var ids = reference.SelectNodes(".//*[local-name()='RelationshipReference']").Cast<XmlElement>().Select(e => e.GetAttribute("SourceId")).ToList();
+                        ids.AddRange(reference.SelectNodes(".//*[local-name()='RelationshipsGroupReference']").Cast<XmlElement>().Select(e => e.GetAttribute("SourceType")));
                         if (ids.Count > 0)
                         {
                             var rels = new XmlDocument();
                             rels.Load(new MemoryStream(data));
-                            foreach (var r in rels.DocumentElement.ChildNodes.OfType<XmlElement>().Where(e => !ids.Contains(e.GetAttribute("Id"))).ToList())
+                            foreach (var r in rels.DocumentElement.ChildNodes.OfType<XmlElement>().Where(e => !ids.Contains(e.GetAttribute("Id")) && !ids.Contains(e.GetAttribute("Type"))).ToList())
                                 rels.DocumentElement.RemoveChild(r);
                             var kept = rels.DocumentElement.ChildNodes.OfType<XmlElement>().OrderBy(e => e.GetAttribute("Id"), StringComparer.Ordinal).ToList();
                             rels.DocumentElement.RemoveAll();
