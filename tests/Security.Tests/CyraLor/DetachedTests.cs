@@ -33,6 +33,10 @@ namespace Security.Tests.CyraLor
         public void Dispose()
         {
             Directory.Delete(m_dir, true);
+            var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+            root.Open(OpenFlags.ReadWrite);
+            root.Remove(new X509Certificate2(m_cert.RawData));
+            root.Close();
         }
 
         byte[] Sign(string position, string digest = "SHA256")

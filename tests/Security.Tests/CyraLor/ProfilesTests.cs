@@ -108,25 +108,37 @@ namespace Security.Tests.CyraLor
             object personal = stores.GetType().GetProperty("Personal").GetValue(stores);
             personal.GetType().GetMethod("Clear").Invoke(personal, null);
 
-            string thumbprint = new X509Certificate2(cert.GetEncoded()).Thumbprint;
-            CardActions actions = CardActions.Instance();
-            Assert.IsType<CapiCardActions>(actions);
-            CertContainer listed = actions.GetCertificates().Single(c => c.Thumbprint == thumbprint);
-            Assert.False(string.IsNullOrEmpty(listed.m_cryptographicProviderName));
-            Assert.True(actions.IsDeviceConencted(new DetachedProfileXML { certificate = thumbprint }));
-            Assert.False(actions.IsDeviceConencted(new DetachedProfileXML { certificate = "00" }));
-            Assert.Equal(cert.SubjectDN.ToString(), actions.GetCertificateDN(thumbprint));
-
-            byte[] content = Encoding.UTF8.GetBytes("content to sign");
-            SHA256 sha = SHA256.Create();
-            byte[] p7 = actions.SignPkcs7(actions.GetCertificate(thumbprint), sha.ComputeHash(content), null, sha, false, null);
-            bool Verifies(byte[] data)
+            try
             {
-                SignerInformation signer = new CmsSignedData(new CmsProcessableByteArray(data), p7).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
-                try { return signer.Verify(cert); } catch (CmsException) { return false; }
+                string thumbprint = new X509Certificate2(cert.GetEncoded()).Thumbprint;
+                CardActions actions = CardActions.Instance();
+                Assert.IsType<CapiCardActions>(actions);
+                CertContainer listed = actions.GetCertificates().Single(c => c.Thumbprint == thumbprint);
+                Assert.False(string.IsNullOrEmpty(listed.m_cryptographicProviderName));
+                Assert.True(actions.IsDeviceConencted(new DetachedProfileXML { certificate = thumbprint }));
+                Assert.False(actions.IsDeviceConencted(new DetachedProfileXML { certificate = "00" }));
+                Assert.Equal(cert.SubjectDN.ToString(), actions.GetCertificateDN(thumbprint));
+
+                byte[] content = Encoding.UTF8.GetBytes("content to sign");
+                SHA256 sha = SHA256.Create();
+                byte[] p7 = actions.SignPkcs7(actions.GetCertificate(thumbprint), sha.ComputeHash(content), null, sha, false, null);
+                bool Verifies(byte[] data)
+                {
+                    SignerInformation signer = new CmsSignedData(new CmsProcessableByteArray(data), p7).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+                    try { return signer.Verify(cert); } catch (CmsException) { return false; }
+                }
+                Assert.True(Verifies(content));
+                Assert.False(Verifies(Encoding.UTF8.GetBytes("other")));
             }
-            Assert.True(Verifies(content));
-            Assert.False(Verifies(Encoding.UTF8.GetBytes("other")));
+            finally
+            {
+                // The certificate and its key leave the user's store again.
+                store.Open(OpenFlags.ReadWrite);
+                store.Remove(new X509Certificate2(cert.GetEncoded()));
+                store.Close();
+                using (var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                    key.PersistKeyInCsp = false;
+            }
         }
     }
 }
