@@ -24,7 +24,7 @@ using BcCert = Org.BouncyCastle.X509.X509Certificate;
 namespace Security.Tests.CyraLor
 {
     // A throwaway RSA certificate (a self-signed test name) and a time-stamp authority on 127.0.0.1,
-    // made with BouncyCastle. The config and certificate store sit under a throwaway XDG_CONFIG_HOME.
+    // made with BouncyCastle. The config and certificate store sit in the tests' user folder (UserFolder).
     public sealed class PdfSigningFixture : IDisposable
     {
         public readonly X509Certificate2 Cert;
@@ -56,8 +56,7 @@ namespace Security.Tests.CyraLor
 
         public PdfSigningFixture()
         {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id));
+            UserFolder.Init();
 
             var k = Keys();
             var store = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
