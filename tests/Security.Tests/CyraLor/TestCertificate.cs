@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
@@ -18,7 +20,17 @@ namespace Security.Tests.CyraLor
         {
             var keys = new RsaKeyPairGenerator();
             keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            pair = keys.GenerateKeyPair();
+            // Mono's store gives a certificate its key through BoringSSL with each private number
+            // padded to its full width; one that starts with a zero byte is refused and the key is
+            // dropped: keep only keys whose numbers fill their width.
+            int Bytes(BigInteger i) => (i.BitLength + 7) / 8;
+            RsaPrivateCrtKeyParameters k;
+            do
+            {
+                pair = keys.GenerateKeyPair();
+                k = (RsaPrivateCrtKeyParameters)pair.Private;
+            }
+            while (Bytes(k.Exponent) != Bytes(k.Modulus) || new[] { k.P, k.Q, k.DP, k.DQ, k.QInv }.Any(i => Bytes(i) != Bytes(k.Modulus) / 2));
             var gen = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
             var dn = new X509Name("CN=" + commonName + " " + Guid.NewGuid().ToString("N").Substring(0, 8));
             gen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
