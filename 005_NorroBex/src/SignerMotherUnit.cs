@@ -948,11 +948,11 @@ namespace NorroBex
                     logger.Debug($"DetachedVerify checking signature...");
                     if (verifySigner) {
                         logger.Debug($"DetachedVerify full check with signer validation.");
-                        signedCms.CheckSignature(true);
+                        signedCms.CheckSignature(false);
                         signerValid = true;
                     }
 
-                    signedCms.CheckSignature(false);
+                    signedCms.CheckSignature(true);
                     signerSubject = signedCms.SignerInfos[0].Certificate.Subject;
                     signatureValid = true;
                 } catch (Exception e) {

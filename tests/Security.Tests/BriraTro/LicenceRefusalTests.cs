@@ -4,10 +4,15 @@ using Xunit;
 namespace Security.Tests.BriraTro
 {
     /// <summary>
-    /// BriraTro over the desktop beside it, with the user registered (DesktopFixture).
+    /// BriraTro over the desktop beside it, with the user registered (PdfSigningFixture registers him).
     /// </summary>
-    public class LicenceRefusalTests : IClassFixture<NorroBex.DesktopFixture>
+    public class LicenceRefusalTests : IClassFixture<CyraLor.PdfSigningFixture>
     {
+        public LicenceRefusalTests(CyraLor.PdfSigningFixture f)
+        {
+            f.SaveProfiles(f.Cert.Thumbprint);
+        }
+
         [Fact]
         public void TodaysTrialIsRefusedTheAutomationLicenceWithExitCode3()
         {

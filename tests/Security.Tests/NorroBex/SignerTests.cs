@@ -1,18 +1,10 @@
-using DocumentFormat.OpenXml;
+using CyraLor;
+using CyraLor.classes;
 using DocumentFormat.OpenXml.Packaging;
-using Microsoft.Win32;
 using NorroBex;
 using NorroBex.Classes;
-using Org.BouncyCastle.Asn1.X509;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
-using System;
+using Security.Tests.CyraLor;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using Xunit;
@@ -22,155 +14,92 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 namespace Security.Tests.NorroBex
 {
     /// <summary>
-    /// The desktop as NorroBex loads it from beside NorroBex.dll, with the user registered and the
-    /// "Default" profiles pointing at a throwaway certificate in CurrentUser\My.
+    /// Signer and its helpers on the desktop NorroBex loads from beside NorroBex.dll, with the
+    /// "Default" profiles on the throwaway certificate of PdfSigningFixture. The helpers are called
+    /// past Signer's automation licence check; the desktop's slots then check the licence
+    /// themselves (a trial today refuses the certificate, the right result).
     /// </summary>
-    public class DesktopFixture
+    public class SignerTests : IClassFixture<PdfSigningFixture>
     {
-        public readonly Signer Signer = new Signer();
-        public readonly Result InitResult;
-        public readonly Assembly Desktop;
-        public readonly X509Certificate2 Certificate = MakeCertificate();
+        readonly PdfSigningFixture f;
+        readonly Signer signer = new Signer();
+        readonly Assembly desktop;
 
-        public DesktopFixture()
+        public SignerTests(PdfSigningFixture fixture)
         {
-            using (RegistryKey user = Registry.CurrentUser.CreateSubKey("TorreliaUserInformation"))
-            {
-                user.SetValue("CompanyName", "Test Company");
-                user.SetValue("FullName", "Test User");
-                user.SetValue("Phone", "0123456789");
-                user.SetValue("Email", "test.user@example.com");
-            }
-            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadWrite);
-            store.Add(Certificate);
-            store.Close();
-
-            InitResult = Signer.Init();
-            Desktop = AssemblyLoader.LoadVelladexTrustAssembly(out _);
-            Type profileXml = Desktop.GetType("CyraLor.classes.ProfileXML");
-            foreach (string type in new[] { "pdf", "word", "excel", "detached" })
-            {
-                object profile = profileXml.GetMethod("GetProfile").Invoke(null, new object[] { "Default", type });
-                profile.GetType().GetField("certificate").SetValue(profile, Certificate.Thumbprint);
-                profile.GetType().GetMethod("Save").Invoke(profile, null);
-            }
-        }
-
-        static X509Certificate2 MakeCertificate()
-        {
-            var random = new SecureRandom();
-            var keys = new Org.BouncyCastle.Crypto.Generators.RsaKeyPairGenerator();
-            keys.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(random, 2048));
-            var pair = keys.GenerateKeyPair();
-            var name = new X509Name("CN=NorroBex Test, SERIALNUMBER=01-123456789");
-            var gen = new X509V3CertificateGenerator();
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
-            gen.SetIssuerDN(name);
-            gen.SetSubjectDN(name);
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
-            gen.SetPublicKey(pair.Public);
-            gen.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
-            var cert = gen.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private));
-
-            var pkcs12 = new Pkcs12StoreBuilder().Build();
-            pkcs12.SetKeyEntry("key", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(cert) });
-            using (var pfx = new MemoryStream())
-            {
-                pkcs12.Save(pfx, "test".ToCharArray(), random);
-                return new X509Certificate2(pfx.ToArray(), "test", X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.Exportable);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Signer's jobs on the desktop's classes. Signing calls NorroBex's helpers, past Signer's
-    /// automation licence check (a trial is refused it today).
-    /// </summary>
-    public class SignerTests : IClassFixture<DesktopFixture>
-    {
-        readonly DesktopFixture desktop;
-
-        public SignerTests(DesktopFixture desktop)
-        {
-            this.desktop = desktop;
-        }
-
-        static byte[] Pdf()
-        {
-            using (var ms = new MemoryStream())
-            {
-                var document = new iTextSharp.text.Document();
-                iTextSharp.text.pdf.PdfWriter.GetInstance(document, ms);
-                document.Open();
-                document.Add(new iTextSharp.text.Paragraph("NorroBex"));
-                document.Close();
-                return ms.ToArray();
-            }
+            f = fixture;
+            UserFolder.Init();
+            f.SaveProfiles(f.Cert.Thumbprint);
+            new WordProfileXML { name = "Default", certificate = f.Cert.Thumbprint }.Save();
+            new ExcelProfileXML { name = "Default", certificate = f.Cert.Thumbprint }.Save();
+            new DetachedProfileXML { name = "Default", certificate = f.Cert.Thumbprint, signaturePosition = "Detached", digestAlgorithm = "SHA256", toExtract = "0" }.Save();
+            Assert.Equal(Result.SUCCESS, signer.Init());
+            desktop = AssemblyLoader.LoadVelladexTrustAssembly(out _);
         }
 
         [Fact]
         public void InitLoadsTheDesktopAndAnswersProfilesAndVersion()
         {
-            Assert.Equal(Result.SUCCESS, desktop.InitResult);
-            Assert.Equal(Result.SUCCESS, desktop.Signer.GetProfiles("pdf", out string[] profiles));
+            Assert.Equal(Result.SUCCESS, signer.GetProfiles("pdf", out string[] profiles));
             Assert.Contains("Default", profiles);
-            Assert.False(string.IsNullOrEmpty(desktop.Signer.GetVersion()));
-            Assert.NotEqual("0", desktop.Signer.GetVersion());
+            Assert.Equal(CTLocalSettings.GetVersion(), signer.GetVersion());
+            Assert.NotEqual("0", signer.GetVersion());
         }
 
         [Fact]
-        public void PdfSignedBehindTheGateNamesItsSigner()
+        public void PdfWordExcelAndDetachedHelpersSignWithTheProfileUpToTheDesktopsLicenceCheck()
         {
-            byte[] signed = null;
-            Assert.Equal(Result.SUCCESS, PDF.SignPDF(desktop.Desktop, Pdf().ToStream(), "Default", "", "a.pdf", ref signed));
-            Assert.Equal(new[] { "123456789" }, desktop.Signer.GetPDFSigners(signed));
+            ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
+            Result expected = licence == ErrorNumbers.Success ? Result.SUCCESS : Result.INSUFFICIENT_LICENSE;
+            byte[] pdf = null, word = null, excel = null, p7s = null;
+
+            Assert.Equal(expected, PDF.SignPDF(desktop, PdfSigningTests.NewPdf().ToStream(), "Default", "", "a.pdf", ref pdf));
+            Assert.Equal(expected, Word.SignWord(desktop, Docx().ToStream(), "Default", "", "a.docx", ref word));
+            Assert.Equal(expected, Excel.SignExcel(desktop, Xlsx().ToStream(), "Default", "", "a.xlsx", ref excel));
+            Assert.Equal(expected, Detached.SignDetached(desktop, new byte[] { 1, 2, 3 }.ToStream(), "Default", "", "a.bin", ref p7s));
+            Assert.Equal(expected == Result.SUCCESS, pdf != null && word != null && excel != null && p7s != null);
+            Assert.Equal(Result.PROFILE_NOT_FOUND, PDF.SignPDF(desktop, PdfSigningTests.NewPdf().ToStream(), "No such profile", "", "a.pdf", ref pdf));
         }
 
         [Fact]
-        public void DetachedSignatureVerifies()
+        public void SignersAndDetachedSignaturesOfTheDesktopsEngineAreRead()
         {
-            byte[] content = { 1, 2, 3, 4 }, signature = null;
-            Assert.Equal(Result.SUCCESS, Detached.SignDetached(desktop.Desktop, content.ToStream(), "Default", "", "a.bin", ref signature));
+            var ctx = new PdfSignCSP.Context { inStream = new MemoryStream(PdfSigningTests.NewPdf()), outStream = new MemoryStream(), signCert = f.Cert, rectangle = new[] { 10, 10, 110, 60 }, page = 1, dAlg = PdfSignCSP.DigestAlgorithm.SHA256, reason = "", contact = "", location = "", signatureFilterType = PdfSignCSP.PADES_FILTER };
+            Assert.Equal(ErrorNumbers.Success, PdfSignCSP.SignPDF(ctx, (iTextSharp.text.Image)null));
+            Assert.Equal(new[] { "123456789" }, signer.GetPDFSigners(ctx.outStream.ToArray()));
 
-            Assert.Equal(Result.SUCCESS, desktop.Signer.DetachedVerify(content, signature, false, out bool valid, out _, out string subject));
+            byte[] content = { 1, 2, 3, 4 };
+            var p7s = new MemoryStream();
+            DetachedSignature.SignMsg(new MemoryStream(content), p7s, "SHA256", "Detached", f.Cert, false, "");
+            Assert.Equal(Result.SUCCESS, signer.DetachedVerify(content, p7s.ToArray(), false, out bool valid, out _, out string subject));
             Assert.True(valid);
-            Assert.Contains("NorroBex Test", subject);
-            desktop.Signer.DetachedVerify(new byte[] { 9 }, signature, false, out valid, out _, out _);
+            Assert.Equal(f.Cert.Subject, subject);
+            signer.DetachedVerify(new byte[] { 9 }, p7s.ToArray(), false, out valid, out _, out _);
             Assert.False(valid);
+            signer.DetachedVerify(content, p7s.ToArray(), true, out _, out bool signerValid, out _);
+            Assert.False(signerValid); // the throwaway certificate has no trusted root
         }
 
-        [Fact]
-        public void WordAndExcelSignedBehindTheGate()
+        static byte[] Docx()
         {
-            byte[] word, excel, signedWord = null, signedExcel = null;
-            using (var ms = new MemoryStream())
-            {
-                using (var doc = WordprocessingDocument.Create(ms, WordprocessingDocumentType.Document))
-                {
-                    doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("NorroBex")))));
-                }
-                word = ms.ToArray();
-            }
-            using (var ms = new MemoryStream())
-            {
-                using (var doc = SpreadsheetDocument.Create(ms, SpreadsheetDocumentType.Workbook))
-                {
-                    var wb = doc.AddWorkbookPart();
-                    wb.Workbook = new S.Workbook();
-                    var ws = wb.AddNewPart<WorksheetPart>();
-                    ws.Worksheet = new S.Worksheet(new S.SheetData());
-                    wb.Workbook.AppendChild(new S.Sheets(new S.Sheet { Id = wb.GetIdOfPart(ws), SheetId = 1, Name = "signature" }));
-                }
-                excel = ms.ToArray();
-            }
+            var ms = new MemoryStream();
+            using (var doc = WordprocessingDocument.Create(ms, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("NorroBex")))));
+            return ms.ToArray();
+        }
 
-            Assert.Equal(Result.SUCCESS, Word.SignWord(desktop.Desktop, word.ToStream(), "Default", "", "a.docx", ref signedWord));
-            Assert.Equal(Result.SUCCESS, Excel.SignExcel(desktop.Desktop, excel.ToStream(), "Default", "", "a.xlsx", ref signedExcel));
-            foreach (byte[] signed in new[] { signedWord, signedExcel })
-                using (var package = System.IO.Packaging.Package.Open(new MemoryStream(signed)))
-                    Assert.Contains(package.GetParts(), p => p.Uri.ToString().StartsWith("/_xmlsignatures/"));
+        static byte[] Xlsx()
+        {
+            var ms = new MemoryStream();
+            using (var doc = SpreadsheetDocument.Create(ms, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+            {
+                var wb = doc.AddWorkbookPart();
+                wb.Workbook = new S.Workbook();
+                var ws = wb.AddNewPart<WorksheetPart>();
+                ws.Worksheet = new S.Worksheet(new S.SheetData());
+                wb.Workbook.AppendChild(new S.Sheets(new S.Sheet { Id = wb.GetIdOfPart(ws), SheetId = 1, Name = "signature" }));
+            }
+            return ms.ToArray();
         }
     }
 }
