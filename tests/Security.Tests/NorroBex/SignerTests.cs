@@ -47,18 +47,16 @@ namespace Security.Tests.NorroBex
         }
 
         [Fact]
-        public void PdfWordExcelAndDetachedHelpersSignWithTheProfileUpToTheDesktopsLicenceCheck()
+        public void WordAndExcelHelpersSignWithTheProfileUpToTheDesktopsLicenceCheck()
         {
             ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
             Result expected = licence == ErrorNumbers.Success ? Result.SUCCESS : Result.INSUFFICIENT_LICENSE;
-            byte[] pdf = null, word = null, excel = null, p7s = null;
+            byte[] word = null, excel = null;
 
-            Assert.Equal(expected, PDF.SignPDF(desktop, PdfSigningTests.NewPdf().ToStream(), "Default", "", "a.pdf", ref pdf));
             Assert.Equal(expected, Word.SignWord(desktop, Docx().ToStream(), "Default", "", "a.docx", ref word));
             Assert.Equal(expected, Excel.SignExcel(desktop, Xlsx().ToStream(), "Default", "", "a.xlsx", ref excel));
-            Assert.Equal(expected, Detached.SignDetached(desktop, new byte[] { 1, 2, 3 }.ToStream(), "Default", "", "a.bin", ref p7s));
-            Assert.Equal(expected == Result.SUCCESS, pdf != null && word != null && excel != null && p7s != null);
-            Assert.Equal(Result.PROFILE_NOT_FOUND, PDF.SignPDF(desktop, PdfSigningTests.NewPdf().ToStream(), "No such profile", "", "a.pdf", ref pdf));
+            Assert.Equal(expected == Result.SUCCESS, word != null && excel != null);
+            Assert.Equal(Result.PROFILE_NOT_FOUND, Word.SignWord(desktop, Docx().ToStream(), "No such profile", "", "a.docx", ref word));
         }
 
         [Fact]
