@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -6,12 +7,16 @@ namespace Security.Tests.BriraTro
     /// <summary>
     /// BriraTro over the desktop beside it, with the user registered (PdfSigningFixture registers him).
     /// </summary>
-    public class LicenceRefusalTests : IClassFixture<CyraLor.PdfSigningFixture>
+    public class LicenceRefusalTests : IClassFixture<CyraLor.PdfSigningFixture>, IDisposable
     {
+        readonly CyraLor.ConfigSnapshot config = new CyraLor.ConfigSnapshot();
+
         public LicenceRefusalTests(CyraLor.PdfSigningFixture f)
         {
             f.SaveProfiles(f.Cert.Thumbprint);
         }
+
+        public void Dispose() => config.Dispose();
 
         [Fact]
         public void TodaysTrialIsRefusedTheAutomationLicenceWithExitCode3()

@@ -12,8 +12,12 @@ namespace Security.Tests.CyraLor
     /// <summary>
     /// The folder rules editor: what it refuses, and a rule it saves coming back.
     /// </summary>
-    public class FolderRulesTests
+    public class FolderRulesTests : IDisposable
     {
+        readonly ConfigSnapshot config = new ConfigSnapshot();
+
+        public void Dispose() => config.Dispose();
+
         static T Field<T>(EditFolder form, string name) => (T)typeof(EditFolder).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
         static void Click(EditFolder form, string handler) => typeof(EditFolder).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
@@ -31,7 +35,7 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void ARuleIsSavedAndShownAgain()
         {
-            UserFolder.Init();
+            new PDFProfileXML { name = "Default" }.Save();
             string input = NewFolder(), output = NewFolder();
             using (var form = new EditFolder())
             {
@@ -49,7 +53,6 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void MissingFoldersAndABadNameAreRefused()
         {
-            UserFolder.Init();
             string folder = NewFolder();
             using (var form = new EditFolder())
             {

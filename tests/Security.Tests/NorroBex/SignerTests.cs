@@ -4,6 +4,7 @@ using DocumentFormat.OpenXml.Packaging;
 using NorroBex;
 using NorroBex.Classes;
 using Security.Tests.CyraLor;
+using System;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
@@ -19,16 +20,16 @@ namespace Security.Tests.NorroBex
     /// past Signer's automation licence check; the desktop's slots then check the licence
     /// themselves (a trial today refuses the certificate, the right result).
     /// </summary>
-    public class SignerTests : IClassFixture<PdfSigningFixture>
+    public class SignerTests : IClassFixture<PdfSigningFixture>, IDisposable
     {
         readonly PdfSigningFixture f;
         readonly Signer signer = new Signer();
         readonly Assembly desktop;
+        readonly ConfigSnapshot config = new ConfigSnapshot();
 
         public SignerTests(PdfSigningFixture fixture)
         {
             f = fixture;
-            UserFolder.Init();
             f.SaveProfiles(f.Cert.Thumbprint);
             new WordProfileXML { name = "Default", certificate = f.Cert.Thumbprint }.Save();
             new ExcelProfileXML { name = "Default", certificate = f.Cert.Thumbprint }.Save();
@@ -36,6 +37,8 @@ namespace Security.Tests.NorroBex
             Assert.Equal(Result.SUCCESS, signer.Init());
             desktop = AssemblyLoader.LoadVelladexTrustAssembly(out _);
         }
+
+        public void Dispose() => config.Dispose();
 
         [Fact]
         public void InitLoadsTheDesktopAndAnswersProfilesAndVersion()
