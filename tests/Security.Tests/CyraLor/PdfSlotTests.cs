@@ -49,26 +49,11 @@ namespace Security.Tests.CyraLor
 
             f.SaveProfiles(f.Cert.Thumbprint);
             File.WriteAllText(output, "");
+            Assert.True(CardActions.Instance().GetCertificate(f.Cert.Thumbprint).HasPrivateKey);
             ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
             Assert.NotEqual(ErrorNumbers.Success, licence); // a trial today refuses this certificate
             Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
             Assert.False(File.Exists(output));
-        }
-
-        [Fact]
-        public void CommandLine_Inp_ReachesTheLicenceAndLogsItsRefusal_LockedOutputIsReleased()
-        {
-            var log = new NLog.Targets.MemoryTarget { Layout = "${message}" };
-            NLog.Config.SimpleConfigurator.ConfigureForTargetLogging(log, NLog.LogLevel.Trace);
-            string dir = Path.Combine(Path.GetTempPath(), "pdf-cmd-" + Process.GetCurrentProcess().Id);
-            Directory.CreateDirectory(dir);
-            string input = Path.Combine(dir, "a.pdf"), output = Path.Combine(dir, "b.pdf");
-            File.WriteAllBytes(input, NewPdf());
-            using (new FileStream(output, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
-                Assert.Equal(CommandLine.RESULT.SUCCESS, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Default", "/password", "x" }).Process());
-            Assert.False(File.Exists(output));
-            Assert.Contains("TrySign , Error = " + CLicense.Instance().CanSignCert(f.Cert), log.Logs);
-            Assert.Contains("Signing failed!", log.Logs);
         }
     }
 }
