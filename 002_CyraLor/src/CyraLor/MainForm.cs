@@ -32,6 +32,8 @@ namespace CyraLor
             AddScreen("LICENSE", () => new LicenseForm().ShowDialog(this));
             AddScreen("LOG", () => new LogForm().ShowDialog(this));
             AddScreen("MANAGE_FOLDER_RULES", () => new EditFolder().ShowDialog(this));
+            AddScreen("SIGN_DETACHED", () => new DetachedSign().ShowDialog(this));
+            AddScreen("MANAGE_PROFILES", () => new ManageProfiles().ShowDialog(this));
             AddScreen("CHOOSE_CERTIFICATE", () => { if (CardActions.Instance().SetDefaultProfilesCertificate() == ErrorNumbers.CertificateNotFound) Error2Message.ShowError(ErrorNumbers.CertificateNotFound); });
             AddScreen("CHOOSE_IMAGE", () => ImageChooser.ChooseForDefaultProfiles(this));
 
@@ -70,11 +72,11 @@ namespace CyraLor
                 foreach (KeyValuePair<string, Func<Control>> page in m_settingsPages)
                 {
                     Control control = page.Value();
+                    size = new Size(Math.Max(size.Width, control.Width), Math.Max(size.Height, control.Height));
                     control.Dock = DockStyle.Fill;
                     TabPage tab = new TabPage(Translator.TranslateWord(page.Key));
                     tab.Controls.Add(control);
                     tabs.TabPages.Add(tab);
-                    size = new Size(Math.Max(size.Width, control.Width), Math.Max(size.Height, control.Height));
                 }
                 dialog.ClientSize = new Size(size.Width + 16, size.Height + 32);
                 dialog.Controls.Add(tabs);
