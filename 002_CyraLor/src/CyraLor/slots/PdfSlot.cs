@@ -209,7 +209,7 @@ namespace CyraLor.slots
             catch (Exception ex)
             {
                 
-                ClassExtensions.AuditError(logger, message:"Error in siginng PDF.");
+                ClassExtensions.AuditError(logger, errorMessage:"Error in siginng PDF.");
                 ClassExtensions.Sign(logger, Path.GetFileName(InputFileName), CN, Profile, ex.Message, 0);
                 return ErrorNumbers.SigningProcessError;
             }
