@@ -28,7 +28,7 @@ namespace Security.Tests.CyraLor
             string input = Path.Combine(dir, "a.pdf"), output = Path.Combine(dir, "b.pdf");
             File.WriteAllBytes(input, NewPdf());
             using (new FileStream(output, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
-                Assert.Equal(CommandLine.RESULT.SUCCESS, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Default", "/password", "x" }).Process());
+                Assert.Equal(CommandLine.RESULT.SUCCESS, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Signer", "/password", "x" }).Process());
             Assert.False(File.Exists(output));
             Assert.Contains("TrySign , Error = " + CLicense.Instance().CanSignCert(f.Cert), log.Logs);
             Assert.Contains("Signing failed!", log.Logs);

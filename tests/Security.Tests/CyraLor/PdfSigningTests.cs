@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using CyraLor;
@@ -14,6 +15,7 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
@@ -28,12 +30,12 @@ namespace Security.Tests.CyraLor
     public sealed class PdfSigningFixture : IDisposable
     {
         public readonly X509Certificate2 Cert;
-        readonly byte[] Pfx;
-        bool inStore;
+        readonly AsymmetricCipherKeyPair Keys;
+        readonly BcCert Signer;
         public readonly string TsaUrl;
         readonly HttpListener listener = new HttpListener();
 
-        static AsymmetricCipherKeyPair Keys()
+        static AsymmetricCipherKeyPair NewKeys()
         {
             var g = new RsaKeyPairGenerator();
             g.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
@@ -56,18 +58,16 @@ namespace Security.Tests.CyraLor
 
         public PdfSigningFixture()
         {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Process.GetCurrentProcess().Id));
-
-            var k = Keys();
-            var store = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
-            store.SetKeyEntry("k", new AsymmetricKeyEntry(k.Private), new[] { new X509CertificateEntry(SelfSigned(k, "CN=Pdf Test Signer,SERIALNUMBER=ID-123456789", null)) });
+            UserFolder.Init();
+            Keys = NewKeys();
+            Signer = SelfSigned(Keys, "CN=Pdf Test Signer,SERIALNUMBER=ID-123456789", null);
+            var store = new Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry("k", new AsymmetricKeyEntry(Keys.Private), new[] { new X509CertificateEntry(Signer) });
             var pfx = new MemoryStream();
             store.Save(pfx, "pw".ToCharArray(), new SecureRandom());
-            Pfx = pfx.ToArray();
-            Cert = new X509Certificate2(Pfx, "pw", X509KeyStorageFlags.Exportable);
+            Cert = new X509Certificate2(pfx.ToArray(), "pw", X509KeyStorageFlags.Exportable);
 
-            var tk = Keys();
+            var tk = NewKeys();
             var tc = SelfSigned(tk, "CN=Local Test TSA", KeyPurposeID.id_kp_timeStamping);
             int port = 20000 + Process.GetCurrentProcess().Id % 20000;
             TsaUrl = "http://127.0.0.1:" + port + "/";
@@ -94,32 +94,33 @@ namespace Security.Tests.CyraLor
             }) { IsBackground = true }.Start();
         }
 
-        // The certificate goes to the user's store and into the pdf profile "Default"; the pdf envelope
+        // The certificate goes to the user's store and into the pdf profile "Signer"; the pdf envelope
         // profile "Box" wraps files with the LTV profile "Ltv" (document timestamp of the local TSA).
         public void SaveProfiles(string certificate)
         {
-            if (!inStore)
+            // Into the user's store as Mono keeps it (what certmgr -add does): the key in the key pair
+            // store Mono reads store keys from, under the hex SHA-256 of the certificate's signed part,
+            // then the certificate; Mono's cached copy of the store is dropped so it is read again.
+            var monoSecurity = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security");
+            string container = string.Concat(DigestUtilities.CalculateDigest("SHA256", Signer.GetTbsCertificate()).Select(b => b.ToString("X2")));
+            using (var key = new RSACryptoServiceProvider())
             {
-                // Mono's certmgr keeps the private key with the certificate in the user's store.
-                string file = Path.Combine(Path.GetTempPath(), Cert.Thumbprint + ".pfx");
-                File.WriteAllBytes(file, Pfx);
-                Process.Start(new ProcessStartInfo("certmgr", "-add -c -p pw My " + file) { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
-                File.Delete(file);
-                inStore = true;
+                key.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)Keys.Private));
+                var pair = Activator.CreateInstance(monoSecurity.GetType("Mono.Security.Cryptography.KeyPairPersistence"), new CspParameters { KeyContainerName = container }, key.ToXmlString(true));
+                pair.GetType().GetMethod("Save").Invoke(pair, null);
             }
-            if (!File.Exists(CTLocalSettings.GetLocalConfigPath()))
+            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
             {
-                var config = new System.Xml.XmlDocument();
-                config.LoadXml("<root/>");
-                SafeXML.SaveXML(config, CTLocalSettings.GetLocalConfigPath());
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(new X509Certificate2(Signer.GetEncoded()));
             }
-            new PDFProfileXML { name = "Default", certificate = certificate, digestAlgorithm = "SHA256", visible = "0" }.Save();
+            object stores = monoSecurity.GetType("Mono.Security.X509.X509StoreManager").GetProperty("CurrentUser").GetValue(null);
+            object personal = stores.GetType().GetProperty("Personal").GetValue(stores);
+            personal.GetType().GetMethod("Clear").Invoke(personal, null);
+            new PDFProfileXML { name = "Signer", certificate = certificate, digestAlgorithm = "SHA256", visible = "0" }.Save();
             new PDFProfileXML { name = "Ltv", ltvEnable = "1", useTsa = "1", tsaServer = TsaUrl, visible = "0" }.Save();
             new PDFContainerProfileXML { name = "Box", pdfContainerProfile = "Ltv", pdfText = "Attached", attachmentDesc = "original" }.Save();
-            // The registration details the first start asks for (not a licence).
-            if (!global::CyraLor.license.UserInformation.LicenseUserDataExists())
-                foreach (var v in new[] { "CompanyName=Test Company", "FullName=Test Person", "Comments=tests", "Phone=0501234567", "Email=tests@example.com" })
-                    global::CyraLor.license.UserInformation.WriteUserInfoValue(v.Split('=')[0], v.Split('=')[1]);
+            LicenceTests.Licence();
         }
 
         public void Dispose() => listener.Stop();

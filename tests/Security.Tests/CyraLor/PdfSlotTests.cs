@@ -44,15 +44,19 @@ namespace Security.Tests.CyraLor
         {
             string output = Path.GetTempFileName();
             f.SaveProfiles("00" + f.Cert.Thumbprint.Substring(2));
-            Assert.Equal(ErrorNumbers.DeviceIsDisconnected, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
+            Assert.Equal(ErrorNumbers.DeviceIsDisconnected, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
             Assert.False(File.Exists(output));
 
             f.SaveProfiles(f.Cert.Thumbprint);
             File.WriteAllText(output, "");
-            Assert.True(CardActions.Instance().GetCertificate(f.Cert.Thumbprint).HasPrivateKey);
+            var ms = System.AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security");
+            var sp = ms.GetType("Mono.Security.X509.X509StoreManager").GetProperty("CurrentUserPath", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var kp = ms.GetType("Mono.Security.Cryptography.KeyPairPersistence").GetProperty("UserPath", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var xc = CardActions.Instance().GetCertificate(f.Cert.Thumbprint);
+            Assert.True(xc.HasPrivateKey, sp + " | " + kp + " | " + CardActions.Instance().GetType() + " | " + System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") + " | " + string.Join(",", Directory.GetFiles((string)kp).Select(Path.GetFileName)));
             ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
             Assert.NotEqual(ErrorNumbers.Success, licence); // a trial today refuses this certificate
-            Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
+            Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
             Assert.False(File.Exists(output));
         }
     }
