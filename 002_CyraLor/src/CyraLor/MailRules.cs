@@ -304,6 +304,7 @@ namespace CyraLor
             if (!IsEmailValid(emailTextBox.Text.Trim()))
             {
                 mailRulesErrorProvider.SetError(emailTextBox, Translator.TranslateWord("WRONG_EMAIL_FORMAT"));
+                return false;
             }
             // The duplicate check compares names case-insensitively against the items in the list
             // view.

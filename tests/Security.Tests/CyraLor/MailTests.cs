@@ -87,6 +87,7 @@ namespace Security.Tests.CyraLor
                 form.Show();
                 var error = Field<ErrorProvider>(form, "mailAccountErrorProvider");
                 Field<TextBox>(form, "emailAccountNameTextBox").Text = "local";
+                Field<TextBox>(form, "smtpServerTextBox").Text = "";
                 Field<TextBox>(form, "portTextBox").Text = smtp.Port.ToString();
                 Field<TextBox>(form, "fromMailTextBox").Text = "signer@example.test";
                 Field<TextBox>(form, "testAddrTextBox").Text = "to@example.test";
@@ -131,6 +132,37 @@ namespace Security.Tests.CyraLor
             Assert.Equal(Rules, imported.Cast<XmlNode>().Select(r => new[] { "name", "expression", "value", "email" }.Select(a => r.Attributes[a].Value).ToArray()));
         }
 
+        [Fact]
+        public void RuleFormTakesTheChosenExpressionAndRefusesAValueItDoesNotCaptureOrABadEmail()
+        {
+            UserFolder.Init();
+            SetAccount("choice", 25);
+            using (var driver = new DialogDriver(null))
+            using (var form = new MailRules("choice", "", new List<MailRules.Rule>()))
+            {
+                form.Show();
+                Call(form, "newRuleButton_Click");
+                Field<TextBox>(form, "recipientNameTextBox").Text = "acme";
+                Call(form, "chooseRegexButton_Click");   // RegexForm, first choice
+                Assert.Equal(@"^(.{1,})\.pdf$", Field<TextBox>(form, "expressionTextBox").Text);
+                Field<TextBox>(form, "valueTextBox").Text = "invoice";
+                Field<TextBox>(form, "emailTextBox").Text = "acme.example.test";
+                Call(form, "updateMailRuleButton_Click");
+                Assert.Equal(Translator.TranslateWord("WRONG_EMAIL_FORMAT"), Field<ErrorProvider>(form, "mailRulesErrorProvider").GetError(Field<TextBox>(form, "emailTextBox")));
+
+                Field<TextBox>(form, "emailTextBox").Text = "acme@example.test";
+                Field<TextBox>(form, "expressionTextBox").Text = Rules[0][1];   // "invoice.pdf" has no _number
+                Call(form, "updateMailRuleButton_Click");
+                Assert.Contains(driver.Shown, s => s.Contains(Program.s_ResourceManager.GetString("MATCH_NOT_FOUND")));
+                Assert.Empty(form.Rules);
+
+                Call(form, "chooseRegexButton_Click");
+                Call(form, "updateMailRuleButton_Click");
+            }
+            XmlNode saved = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//mail[@name='choice']/mailRule");
+            Assert.Equal(@"^(.{1,})\.pdf$|invoice|acme@example.test", saved.Attributes["expression"].Value + "|" + saved.Attributes["value"].Value + "|" + saved.Attributes["email"].Value);
+        }
+
         // Answers the modal dialogs the forms open: a file dialog gets the file name and Save/Open,
         // a message box OK (its text is kept in Shown).
         sealed class DialogDriver : System.IDisposable
@@ -152,7 +184,7 @@ namespace Security.Tests.CyraLor
                             name.Text = fileName;
                         else
                             Shown.Add(string.Join(" ", all.OfType<Label>().Select(l => l.Text)));
-                        all.OfType<Button>().First(b => b.DialogResult == DialogResult.OK || b.Text == "Save" || b.Text == "Open").PerformClick();
+                        ((f.AcceptButton as Button) ?? all.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open")).PerformClick();
                     }
                 };
                 timer.Start();
