@@ -21,10 +21,21 @@ namespace Security.Tests.CyraLor
             new[] { "number 17", @"^(\w+)_(\d+)\.pdf$", "17", "seventeen@example.test" },
         };
 
+        // The user's config.xml in the throwaway XDG_CONFIG_HOME the other fixtures share, left where
+        // it is once chosen (the certificate store's folder goes with it).
+        static string Config()
+        {
+            if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
+                System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id));
+            if (!File.Exists(CTLocalSettings.GetLocalConfigPath()))
+                File.WriteAllText(CTLocalSettings.GetLocalConfigPath(), "<root/>");
+            return CTLocalSettings.GetLocalConfigPath();
+        }
+
         // Writes the account into the user's config.xml as MailAccountsForm saves it.
         static void SetAccount(string name, int port, params string[][] rules)
         {
-            string path = CTLocalSettings.GetLocalConfigPath();
+            string path = Config();
             XmlDocument doc = SafeXML.LoadXML(path);
             foreach (XmlNode old in doc.SelectNodes("//mail[@name='" + name + "']"))
                 old.ParentNode.RemoveChild(old);
@@ -52,7 +63,6 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void SignedFileIsMailedWithItsAttachmentToTheRecipientsTheRulesChoose()
         {
-            UserFolder.Init();
             // The registration the first start asks for (the trial licence itself decides CanSendMail).
             if (!UserInformation.LicenseUserDataExists())
                 foreach (var kv in new Dictionary<string, string> { { "CompanyName", "Test Company" }, { "FullName", "Test User" }, { "Phone", "0123456789" }, { "Email", "user@example.test" }, { "Comments", "" } })
@@ -80,7 +90,7 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void AccountFormRefusesAnEmptyServerOrSubjectAndSendsTheTestMail()
         {
-            UserFolder.Init();
+            Config();
             using (var smtp = new SmtpListener())
             using (var form = new MailAccountsForm())
             {
@@ -113,7 +123,6 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void RecipientsExportedToExcelImportBackTheSame()
         {
-            UserFolder.Init();
             SetAccount("export", 25, Rules);
             SetAccount("import", 25);
             string xlsx = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".xlsx");
@@ -128,14 +137,13 @@ namespace Security.Tests.CyraLor
                 Call(form, "importFromExcelButton_Click");
                 Assert.Contains(string.Format(Program.s_ResourceManager.GetString("IMPORT_RECIPIENTS_SUCCESS"), xlsx), driver.Shown);
             }
-            XmlNodeList imported = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath()).SelectNodes("//mail[@name='import']/mailRule");
+            XmlNodeList imported = SafeXML.LoadXML(Config()).SelectNodes("//mail[@name='import']/mailRule");
             Assert.Equal(Rules, imported.Cast<XmlNode>().Select(r => new[] { "name", "expression", "value", "email" }.Select(a => r.Attributes[a].Value).ToArray()));
         }
 
         [Fact]
         public void RuleFormTakesTheChosenExpressionAndRefusesAValueItDoesNotCaptureOrABadEmail()
         {
-            UserFolder.Init();
             SetAccount("choice", 25);
             using (var driver = new DialogDriver(null))
             using (var form = new MailRules("choice", "", new List<MailRules.Rule>()))
@@ -159,7 +167,7 @@ namespace Security.Tests.CyraLor
                 Call(form, "chooseRegexButton_Click");
                 Call(form, "updateMailRuleButton_Click");
             }
-            XmlNode saved = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//mail[@name='choice']/mailRule");
+            XmlNode saved = SafeXML.LoadXML(Config()).SelectSingleNode("//mail[@name='choice']/mailRule");
             Assert.Equal(@"^(.{1,})\.pdf$|invoice|acme@example.test", saved.Attributes["expression"].Value + "|" + saved.Attributes["value"].Value + "|" + saved.Attributes["email"].Value);
         }
 
