@@ -71,7 +71,8 @@ namespace CyraLor
 
             TsaCheckBox.Checked = (p.useTSA.Equals("1"));
             tsaServerTextBox.Text = p.tsaURL;
-            sigLevelCombo.SelectedItem = p.sigLevel;
+            // Only a listed level is selected (as WinForms on .NET does; Mono would clear the selection).
+            if (sigLevelCombo.Items.Contains(p.sigLevel)) sigLevelCombo.SelectedItem = p.sigLevel;
 
 
         }
@@ -95,6 +96,12 @@ namespace CyraLor
             if (name.ToLower().Equals("new"))
             {
                 errorProvider.SetError(profileTextBox, "Profile name cannot be 'new'");
+                return;
+            }
+            // A new profile may not take the name of an existing profile of its type.
+            if (profileTextBox.Enabled && Array.IndexOf(ProfileXML.GetProfileNames("powerpoint"), profileTextBox.Text) >= 0)
+            {
+                errorProvider.SetError(profileTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
                 return;
             }
 
