@@ -9,15 +9,10 @@ using System.Text;
 using System.Xml;
 using CyraLor;
 using CyraLor.classes;
-using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 using Xunit;
 
 namespace Security.Tests.CyraLor
@@ -92,18 +87,7 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void CardActionsFindsTheStoreCertificateAndItsPkcs7SignatureVerifies()
         {
-            var keys = new RsaKeyPairGenerator();
-            keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
-            var gen = new X509V3CertificateGenerator();
-            var dn = new X509Name("CN=Profiles Test Signer " + Guid.NewGuid().ToString("N").Substring(0, 8));
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            gen.SetIssuerDN(dn);
-            gen.SetSubjectDN(dn);
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
-            gen.SetPublicKey(pair.Public);
-            var cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+            var cert = TestCertificate.Create("Profiles Test Signer", out AsymmetricCipherKeyPair pair);
 
             // Into the user's store as Mono keeps it (what certmgr -add does): the certificate, and its
             // key in the key container named by the hex hash of the certificate's signed part.
@@ -124,25 +108,37 @@ namespace Security.Tests.CyraLor
             object personal = stores.GetType().GetProperty("Personal").GetValue(stores);
             personal.GetType().GetMethod("Clear").Invoke(personal, null);
 
-            string thumbprint = new X509Certificate2(cert.GetEncoded()).Thumbprint;
-            CardActions actions = CardActions.Instance();
-            Assert.IsType<CapiCardActions>(actions);
-            CertContainer listed = actions.GetCertificates().Single(c => c.Thumbprint == thumbprint);
-            Assert.False(string.IsNullOrEmpty(listed.m_cryptographicProviderName));
-            Assert.True(actions.IsDeviceConencted(new DetachedProfileXML { certificate = thumbprint }));
-            Assert.False(actions.IsDeviceConencted(new DetachedProfileXML { certificate = "00" }));
-            Assert.Equal(dn.ToString(), actions.GetCertificateDN(thumbprint));
-
-            byte[] content = Encoding.UTF8.GetBytes("content to sign");
-            SHA256 sha = SHA256.Create();
-            byte[] p7 = actions.SignPkcs7(actions.GetCertificate(thumbprint), sha.ComputeHash(content), null, sha, false, null);
-            bool Verifies(byte[] data)
+            try
             {
-                SignerInformation signer = new CmsSignedData(new CmsProcessableByteArray(data), p7).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
-                try { return signer.Verify(cert); } catch (CmsException) { return false; }
+                string thumbprint = new X509Certificate2(cert.GetEncoded()).Thumbprint;
+                CardActions actions = CardActions.Instance();
+                Assert.IsType<CapiCardActions>(actions);
+                CertContainer listed = actions.GetCertificates().Single(c => c.Thumbprint == thumbprint);
+                Assert.False(string.IsNullOrEmpty(listed.m_cryptographicProviderName));
+                Assert.True(actions.IsDeviceConencted(new DetachedProfileXML { certificate = thumbprint }));
+                Assert.False(actions.IsDeviceConencted(new DetachedProfileXML { certificate = "00" }));
+                Assert.Equal(cert.SubjectDN.ToString(), actions.GetCertificateDN(thumbprint));
+
+                byte[] content = Encoding.UTF8.GetBytes("content to sign");
+                SHA256 sha = SHA256.Create();
+                byte[] p7 = actions.SignPkcs7(actions.GetCertificate(thumbprint), sha.ComputeHash(content), null, sha, false, null);
+                bool Verifies(byte[] data)
+                {
+                    SignerInformation signer = new CmsSignedData(new CmsProcessableByteArray(data), p7).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+                    try { return signer.Verify(cert); } catch (CmsException) { return false; }
+                }
+                Assert.True(Verifies(content));
+                Assert.False(Verifies(Encoding.UTF8.GetBytes("other")));
             }
-            Assert.True(Verifies(content));
-            Assert.False(Verifies(Encoding.UTF8.GetBytes("other")));
+            finally
+            {
+                // The certificate and its key leave the user's store again.
+                store.Open(OpenFlags.ReadWrite);
+                store.Remove(new X509Certificate2(cert.GetEncoded()));
+                store.Close();
+                using (var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                    key.PersistKeyInCsp = false;
+            }
         }
     }
 }
