@@ -32,7 +32,8 @@ namespace CyraLor
             CTLocalSettings.CheckLocalSettings();
             LogForm.InitLog();
             CLicense.Instance();
-            // PENDING (pdf): if (args.Length > 0) return (int)new CommandLine(args).Process(); once CommandLine.cs compiles.
+            if (args.Length > 0)
+                return (int)new CommandLine(args).Process();
 
             Application.Run(new MainForm());
             return 0;
