@@ -16,6 +16,7 @@ namespace CyraLor
         public Label textLabel;
         private ProgressBar progressBar;
         private bool m_stopped;
+        private Thread m_thread;
 
         public SigningProcess()
         {
@@ -25,10 +26,10 @@ namespace CyraLor
 
         public void Run()
         {
-            Thread thread = new Thread(() => Application.Run(this));
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
+            m_thread = new Thread(() => Application.Run(this));
+            m_thread.SetApartmentState(ApartmentState.STA);
+            m_thread.IsBackground = true;
+            m_thread.Start();
         }
 
         public void Stop()
@@ -36,6 +37,9 @@ namespace CyraLor
             m_stopped = true;
             if (IsHandleCreated)
                 BeginInvoke(new MethodInvoker(Close));
+            // The window's thread ends before the caller goes on (and the process may end).
+            if (m_thread != null && m_thread != Thread.CurrentThread)
+                m_thread.Join(5000);
         }
 
         protected override void OnShown(EventArgs e)
