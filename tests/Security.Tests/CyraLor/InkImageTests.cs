@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CyraLor;
@@ -83,6 +84,29 @@ namespace Security.Tests.CyraLor
                 Assert.True(c.B > 128 && c.R < 128, c.ToString());
                 Assert.Equal(Color.White.ToArgb(), page.GetPixel(100, 140).ToArgb());
             }
+        }
+
+        [Fact]
+        public void AcquiredInkIsFittedUprightIntoTheBox()
+        {
+            CTLocalSettings.s_configKeys[CONFIG_KEY.PAD_TYPE] = PAD_TYPE.BAMBOO_MOUSE;   // the pen pad
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var form in Application.OpenForms.OfType<global::CyraLor.InkForm.InkForm>().ToList())
+                {
+                    timer.Stop();
+                    var overlay = (Microsoft.Ink.InkOverlay)typeof(global::CyraLor.InkForm.InkForm).GetField("m_InkOverlay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    overlay.Ink.CreateStroke(new[] { new Point(0, 400), new Point(400, 0), new Point(800, 400) });   // a "^"
+                    typeof(global::CyraLor.InkForm.InkForm).GetMethod("OkButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                }
+            };
+            timer.Start();
+            // The box: left 20, lower edge 100, 60 high, 100 wide.
+            float[][] ink = PdfImageSlot.AcquireInk(20, 100, 60, 100);
+            timer.Dispose();
+            // Scaled by 60 / 800 and centred: x 40..100, y 115..145, the tip on top.
+            Assert.Equal(new float[] { 40, 115, 70, 145, 100, 115 }, Assert.Single(ink));
         }
 
         [Fact]

@@ -137,11 +137,12 @@ namespace CyraLor.slots
                         // pairs per point.
                         for (int j = 1; j < pts.Length; j += 2)
                         {
-                            // Mirrors y within the ink's own top/bottom span, because screen y
-                            // grows downward and PDF y grows upward. For example, with SigT=10 and
-                            // SigB=50, a y of 12 becomes 48. SigT and SigB were measured before
+                            // Mirrors y, because screen y grows downward and PDF y grows upward.
+                            // The ink lay in destTop - height .. destTop; adding the box height
+                            // puts it in the box, destTop .. destTop + destHeight (destTop is the
+                            // box's lower edge, as in Sign). SigT and SigB were measured before
                             // the centring shift.
-                            retval[i][j] = (SigB - (float)pts[j]) + SigT;
+                            retval[i][j] = (SigB - (float)pts[j]) + SigT + destHeight;
                         }
                     }
 
