@@ -72,7 +72,8 @@ namespace CyraLor
 
             TsaCheckBox.Checked = profile.useTSA.Equals("1");
             tsaServerTextBox.Text = profile.tsaURL;
-            sigLevelCombo.SelectedItem = profile.sigLevel;
+            // Only a listed level is selected (as WinForms on .NET does; Mono would clear the selection).
+            if (sigLevelCombo.Items.Contains(profile.sigLevel)) sigLevelCombo.SelectedItem = profile.sigLevel;
         }
 
         void SaveButton_Click(object sender, System.EventArgs e)
@@ -93,6 +94,12 @@ namespace CyraLor
             if (newProfileName.ToLower().Equals("new"))
             {
                 errorProvider.SetError(profileTextBox, "Profile name cannot be 'new'");
+                return;
+            }
+            // A new profile may not take the name of an existing profile of its type.
+            if (profileTextBox.Enabled && Array.IndexOf(ProfileXML.GetProfileNames("xml"), profileTextBox.Text) >= 0)
+            {
+                errorProvider.SetError(profileTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
                 return;
             }
 

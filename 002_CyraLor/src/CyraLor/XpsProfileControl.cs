@@ -60,7 +60,8 @@ namespace CyraLor
                 tsaServerTextBox.Text = xpsProfile.tsaURL;
                 // Assigning the level fires the selection handler, which enables or disables the
                 // timestamp fields for it.
-                sigLevelCombo.SelectedItem = xpsProfile.sigLevel;                
+                // Only a listed level is selected (as WinForms on .NET does; Mono would clear the selection).
+                if (sigLevelCombo.Items.Contains(xpsProfile.sigLevel)) sigLevelCombo.SelectedItem = xpsProfile.sigLevel;
                 intentTextBox.Text = xpsProfile.intent;
                 locationTextBox.Text = xpsProfile.location;
                 restrictionsComboBox.SelectedItem = xpsProfile.restriction;            
@@ -82,6 +83,12 @@ namespace CyraLor
             if (profileName.ToLower().Equals("new"))
             {
                 errorProvider.SetError(this.profileTextBox, "Profile name cannot be 'new'");
+                return;
+            }
+            // A new profile may not take the name of an existing profile of its type.
+            if (this.profileTextBox.Enabled && Array.IndexOf(ProfileXML.GetProfileNames("xps"), this.profileTextBox.Text) >= 0)
+            {
+                this.errorProvider.SetError(this.profileTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
                 return;
             }
 

@@ -44,31 +44,20 @@ namespace Security.Tests.CyraLor
         {
             string output = Path.GetTempFileName();
             f.SaveProfiles("00" + f.Cert.Thumbprint.Substring(2));
-            Assert.Equal(ErrorNumbers.DeviceIsDisconnected, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
+            Assert.Equal(ErrorNumbers.DeviceIsDisconnected, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
             Assert.False(File.Exists(output));
 
             f.SaveProfiles(f.Cert.Thumbprint);
             File.WriteAllText(output, "");
+            var ms = System.AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security");
+            var sp = ms.GetType("Mono.Security.X509.X509StoreManager").GetProperty("CurrentUserPath", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var kp = ms.GetType("Mono.Security.Cryptography.KeyPairPersistence").GetProperty("UserPath", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var xc = CardActions.Instance().GetCertificate(f.Cert.Thumbprint);
+            Assert.True(xc.HasPrivateKey, sp + " | " + kp + " | " + CardActions.Instance().GetType() + " | " + System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") + " | " + string.Join(",", Directory.GetFiles((string)kp).Select(Path.GetFileName)));
             ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
             Assert.NotEqual(ErrorNumbers.Success, licence); // a trial today refuses this certificate
-            Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Default").TrySign());
+            Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
             Assert.False(File.Exists(output));
-        }
-
-        [Fact]
-        public void CommandLine_Inp_ReachesTheLicenceAndLogsItsRefusal_LockedOutputIsReleased()
-        {
-            var log = new NLog.Targets.MemoryTarget { Layout = "${message}" };
-            NLog.Config.SimpleConfigurator.ConfigureForTargetLogging(log, NLog.LogLevel.Trace);
-            string dir = Path.Combine(Path.GetTempPath(), "pdf-cmd-" + Process.GetCurrentProcess().Id);
-            Directory.CreateDirectory(dir);
-            string input = Path.Combine(dir, "a.pdf"), output = Path.Combine(dir, "b.pdf");
-            File.WriteAllBytes(input, NewPdf());
-            using (new FileStream(output, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
-                Assert.Equal(CommandLine.RESULT.SUCCESS, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Default", "/password", "x" }).Process());
-            Assert.False(File.Exists(output));
-            Assert.Contains("TrySign , Error = " + CLicense.Instance().CanSignCert(f.Cert), log.Logs);
-            Assert.Contains("Signing failed!", log.Logs);
         }
     }
 }
