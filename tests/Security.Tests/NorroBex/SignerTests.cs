@@ -31,6 +31,7 @@ namespace Security.Tests.NorroBex
         {
             f = fixture;
             f.SaveProfiles(f.Cert.Thumbprint);
+            new PDFProfileXML { name = "Default", certificate = f.Cert.Thumbprint, digestAlgorithm = "SHA256", visible = "0" }.Save();
             new WordProfileXML { name = "Default", certificate = f.Cert.Thumbprint }.Save();
             new ExcelProfileXML { name = "Default", certificate = f.Cert.Thumbprint }.Save();
             new DetachedProfileXML { name = "Default", certificate = f.Cert.Thumbprint, signaturePosition = "Detached", digestAlgorithm = "SHA256", toExtract = "0" }.Save();
@@ -50,15 +51,17 @@ namespace Security.Tests.NorroBex
         }
 
         [Fact]
-        public void WordAndExcelHelpersSignWithTheProfileUpToTheDesktopsLicenceCheck()
+        public void PdfWordExcelAndDetachedHelpersSignWithTheProfileUpToTheDesktopsLicenceCheck()
         {
             ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
             Result expected = licence == ErrorNumbers.Success ? Result.SUCCESS : Result.INSUFFICIENT_LICENSE;
-            byte[] word = null, excel = null;
+            byte[] pdf = null, word = null, excel = null, p7s = null;
 
+            Assert.Equal(expected, PDF.SignPDF(desktop, PdfSigningTests.NewPdf().ToStream(), "Default", "", "a.pdf", ref pdf));
             Assert.Equal(expected, Word.SignWord(desktop, Docx().ToStream(), "Default", "", "a.docx", ref word));
             Assert.Equal(expected, Excel.SignExcel(desktop, Xlsx().ToStream(), "Default", "", "a.xlsx", ref excel));
-            Assert.Equal(expected == Result.SUCCESS, word != null && excel != null);
+            Assert.Equal(expected, Detached.SignDetached(desktop, new byte[] { 1, 2, 3 }.ToStream(), "Default", "", "a.bin", ref p7s));
+            Assert.Equal(expected == Result.SUCCESS, pdf != null && word != null && excel != null && p7s != null);
             Assert.Equal(Result.PROFILE_NOT_FOUND, Word.SignWord(desktop, Docx().ToStream(), "No such profile", "", "a.docx", ref word));
         }
 
