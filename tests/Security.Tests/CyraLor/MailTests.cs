@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using CyraLor;
 using CyraLor.classes;
-using CyraLor.license;
 using MimeKit;
 using Xunit;
 
@@ -21,14 +20,10 @@ namespace Security.Tests.CyraLor
             new[] { "number 17", @"^(\w+)_(\d+)\.pdf$", "17", "seventeen@example.test" },
         };
 
-        // The user's config.xml in the throwaway XDG_CONFIG_HOME the other fixtures share, left where
-        // it is once chosen (the certificate store's folder goes with it).
+        // The user's config.xml in the shared throwaway user folder.
         static string Config()
         {
-            if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
-                System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "cyralor-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id));
-            if (!File.Exists(CTLocalSettings.GetLocalConfigPath()))
-                File.WriteAllText(CTLocalSettings.GetLocalConfigPath(), "<root/>");
+            UserFolder.Init();
             return CTLocalSettings.GetLocalConfigPath();
         }
 
@@ -63,10 +58,7 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void SignedFileIsMailedWithItsAttachmentToTheRecipientsTheRulesChoose()
         {
-            // The registration the first start asks for (the trial licence itself decides CanSendMail).
-            if (!UserInformation.LicenseUserDataExists())
-                foreach (var kv in new Dictionary<string, string> { { "CompanyName", "Test Company" }, { "FullName", "Test User" }, { "Phone", "0123456789" }, { "Email", "user@example.test" }, { "Comments", "" } })
-                    UserInformation.WriteUserInfoValue(kv.Key, kv.Value);
+            LicenceTests.Licence();   // registered; the trial licence decides CanSendMail
 
             using (var smtp = new SmtpListener())
             {
