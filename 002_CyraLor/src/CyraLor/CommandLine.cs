@@ -380,6 +380,7 @@ namespace CyraLor
                         System.Console.WriteLine("Rule {0} does not exist", rule);
                     }
                 }
+                FolderSign.WaitForMonitors();
             }
             else if (args.ContainsKey("/inp"))
             {

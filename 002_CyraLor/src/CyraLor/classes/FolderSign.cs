@@ -77,6 +77,27 @@ namespace CyraLor.classes
             }
         }
 
+        /// <summary>
+        /// Returns when every running rule has stopped: a command-line /rules run lasts as long as
+        /// its rules.
+        /// </summary>
+        public static void WaitForMonitors()
+        {
+            while (true)
+            {
+                Thread monitor;
+                lock (s_monitors)
+                {
+                    monitor = s_monitors.Values.FirstOrDefault();
+                }
+                if (monitor == null)
+                {
+                    return;
+                }
+                monitor.Join();
+            }
+        }
+
         private static bool Stopping(string ruleName)
         {
             lock (s_monitors)
