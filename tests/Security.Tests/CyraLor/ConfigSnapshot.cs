@@ -8,17 +8,20 @@ namespace Security.Tests.CyraLor
     // profiles and rules a test saves do not reach the tests that run after it.
     sealed class ConfigSnapshot : IDisposable
     {
-        readonly byte[] config;
+        readonly string config;
 
         public ConfigSnapshot()
         {
             UserFolder.Init();
-            config = File.ReadAllBytes(CTLocalSettings.GetLocalConfigPath());
+            config = File.ReadAllText(CTLocalSettings.GetLocalConfigPath());
         }
 
         public void Dispose()
         {
-            File.WriteAllBytes(CTLocalSettings.GetLocalConfigPath(), config);
+            // Through SafeXML, so its cached copy of the file is dropped too.
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(config);
+            SafeXML.SaveXML(doc, CTLocalSettings.GetLocalConfigPath());
             ProfileXML.ClearCache();
         }
     }
