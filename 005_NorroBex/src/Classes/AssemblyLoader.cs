@@ -100,9 +100,13 @@ namespace NorroBex.Classes
         /// </summary>
         internal static Result ToResult(object errorNumber)
         {
+            // By value: 0 has more than one name (Success, No_Error).
+            if (errorNumber != null && Convert.ToInt32(errorNumber) == 0)
+            {
+                return Result.SUCCESS;
+            }
             switch (errorNumber?.ToString())
             {
-                case "Success": return Result.SUCCESS;
                 case "ProfileDoesNotExist": return Result.PROFILE_NOT_FOUND;
                 case "CertificateNotFound":
                 case "CertificateIsNotSelected": return Result.CERTIFICATE_NOT_FOUND;

@@ -66,6 +66,15 @@ namespace Security.Tests.NorroBex
         }
 
         [Fact]
+        public void ImageStampNeedsNoCertificate()
+        {
+            byte[] stamped = null;
+            string png = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(UserFolder.Init(), "images", "signature.png")));
+            Assert.Equal(Result.SUCCESS, PdfImage.SignPDFImage(desktop, PdfSigningTests.NewPdf().ToStream(), "a.pdf", png, "10", "10", "50", "50", "1", false, false, ref stamped));
+            Assert.Contains("/Subtype/Image", System.Text.Encoding.ASCII.GetString(stamped));
+        }
+
+        [Fact]
         public void SignersAndDetachedSignaturesOfTheDesktopsEngineAreRead()
         {
             var ctx = new PdfSignCSP.Context { inStream = new MemoryStream(PdfSigningTests.NewPdf()), outStream = new MemoryStream(), signCert = f.Cert, rectangle = new[] { 10, 10, 110, 60 }, page = 1, dAlg = PdfSignCSP.DigestAlgorithm.SHA256, reason = "", contact = "", location = "", signatureFilterType = PdfSignCSP.PADES_FILTER };
