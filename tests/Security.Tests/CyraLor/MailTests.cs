@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using CyraLor;
 using CyraLor.classes;
-using CyraLor.license;
 using MimeKit;
 using Xunit;
 
@@ -21,10 +20,17 @@ namespace Security.Tests.CyraLor
             new[] { "number 17", @"^(\w+)_(\d+)\.pdf$", "17", "seventeen@example.test" },
         };
 
+        // The user's config.xml in the shared throwaway user folder.
+        static string Config()
+        {
+            UserFolder.Init();
+            return CTLocalSettings.GetLocalConfigPath();
+        }
+
         // Writes the account into the user's config.xml as MailAccountsForm saves it.
         static void SetAccount(string name, int port, params string[][] rules)
         {
-            string path = CTLocalSettings.GetLocalConfigPath();
+            string path = Config();
             XmlDocument doc = SafeXML.LoadXML(path);
             foreach (XmlNode old in doc.SelectNodes("//mail[@name='" + name + "']"))
                 old.ParentNode.RemoveChild(old);
@@ -52,11 +58,7 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void SignedFileIsMailedWithItsAttachmentToTheRecipientsTheRulesChoose()
         {
-            UserFolder.Init();
-            // The registration the first start asks for (the trial licence itself decides CanSendMail).
-            if (!UserInformation.LicenseUserDataExists())
-                foreach (var kv in new Dictionary<string, string> { { "CompanyName", "Test Company" }, { "FullName", "Test User" }, { "Phone", "0123456789" }, { "Email", "user@example.test" }, { "Comments", "" } })
-                    UserInformation.WriteUserInfoValue(kv.Key, kv.Value);
+            LicenceTests.Licence();   // registered; the trial licence decides CanSendMail
 
             using (var smtp = new SmtpListener())
             {
@@ -80,13 +82,14 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void AccountFormRefusesAnEmptyServerOrSubjectAndSendsTheTestMail()
         {
-            UserFolder.Init();
+            Config();
             using (var smtp = new SmtpListener())
             using (var form = new MailAccountsForm())
             {
                 form.Show();
                 var error = Field<ErrorProvider>(form, "mailAccountErrorProvider");
                 Field<TextBox>(form, "emailAccountNameTextBox").Text = "local";
+                Field<TextBox>(form, "smtpServerTextBox").Text = "";
                 Field<TextBox>(form, "portTextBox").Text = smtp.Port.ToString();
                 Field<TextBox>(form, "fromMailTextBox").Text = "signer@example.test";
                 Field<TextBox>(form, "testAddrTextBox").Text = "to@example.test";
@@ -112,7 +115,6 @@ namespace Security.Tests.CyraLor
         [Fact]
         public void RecipientsExportedToExcelImportBackTheSame()
         {
-            UserFolder.Init();
             SetAccount("export", 25, Rules);
             SetAccount("import", 25);
             string xlsx = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".xlsx");
@@ -127,8 +129,38 @@ namespace Security.Tests.CyraLor
                 Call(form, "importFromExcelButton_Click");
                 Assert.Contains(string.Format(Program.s_ResourceManager.GetString("IMPORT_RECIPIENTS_SUCCESS"), xlsx), driver.Shown);
             }
-            XmlNodeList imported = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath()).SelectNodes("//mail[@name='import']/mailRule");
+            XmlNodeList imported = SafeXML.LoadXML(Config()).SelectNodes("//mail[@name='import']/mailRule");
             Assert.Equal(Rules, imported.Cast<XmlNode>().Select(r => new[] { "name", "expression", "value", "email" }.Select(a => r.Attributes[a].Value).ToArray()));
+        }
+
+        [Fact]
+        public void RuleFormTakesTheChosenExpressionAndRefusesAValueItDoesNotCaptureOrABadEmail()
+        {
+            SetAccount("choice", 25);
+            using (var driver = new DialogDriver(null))
+            using (var form = new MailRules("choice", "", new List<MailRules.Rule>()))
+            {
+                form.Show();
+                Call(form, "newRuleButton_Click");
+                Field<TextBox>(form, "recipientNameTextBox").Text = "acme";
+                Call(form, "chooseRegexButton_Click");   // RegexForm, first choice
+                Assert.Equal(@"^(.{1,})\.pdf$", Field<TextBox>(form, "expressionTextBox").Text);
+                Field<TextBox>(form, "valueTextBox").Text = "invoice";
+                Field<TextBox>(form, "emailTextBox").Text = "acme.example.test";
+                Call(form, "updateMailRuleButton_Click");
+                Assert.Equal(Translator.TranslateWord("WRONG_EMAIL_FORMAT"), Field<ErrorProvider>(form, "mailRulesErrorProvider").GetError(Field<TextBox>(form, "emailTextBox")));
+
+                Field<TextBox>(form, "emailTextBox").Text = "acme@example.test";
+                Field<TextBox>(form, "expressionTextBox").Text = Rules[0][1];   // "invoice.pdf" has no _number
+                Call(form, "updateMailRuleButton_Click");
+                Assert.Contains(driver.Shown, s => s.Contains(Program.s_ResourceManager.GetString("MATCH_NOT_FOUND")));
+                Assert.Empty(form.Rules);
+
+                Call(form, "chooseRegexButton_Click");
+                Call(form, "updateMailRuleButton_Click");
+            }
+            XmlNode saved = SafeXML.LoadXML(Config()).SelectSingleNode("//mail[@name='choice']/mailRule");
+            Assert.Equal(@"^(.{1,})\.pdf$|invoice|acme@example.test", saved.Attributes["expression"].Value + "|" + saved.Attributes["value"].Value + "|" + saved.Attributes["email"].Value);
         }
 
         // Answers the modal dialogs the forms open: a file dialog gets the file name and Save/Open,
@@ -152,7 +184,7 @@ namespace Security.Tests.CyraLor
                             name.Text = fileName;
                         else
                             Shown.Add(string.Join(" ", all.OfType<Label>().Select(l => l.Text)));
-                        all.OfType<Button>().First(b => b.DialogResult == DialogResult.OK || b.Text == "Save" || b.Text == "Open").PerformClick();
+                        ((f.AcceptButton as Button) ?? all.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open")).PerformClick();
                     }
                 };
                 timer.Start();
