@@ -30,8 +30,7 @@ namespace NorroBex.Classes
                         return res;
                     }
                 }
-                AssemblyLoader.CallStatic(desktopAssembly, "CyraLor.classes.FolderSign", "StartMonitorFolder", signRule);
-                return Result.SUCCESS;
+                return AssemblyLoader.ToResult(AssemblyLoader.CallStatic(desktopAssembly, "CyraLor.classes.FolderSign", "StartMonitorFolder", signRule));
             }
             catch (Exception ex)
             {
