@@ -40,6 +40,7 @@ namespace CyraLor
             // Settings: one dialog with a tab per page.
             AddSettingsPage("GENERAL_SETTINGS", () => new GeneralSettings());
             AddSettingsPage("LOG_SETTINGS", () => new userControls.LogSettings());
+            AddSettingsPage("WEBSERVICES", () => new WebServices());
 
             if (m_settingsPages.Count > 0)
             {

@@ -35,6 +35,7 @@ namespace CyraLor
             if (args.Length > 0)
                 return (int)new CommandLine(args).Process();
 
+            WebService.InitializeWCFHosting();
             Application.Run(new MainForm());
             return 0;
         }

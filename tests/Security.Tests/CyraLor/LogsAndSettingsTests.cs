@@ -23,7 +23,11 @@ namespace Security.Tests.CyraLor
         readonly string m_config = File.ReadAllText(CTLocalSettings.GetLocalConfigPath());
 
         // Other tests read the shipped settings: put them back.
-        public void Dispose() => WriteConfig(m_config);
+        public void Dispose()
+        {
+            WriteConfig(m_config);
+            ProfileXML.ClearCache();
+        }
 
         static void WriteConfig(string xml)
         {

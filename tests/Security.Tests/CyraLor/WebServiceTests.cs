@@ -1,7 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.ServiceModel;
@@ -9,6 +9,7 @@ using System.Text;
 using System.Xml;
 using CyraLor;
 using CyraLor.classes;
+using Org.BouncyCastle.X509;
 using Xunit;
 
 namespace Security.Tests.CyraLor
@@ -23,38 +24,49 @@ namespace Security.Tests.CyraLor
         public void Dispose()
         {
             WebService.StopWCFHosting();
+            var demo = new X509Certificate2(global::CyraLor.Resources1.VelladexTrustDemoPFX, "");
+            foreach (StoreName name in new[] { StoreName.My, StoreName.Root })
+                using (var store = new X509Store(name, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Remove(demo);
+                }
             var doc = new XmlDocument();
             doc.LoadXml(m_config);
             SafeXML.SaveXML(doc, CTLocalSettings.GetLocalConfigPath());
+            ProfileXML.ClearCache();
         }
 
         [Fact]
         public void ServiceListsProfilesRefusesTheTrialAndVerifiesSignatures()
         {
             LicenceTests.Licence();
-            // Mono's certmgr keeps the demo PFX's key with the certificate in the user's store; Mono's
-            // cached copy of the store is dropped so it is read again with the key.
-            string pfx = Path.Combine(Folder, "demo.pfx");
-            File.WriteAllBytes(pfx, global::CyraLor.Resources1.VelladexTrustDemoPFX);
-            Process.Start(new ProcessStartInfo("certmgr", "-add -c -p \"\" My " + pfx) { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
-            object stores = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security").GetType("Mono.Security.X509.X509StoreManager").GetProperty("CurrentUser").GetValue(null);
+            // Into the user's stores as Mono keeps them (what certmgr -add does): the key under the hex
+            // SHA-256 of the certificate's signed part, then the certificate; Mono's cached copy of the
+            // store is dropped so it is read again with the key.
+            var demo = new X509Certificate2(global::CyraLor.Resources1.VelladexTrustDemoPFX, "", X509KeyStorageFlags.Exportable);
+            var monoSecurity = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Mono.Security");
+            string container = string.Concat(SHA256.Create().ComputeHash(new X509CertificateParser().ReadCertificate(demo.RawData).GetTbsCertificate()).Select(b => b.ToString("X2")));
+            var pair = Activator.CreateInstance(monoSecurity.GetType("Mono.Security.Cryptography.KeyPairPersistence"), new CspParameters { KeyContainerName = container }, ((RSA)demo.PrivateKey).ToXmlString(true));
+            pair.GetType().GetMethod("Save").Invoke(pair, null);
+            foreach (StoreName name in new[] { StoreName.My, StoreName.Root })
+                using (var store = new X509Store(name, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Add(new X509Certificate2(demo.RawData));
+                }
+            object stores = monoSecurity.GetType("Mono.Security.X509.X509StoreManager").GetProperty("CurrentUser").GetValue(null);
             object personal = stores.GetType().GetProperty("Personal").GetValue(stores);
             personal.GetType().GetMethod("Clear").Invoke(personal, null);
-            var demo = new X509Certificate2(global::CyraLor.Resources1.VelladexTrustDemoPFX, "", X509KeyStorageFlags.Exportable);
-            using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
-            {
-                store.Open(OpenFlags.ReadWrite);
-                store.Add(new X509Certificate2(demo.RawData));
-            }
+            XmlDocument config = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
+            config.SelectSingleNode("//webservice").Attributes["isEnabled"].Value = "1";
+            SafeXML.SaveXML(config, CTLocalSettings.GetLocalConfigPath());
             PDFProfileXML pdf = PDFProfileXML.GetPDFProfile("Default");
             pdf.certificate = demo.Thumbprint;
             pdf.Save();
             DetachedProfileXML detached = DetachedProfileXML.GetDetachedProfile("Default");
             detached.certificate = demo.Thumbprint;
             detached.Save();
-            XmlDocument config = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
-            config.SelectSingleNode("//webservice").Attributes["isEnabled"].Value = "1";
-            SafeXML.SaveXML(config, CTLocalSettings.GetLocalConfigPath());
 
             WebService.InitializeWCFHosting();
             var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
