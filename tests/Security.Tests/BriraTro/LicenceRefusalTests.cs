@@ -1,13 +1,23 @@
+using System;
 using System.IO;
 using Xunit;
 
 namespace Security.Tests.BriraTro
 {
     /// <summary>
-    /// BriraTro over the desktop beside it, with the user registered (DesktopFixture).
+    /// BriraTro over the desktop beside it, with the user registered (PdfSigningFixture registers him).
     /// </summary>
-    public class LicenceRefusalTests : IClassFixture<NorroBex.DesktopFixture>
+    public class LicenceRefusalTests : IClassFixture<CyraLor.PdfSigningFixture>, IDisposable
     {
+        readonly CyraLor.ConfigSnapshot config = new CyraLor.ConfigSnapshot();
+
+        public LicenceRefusalTests(CyraLor.PdfSigningFixture f)
+        {
+            f.SaveProfiles(f.Cert.Thumbprint);
+        }
+
+        public void Dispose() => config.Dispose();
+
         [Fact]
         public void TodaysTrialIsRefusedTheAutomationLicenceWithExitCode3()
         {
