@@ -35,12 +35,7 @@ namespace Security.Tests.CyraLor
         public readonly string TsaUrl;
         readonly HttpListener listener = new HttpListener();
 
-        static AsymmetricCipherKeyPair NewKeys()
-        {
-            var g = new RsaKeyPairGenerator();
-            g.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            return g.GenerateKeyPair();
-        }
+        static AsymmetricCipherKeyPair NewKeys() => TestCertificate.Keys();
 
         static BcCert SelfSigned(AsymmetricCipherKeyPair k, string dn, KeyPurposeID usage)
         {

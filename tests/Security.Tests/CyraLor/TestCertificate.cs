@@ -16,21 +16,26 @@ namespace Security.Tests.CyraLor
     // A throwaway self-signed RSA certificate made in the test.
     static class TestCertificate
     {
-        public static Org.BouncyCastle.X509.X509Certificate Create(string commonName, out AsymmetricCipherKeyPair pair)
+        // A 2048-bit RSA key pair. Mono's store gives a certificate its key through BoringSSL with
+        // each private number padded to its full width; one that starts with a zero byte is refused
+        // and the key is dropped (about 1 key in 20): keep only keys whose numbers fill their width.
+        public static AsymmetricCipherKeyPair Keys()
         {
             var keys = new RsaKeyPairGenerator();
             keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            // Mono's store gives a certificate its key through BoringSSL with each private number
-            // padded to its full width; one that starts with a zero byte is refused and the key is
-            // dropped: keep only keys whose numbers fill their width.
             int Bytes(BigInteger i) => (i.BitLength + 7) / 8;
-            RsaPrivateCrtKeyParameters k;
-            do
+            while (true)
             {
-                pair = keys.GenerateKeyPair();
-                k = (RsaPrivateCrtKeyParameters)pair.Private;
+                AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+                var k = (RsaPrivateCrtKeyParameters)pair.Private;
+                if (Bytes(k.Exponent) == Bytes(k.Modulus) && new[] { k.P, k.Q, k.DP, k.DQ, k.QInv }.All(i => Bytes(i) == Bytes(k.Modulus) / 2))
+                    return pair;
             }
-            while (Bytes(k.Exponent) != Bytes(k.Modulus) || new[] { k.P, k.Q, k.DP, k.DQ, k.QInv }.Any(i => Bytes(i) != Bytes(k.Modulus) / 2));
+        }
+
+        public static Org.BouncyCastle.X509.X509Certificate Create(string commonName, out AsymmetricCipherKeyPair pair)
+        {
+            pair = Keys();
             var gen = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
             var dn = new X509Name("CN=" + commonName + " " + Guid.NewGuid().ToString("N").Substring(0, 8));
             gen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
