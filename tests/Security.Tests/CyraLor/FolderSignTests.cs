@@ -53,8 +53,11 @@ namespace Security.Tests.CyraLor
             Assert.Equal(ErrorNumbers.Success, FolderSign.StartMonitorFolder(goOn));
             Assert.Equal(ErrorNumbers.RuleIsAlreadyRunning, FolderSign.StartMonitorFolder(goOn));
             Assert.Equal(ErrorNumbers.Success, FolderSign.StartMonitorFolder(stop));
-            File.WriteAllBytes(Path.Combine(goOn.inputFolder, "first.pdf"), PdfSigningTests.NewPdf());
-            File.SetLastWriteTimeUtc(Path.Combine(goOn.inputFolder, "first.pdf"), DateTime.UtcNow.AddMinutes(-1));
+            // Dropped already older: the running monitor may take a file as soon as it appears.
+            string first = Path.Combine(NewFolder(), "first.pdf");
+            File.WriteAllBytes(first, PdfSigningTests.NewPdf());
+            File.SetLastWriteTimeUtc(first, DateTime.UtcNow.AddMinutes(-1));
+            File.Move(first, Path.Combine(goOn.inputFolder, "first.pdf"));
             File.WriteAllBytes(Path.Combine(goOn.inputFolder, "second.pdf"), PdfSigningTests.NewPdf());
             File.WriteAllBytes(Path.Combine(stop.inputFolder, "third.pdf"), PdfSigningTests.NewPdf());
 
