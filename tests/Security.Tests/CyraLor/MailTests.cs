@@ -85,6 +85,7 @@ namespace Security.Tests.CyraLor
             Config();
             using (var smtp = new SmtpListener())
             using (var form = new MailAccountsForm())
+            using (new DialogDriver(null))   // a failed test mail shows a message box: answered, not waited on
             {
                 form.Show();
                 var error = Field<ErrorProvider>(form, "mailAccountErrorProvider");

@@ -15,7 +15,7 @@ using Xunit;
 namespace Security.Tests.CyraLor
 {
     // The WCF sign service as the program opens it from config.xml, called by a net.tcp client on
-    // 127.0.0.1:8001. The Default profiles use the demo certificate, which the trial may not sign with.
+    // 127.0.0.1 (the port set in config.xml). The Default profiles use the demo certificate, which the trial may not sign with.
     public class WebServiceTests : IDisposable
     {
         static readonly string Folder = UserFolder.Init();
@@ -60,6 +60,12 @@ namespace Security.Tests.CyraLor
             personal.GetType().GetMethod("Clear").Invoke(personal, null);
             XmlDocument config = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
             config.SelectSingleNode("//webservice").Attributes["isEnabled"].Value = "1";
+            // A free port instead of the shipped 8001, which another run on this machine may hold.
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            string port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port.ToString();
+            free.Stop();
+            config.SelectSingleNode("//webservice").Attributes["port"].Value = port;
             SafeXML.SaveXML(config, CTLocalSettings.GetLocalConfigPath());
             PDFProfileXML pdf = PDFProfileXML.GetPDFProfile("Default");
             pdf.certificate = demo.Thumbprint;
@@ -68,9 +74,12 @@ namespace Security.Tests.CyraLor
             detached.certificate = demo.Thumbprint;
             detached.Save();
 
+            // As after the program's start: the first call opens the start-up status window on a UI
+            // thread of its own, and Mono's X11 driver crashes when it paints while the next test opens a window.
+            typeof(WebService).GetField("m_isFirstRun", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             WebService.InitializeWCFHosting();
             var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
-            var factory = new ChannelFactory<WebService.ISignService>(binding, "net.tcp://127.0.0.1:8001/SignService");
+            var factory = new ChannelFactory<WebService.ISignService>(binding, "net.tcp://127.0.0.1:" + port + "/SignService");
             WebService.ISignService service = factory.CreateChannel();
             try
             {
