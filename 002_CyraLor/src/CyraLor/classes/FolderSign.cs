@@ -16,7 +16,7 @@ namespace CyraLor.classes
     {
         private static NLog.Logger logger = NLog.LogManager.GetLogger("FolderSign");
         private static readonly Dictionary<string, Thread> s_monitors = new Dictionary<string, Thread>();
-        private static readonly HashSet<string> s_stopping = new HashSet<string>();
+        private static readonly HashSet<Thread> s_stopping = new HashSet<Thread>();
 
         public const int PollInterval = 1000;
 
@@ -59,7 +59,7 @@ namespace CyraLor.classes
             {
                 if (s_monitors.ContainsKey(ruleName))
                 {
-                    s_stopping.Add(ruleName);
+                    s_stopping.Add(s_monitors[ruleName]);
                     s_monitors.Remove(ruleName);
                     logger.AuditDebug($"Rule {ruleName} stopped.");
                 }
@@ -98,11 +98,14 @@ namespace CyraLor.classes
             }
         }
 
-        private static bool Stopping(string ruleName)
+        /// <summary>
+        /// Whether the calling monitor was told to stop (a restarted rule gets a new monitor).
+        /// </summary>
+        private static bool Stopping()
         {
             lock (s_monitors)
             {
-                return s_stopping.Contains(ruleName);
+                return s_stopping.Contains(Thread.CurrentThread);
             }
         }
 
@@ -112,7 +115,7 @@ namespace CyraLor.classes
             Directory.CreateDirectory(workFolder);
             try
             {
-                while (!Stopping(rule.ruleName))
+                while (!Stopping())
                 {
                     string file = Directory.Exists(rule.inputFolder) ? Directory.GetFiles(rule.inputFolder).OrderBy(f => File.GetLastWriteTimeUtc(f)).ThenBy(f => f).FirstOrDefault(IsComplete) : null;
                     if (file == null)
@@ -137,14 +140,20 @@ namespace CyraLor.classes
             catch (Exception ex)
             {
                 logger.AuditError(ex, $"Rule {rule.ruleName} stopped on an error.");
-                StopMonitorFolder(rule.ruleName);
+                lock (s_monitors)
+                {
+                    if (s_monitors.TryGetValue(rule.ruleName, out Thread monitor) && monitor == Thread.CurrentThread)
+                    {
+                        s_monitors.Remove(rule.ruleName);
+                    }
+                }
             }
             finally
             {
                 rule.OnStopRule -= StopMonitorFolder;
                 lock (s_monitors)
                 {
-                    s_stopping.Remove(rule.ruleName);
+                    s_stopping.Remove(Thread.CurrentThread);
                 }
             }
         }
