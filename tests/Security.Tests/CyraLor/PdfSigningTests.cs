@@ -64,7 +64,11 @@ namespace Security.Tests.CyraLor
 
             var tk = NewKeys();
             var tc = SelfSigned(tk, "CN=Local Test TSA", KeyPurposeID.id_kp_timeStamping);
-            int port = 20000 + Process.GetCurrentProcess().Id % 20000;
+            // A port free now (another run on this machine may hold any fixed one).
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
             TsaUrl = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(TsaUrl);
             listener.Start();
