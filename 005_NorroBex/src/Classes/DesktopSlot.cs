@@ -14,12 +14,13 @@ namespace NorroBex.Classes
 
         /// <param name="slotType">e.g. "CyraLor.slots.PdfSlot"</param>
         /// <param name="profileType">the profile type in config.xml, e.g. "pdf"; null when the caller has set the password</param>
+        /// <param name="profile">the profile's name, or (profileType null) a profile instance the caller filled</param>
         /// <param name="signInPlace">Word and Excel slots sign the input stream in place</param>
-        public static Result Sign(Assembly desktopAssembly, string slotType, string profileType, MemoryStream input, string profile, string password, string filename, bool signInPlace, ref byte[] resBytes)
+        public static Result Sign(Assembly desktopAssembly, string slotType, string profileType, MemoryStream input, object profile, string password, string filename, bool signInPlace, ref byte[] resBytes)
         {
             try
             {
-                Result res = profileType == null ? Result.SUCCESS : SetProfilePassword(desktopAssembly, profile, profileType, password);
+                Result res = profileType == null ? Result.SUCCESS : SetProfilePassword(desktopAssembly, (string)profile, profileType, password);
                 if (res != Result.SUCCESS)
                 {
                     return res;

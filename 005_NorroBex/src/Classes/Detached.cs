@@ -46,14 +46,7 @@ namespace NorroBex.Classes
                 AssemblyLoader.Set(profileXml, "toExtract", "0");
                 AssemblyLoader.Set(profileXml, "useEmail", "0");
 
-                var output = new MemoryStream();
-                object slot = AssemblyLoader.Create(desktopAssembly, "CyraLor.slots.DetachedSlot", filename, null, stream, output, null, profileXml, true);
-                Result res = AssemblyLoader.ToResult(AssemblyLoader.Call(slot, "TrySign"));
-                if (res == Result.SUCCESS)
-                {
-                    resBytes = output.ToArray();
-                }
-                return res;
+                return DesktopSlot.Sign(desktopAssembly, "CyraLor.slots.DetachedSlot", null, stream, profileXml, null, filename, false, ref resBytes);
             }
             catch (Exception ex)
             {

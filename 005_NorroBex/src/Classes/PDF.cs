@@ -62,14 +62,7 @@ namespace NorroBex.Classes
                 AssemblyLoader.Set(profileXml, "password", password);
                 AssemblyLoader.Set(profileXml, "image", base64Image);
 
-                var output = new MemoryStream();
-                object slot = AssemblyLoader.Create(desktopAssembly, "CyraLor.slots.PdfSlotEx", filename, null, pdfStream, output, null, profileXml, true);
-                Result res = AssemblyLoader.ToResult(AssemblyLoader.Call(slot, "TrySign"));
-                if (res == Result.SUCCESS)
-                {
-                    resBytes = output.ToArray();
-                }
-                return res;
+                return DesktopSlot.Sign(desktopAssembly, "CyraLor.slots.PdfSlotEx", null, pdfStream, profileXml, null, filename, false, ref resBytes);
             }
             catch (Exception ex)
             {
