@@ -27,20 +27,6 @@ namespace Security.Tests.CyraLor
     {
         static readonly SecureRandom random = new SecureRandom();
 
-        static X509Certificate MakeCert(AsymmetricCipherKeyPair keys, string name, bool timeStamping)
-        {
-            var gen = new X509V3CertificateGenerator();
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
-            gen.SetIssuerDN(new X509Name(name));
-            gen.SetSubjectDN(new X509Name(name));
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
-            gen.SetPublicKey(keys.Public);
-            if (timeStamping)
-                gen.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(KeyPurposeID.id_kp_timeStamping));
-            return gen.Generate(new Asn1SignatureFactory("SHA256WithRSA", keys.Private));
-        }
-
         static AsymmetricCipherKeyPair Keys()
         {
             var kpg = new RsaKeyPairGenerator();
@@ -52,12 +38,7 @@ namespace Security.Tests.CyraLor
         public static X509Certificate2 SigningCert()
         {
             var keys = Keys();
-            var cert = MakeCert(keys, "CN=Throwaway Test Signer, O=Example Test", false);
-            var store = new Pkcs12StoreBuilder().Build();
-            store.SetKeyEntry("k", new AsymmetricKeyEntry(keys.Private), new[] { new X509CertificateEntry(cert) });
-            var pfx = new MemoryStream();
-            store.Save(pfx, "pw".ToCharArray(), random);
-            return new X509Certificate2(pfx.ToArray(), "pw", X509KeyStorageFlags.Exportable);
+            return TestCertificate.WithKey(TestCertificate.SelfSigned(keys, "CN=Throwaway Test Signer, O=Example Test"), keys);
         }
 
         /// <summary>An RFC 3161 timestamp server on 127.0.0.1; dispose stops it.</summary>
@@ -71,11 +52,15 @@ namespace Security.Tests.CyraLor
             public LocalTsa()
             {
                 var keys = Keys();
-                var cert = MakeCert(keys, "CN=Throwaway Test TSA", true);
+                var cert = TestCertificate.SelfSigned(keys, "CN=Local Test TSA", KeyPurposeID.id_kp_timeStamping);
                 var tokens = new TimeStampTokenGenerator(keys.Private, cert, TspAlgorithms.Sha256, "1.2.3.4.1");
                 tokens.SetCertificates(CollectionUtilities.CreateStore(new[] { cert }));
                 responses = new TimeStampResponseGenerator(tokens, TspAlgorithms.Allowed);
-                int port = new Random().Next(20000, 40000);
+                // A port free now (another run on this machine may hold any fixed one).
+                var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                int port = ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
                 Url = "http://127.0.0.1:" + port + "/tsa/";
                 listener.Prefixes.Add(Url);
                 listener.Start();

@@ -33,64 +33,15 @@ namespace Security.Tests.CyraLor
         readonly AsymmetricCipherKeyPair Keys;
         readonly BcCert Signer;
         public readonly string TsaUrl;
-        readonly HttpListener listener = new HttpListener();
-
-        static AsymmetricCipherKeyPair NewKeys() => TestCertificate.Keys();
-
-        static BcCert SelfSigned(AsymmetricCipherKeyPair k, string dn, KeyPurposeID usage)
-        {
-            var g = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
-            g.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            g.SetIssuerDN(new X509Name(dn));
-            g.SetSubjectDN(new X509Name(dn));
-            g.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            g.SetNotAfter(DateTime.UtcNow.AddDays(30));
-            g.SetPublicKey(k.Public);
-            if (usage != null)
-                g.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(usage));
-            return g.Generate(new Asn1SignatureFactory("SHA256WITHRSA", k.Private));
-        }
+        readonly DocSignHelpers.LocalTsa tsa = new DocSignHelpers.LocalTsa();
 
         public PdfSigningFixture()
         {
             UserFolder.Init();
-            Keys = NewKeys();
-            Signer = SelfSigned(Keys, "CN=Pdf Test Signer,SERIALNUMBER=ID-123456789", null);
-            var store = new Pkcs12StoreBuilder().Build();
-            store.SetKeyEntry("k", new AsymmetricKeyEntry(Keys.Private), new[] { new X509CertificateEntry(Signer) });
-            var pfx = new MemoryStream();
-            store.Save(pfx, "pw".ToCharArray(), new SecureRandom());
-            Cert = new X509Certificate2(pfx.ToArray(), "pw", X509KeyStorageFlags.Exportable);
-
-            var tk = NewKeys();
-            var tc = SelfSigned(tk, "CN=Local Test TSA", KeyPurposeID.id_kp_timeStamping);
-            // A port free now (another run on this machine may hold any fixed one).
-            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            TsaUrl = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(TsaUrl);
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    try
-                    {
-                        var ctx = listener.GetContext();
-                        var body = new MemoryStream();
-                        ctx.Request.InputStream.CopyTo(body);
-                        var gen = new TimeStampTokenGenerator(tk.Private, tc, "2.16.840.1.101.3.4.2.1", "1.2.3.4");
-                        var resp = new TimeStampResponseGenerator(gen, TspAlgorithms.Allowed)
-                            .Generate(new TimeStampRequest(body.ToArray()), BigInteger.ValueOf(DateTime.Now.Ticks), DateTime.UtcNow).GetEncoded();
-                        ctx.Response.ContentType = "application/timestamp-reply";
-                        ctx.Response.OutputStream.Write(resp, 0, resp.Length);
-                        ctx.Response.Close();
-                    }
-                    catch (Exception) { }
-                }
-            }) { IsBackground = true }.Start();
+            Keys = TestCertificate.Keys();
+            Signer = TestCertificate.SelfSigned(Keys, "CN=Pdf Test Signer,SERIALNUMBER=ID-123456789");
+            Cert = TestCertificate.WithKey(Signer, Keys);
+            TsaUrl = tsa.Url;
         }
 
         // The certificate goes to the user's store and into the pdf profile "Signer"; the pdf envelope
@@ -122,7 +73,7 @@ namespace Security.Tests.CyraLor
             LicenceTests.Licence();
         }
 
-        public void Dispose() => listener.Stop();
+        public void Dispose() => tsa.Dispose();
     }
 
     public class PdfSigningTests : IClassFixture<PdfSigningFixture>

@@ -33,18 +33,25 @@ namespace Security.Tests.CyraLor
             }
         }
 
-        public static Org.BouncyCastle.X509.X509Certificate Create(string commonName, out AsymmetricCipherKeyPair pair)
+        // A self-signed certificate of the key pair, with the extended key usage when one is given.
+        public static Org.BouncyCastle.X509.X509Certificate SelfSigned(AsymmetricCipherKeyPair pair, string dn, KeyPurposeID usage = null)
         {
-            pair = Keys();
             var gen = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
-            var dn = new X509Name("CN=" + commonName + " " + Guid.NewGuid().ToString("N").Substring(0, 8));
             gen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            gen.SetIssuerDN(dn);
-            gen.SetSubjectDN(dn);
+            gen.SetIssuerDN(new X509Name(dn));
+            gen.SetSubjectDN(new X509Name(dn));
             gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
             gen.SetPublicKey(pair.Public);
+            if (usage != null)
+                gen.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(usage));
             return gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+        }
+
+        public static Org.BouncyCastle.X509.X509Certificate Create(string commonName, out AsymmetricCipherKeyPair pair)
+        {
+            pair = Keys();
+            return SelfSigned(pair, "CN=" + commonName + " " + Guid.NewGuid().ToString("N").Substring(0, 8));
         }
 
         // The certificate with its private key (through a PKCS#12 file), as the store hands it to the
@@ -52,6 +59,11 @@ namespace Security.Tests.CyraLor
         public static X509Certificate2 WithKey(string commonName)
         {
             var cert = Create(commonName, out AsymmetricCipherKeyPair pair);
+            return WithKey(cert, pair);
+        }
+
+        public static X509Certificate2 WithKey(Org.BouncyCastle.X509.X509Certificate cert, AsymmetricCipherKeyPair pair)
+        {
             var p12 = new Pkcs12StoreBuilder().SetUseDerEncoding(true).Build();
             p12.SetKeyEntry("k", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(cert) });
             using (var pfx = new MemoryStream())
