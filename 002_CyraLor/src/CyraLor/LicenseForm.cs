@@ -181,7 +181,7 @@ namespace CyraLor
                                 LicenseTypeValueLabel.Text = "Evaluation";
                                 StatusValueLabel.ForeColor = Color.Red;
                                 StatusValueLabel.Text = Translator.TranslateWord("NOT_ACTIVATED");
-                                SignaturesLeftValueLabel.Text = CLicense.Instance().SignaturesLeft().ToString();
+                                SignaturesLeftValueLabel.Text = Translator.TranslateWord("Unlimited");
                             }
                         }
                         else

@@ -85,12 +85,6 @@ namespace CyraLor
                 errorProvider.SetError(profileTextBox, "Profile name cannot be 'new'");
                 return;
             }
-            // A new profile may not take the name of an existing profile of its type.
-            if (profileTextBox.Enabled && Array.IndexOf(ProfileXML.GetProfileNames("pdf envelope"), profileTextBox.Text) >= 0)
-            {
-                errorProvider.SetError(profileTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
-                return;
-            }
             
             PDFContainerProfileXML pdfContainerProfile = new PDFContainerProfileXML();
             // With no base selection, the field is left unset rather than stored as empty.

@@ -96,12 +96,6 @@ namespace CyraLor
                 errorProvider.SetError(profileTextBox, "Profile name cannot be 'new'");
                 return;
             }
-            // A new profile may not take the name of an existing profile of its type.
-            if (profileTextBox.Enabled && Array.IndexOf(ProfileXML.GetProfileNames("xml"), profileTextBox.Text) >= 0)
-            {
-                errorProvider.SetError(profileTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
-                return;
-            }
 
             string cert, csp;
             string mailAccount = "";

@@ -85,12 +85,6 @@ namespace CyraLor
                 errorProvider.SetError(this.profileTextBox, "Profile name cannot be 'new'");
                 return;
             }
-            // A new profile may not take the name of an existing profile of its type.
-            if (this.profileTextBox.Enabled && Array.IndexOf(ProfileXML.GetProfileNames("xps"), this.profileTextBox.Text) >= 0)
-            {
-                this.errorProvider.SetError(this.profileTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
-                return;
-            }
 
             string csp = "";
             string certificate = "";

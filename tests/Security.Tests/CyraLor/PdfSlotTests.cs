@@ -33,7 +33,9 @@ namespace Security.Tests.CyraLor
             var slot = new PdfContainerSlot("notes.txt", null, input, output, null, "Box");
             Assert.Equal(ErrorNumbers.Success, slot.Sign());
             var reader = new PdfReader(output.ToArray());
-            Assert.NotNull(reader.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
+            PdfArray names = reader.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles).GetAsArray(PdfName.Names);
+            var embedded = (PrStream)PdfReader.GetPdfObject(names.GetAsDict(1).GetAsDict(PdfName.EF).Get(PdfName.F));
+            Assert.Equal("plain text", System.Text.Encoding.ASCII.GetString(PdfReader.GetStreamBytes(embedded))); // the file's bytes, no padding
             Assert.Contains("notes.txt", System.Text.Encoding.ASCII.GetString(output.ToArray()));
             var stamp = reader.AcroFields.GetSignatureDictionary(reader.AcroFields.GetSignatureNames().Single());
             Assert.Equal(new PdfName("ETSI.RFC3161"), stamp.GetAsName(PdfName.Subfilter));

@@ -56,7 +56,7 @@ namespace CyraLor.slots
                 document.Add(new Paragraph(" "));
             }
 
-            PdfFileSpecification spec2 = PdfFileSpecification.FileEmbedded(writer, Path.GetFileName(InputFileName), Path.GetFileName(InputFileName), InputStream.GetBuffer(), true);
+            PdfFileSpecification spec2 = PdfFileSpecification.FileEmbedded(writer, Path.GetFileName(InputFileName), Path.GetFileName(InputFileName), InputStream.ToArray(), true);
             writer.AddFileAttachment(profileXML.attachmentDesc, spec2);
 
             document.Close();
