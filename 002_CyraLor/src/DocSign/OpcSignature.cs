@@ -267,30 +267,24 @@ namespace DocSign
                 copy.SetAttribute("Type", rel.GetAttribute("Type"));
                 root.AppendChild(copy);
             }
-            return Canonical(result);
+            return Canonical(result, new XmlDsigC14NTransform());
         }
 
-        private static byte[] Canonical(XmlDocument doc)
+        private static byte[] Canonical(XmlDocument doc, Transform c14n)
         {
-            XmlDsigC14NTransform c14n = new XmlDsigC14NTransform();
             c14n.LoadInput(doc);
             return ((MemoryStream)c14n.GetOutput(typeof(Stream))).ToArray();
         }
 
-        /// <summary>Canonical form of an element as it stands in its document (with the namespaces declared above it).</summary>
+        /// <summary>
+        /// Exclusive canonical form of an element: the same in the signature as built and in the signed
+        /// document, whatever namespaces the document declares above it.
+        /// </summary>
         private static byte[] Canonical(XmlElement element)
         {
             XmlDocument doc = new XmlDocument { PreserveWhitespace = true };
             doc.LoadXml(element.OuterXml);
-            for (XmlNode parent = element.ParentNode; parent is XmlElement; parent = parent.ParentNode)
-            {
-                foreach (XmlAttribute attr in parent.Attributes)
-                {
-                    if ((attr.Prefix == "xmlns" || attr.Name == "xmlns") && !doc.DocumentElement.HasAttribute(attr.Name))
-                        doc.DocumentElement.SetAttributeNode(doc.CreateAttribute(attr.Prefix, attr.LocalName, attr.NamespaceURI)).Value = attr.Value;
-                }
-            }
-            return Canonical(doc);
+            return Canonical(doc, new XmlDsigExcC14NTransform());
         }
 
         private static string DigestUri(string sigMethodUri)
@@ -356,7 +350,7 @@ namespace DocSign
             if (rank >= (int)SIGLEVEL.XAdES_C)
                 properties += "<xd:CompleteCertificateRefs><xd:CertRefs>" + string.Concat(issuers.Select(c => CertId(c, digestUri))) + "</xd:CertRefs></xd:CompleteCertificateRefs>"
                     + "<xd:CompleteRevocationRefs />";
-            unsigned.InnerXml = "<xd:UnsignedSignatureProperties>" + properties + "</xd:UnsignedSignatureProperties>";
+            unsigned.InnerXml = "<xd:UnsignedSignatureProperties xmlns=\"" + DsigNs + "\">" + properties + "</xd:UnsignedSignatureProperties>";
 
             if (rank >= (int)SIGLEVEL.XAdES_X && !string.IsNullOrEmpty(tsaUrl))
             {
@@ -371,12 +365,12 @@ namespace DocSign
             if (rank >= (int)SIGLEVEL.XAdES_X_L)
                 properties += "<xd:CertificateValues>" + string.Concat(issuers.Select(c => "<xd:EncapsulatedX509Certificate>" + Convert.ToBase64String(c.RawData) + "</xd:EncapsulatedX509Certificate>"))
                     + "</xd:CertificateValues><xd:RevocationValues />";
-            unsigned.InnerXml = "<xd:UnsignedSignatureProperties>" + properties + "</xd:UnsignedSignatureProperties>";
+            unsigned.InnerXml = "<xd:UnsignedSignatureProperties xmlns=\"" + DsigNs + "\">" + properties + "</xd:UnsignedSignatureProperties>";
         }
 
         private static string TimeStampElement(string name, string tsaUrl, byte[] data)
         {
-            return "<xd:" + name + "><CanonicalizationMethod Algorithm=\"" + SignedXml.XmlDsigC14NTransformUrl + "\" /><xd:EncapsulatedTimeStamp>"
+            return "<xd:" + name + "><CanonicalizationMethod Algorithm=\"" + SignedXml.XmlDsigExcC14NTransformUrl + "\" /><xd:EncapsulatedTimeStamp>"
                 + Convert.ToBase64String(TimeStamp(tsaUrl, data)) + "</xd:EncapsulatedTimeStamp></xd:" + name + ">";
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.IO.Packaging;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Text;
@@ -114,6 +115,46 @@ namespace Security.Tests.CyraLor
             string sig = Encoding.UTF8.GetString(Entry(ms.ToArray(), "_xmlsignatures/sig1.xml"));
             Assert.Contains("SigAndRefsTimeStamp", sig);
             Assert.Contains("CertificateValues", sig);
+        }
+
+        [Fact]
+        public void XmlXadesXTimeStampsCoverTheCanonicalFormsOfTheSavedDocument()
+        {
+            string input = "<p:order xmlns:p=\"urn:x\"><p:item>Hello</p:item></p:order>";
+            var doc = new XmlDocument();
+            doc.LoadXml(input);
+            using (var tsa = new LocalTsa())
+                doc.DocumentElement.InnerXml += new DocSign.DocSign().SignXML(input, Cert, DocSign.SIGLEVEL.XAdES_X, RsaSha1, tsa.Url);
+            var saved = new XmlDocument { PreserveWhitespace = true };
+            saved.LoadXml(doc.OuterXml);
+            var ns = new XmlNamespaceManager(saved.NameTable);
+            ns.AddNamespace("ds", SignedXml.XmlDsigNamespaceUrl);
+            ns.AddNamespace("xd", "http://uri.etsi.org/01903/v1.3.2#");
+
+            // Each element canonicalized in place, by the method its time-stamp names.
+            Func<string, string, byte[]> canonical = (path, algorithm) =>
+            {
+                var element = (XmlElement)saved.SelectSingleNode(path, ns);
+                var alone = new XmlDocument { PreserveWhitespace = true };
+                alone.LoadXml(element.OuterXml);
+                foreach (var inScope in element.CreateNavigator().GetNamespacesInScope(XmlNamespaceScope.ExcludeXml))
+                    if (inScope.Value != "" && !alone.DocumentElement.HasAttribute(inScope.Key == "" ? "xmlns" : "xmlns:" + inScope.Key))
+                        alone.DocumentElement.SetAttribute(inScope.Key == "" ? "xmlns" : "xmlns:" + inScope.Key, inScope.Value);
+                var transform = (Transform)CryptoConfig.CreateFromName(algorithm);
+                transform.LoadInput(alone);
+                return ((MemoryStream)transform.GetOutput(typeof(Stream))).ToArray();
+            };
+            Action<string, string[]> check = (stamp, covered) =>
+            {
+                string algorithm = ((XmlElement)saved.SelectSingleNode("//xd:" + stamp + "/ds:CanonicalizationMethod", ns)).GetAttribute("Algorithm");
+                byte[] data = covered.SelectMany(path => canonical(path, algorithm)).ToArray();
+                var token = new Org.BouncyCastle.Tsp.TimeStampToken(new Org.BouncyCastle.Cms.CmsSignedData(
+                    Convert.FromBase64String(saved.SelectSingleNode("//xd:" + stamp + "/xd:EncapsulatedTimeStamp", ns).InnerText)));
+                using (var sha = SHA256.Create())
+                    Assert.Equal(sha.ComputeHash(data), token.TimeStampInfo.GetMessageImprintDigest());
+            };
+            check("SignatureTimeStamp", new[] { "//ds:SignatureValue" });
+            check("SigAndRefsTimeStamp", new[] { "//ds:SignatureValue", "//xd:SignatureTimeStamp", "//xd:CompleteCertificateRefs", "//xd:CompleteRevocationRefs" });
         }
 
         [Fact]
