@@ -392,6 +392,9 @@ namespace CyraLor.InkForm
         // Otherwise stroke ids are drawn.
         if (m_curClick - m_lastClick > TimeSpan.FromMilliseconds(m_timeSpanMS))
         {
+          // Only a press the tablet path made is released: with the mouse (no tablet) a LEFTUP
+          // would end the user's own stroke, and user32 is absent under Mono.
+          if (m_writeMode)
           Win32.mouse_event((uint)Win32.MouseEventFlags.LEFTUP, (uint)m_lastPoint.X, (uint)m_lastPoint.Y, 0,
                  new UIntPtr(0));
         }
