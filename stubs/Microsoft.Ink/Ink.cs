@@ -1,7 +1,9 @@
 // Stand-in for the Tablet PC ink SDK (Microsoft.Ink.dll, a device's SDK that no registry serves).
 // Only the members CyraLor calls. Ink keeps the strokes it is given (as x,y points), saves and loads
-// them in this stand-in's own format, and measures them, so the callers' own maths runs. InkOverlay
-// collects no pen or mouse input: the strokes of its Ink are those put there through CreateStroke.
+// them in this stand-in's own format, and measures them, so the callers' own maths runs. With no
+// tablet, InkOverlay collects the mouse on the control of its handle: while Enabled in Ink mode, a
+// press, moves and release make one stroke of those points (the control's pixels; the real library
+// keeps HIMETRIC units, but no caller converts) and the ink is drawn on the control.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -162,9 +164,12 @@ namespace Microsoft.Ink
     public delegate void InkCollectorNewPacketsEventHandler(object sender, InkCollectorNewPacketsEventArgs e);
     public delegate void InkOverlayPaintedEventHandler(object sender, PaintEventArgs e);
 
-    /// <summary>Attached to a window by its handle; holds an Ink. No input is collected, so its events never fire.</summary>
+    /// <summary>Attached to a window by its handle; collects the mouse on that window's control.</summary>
     public class InkOverlay : IDisposable
     {
+        private readonly Control control;
+        private Stroke current;
+
         public IntPtr Handle { get; }
         public Ink Ink { get; set; } = new Ink();
         public bool Enabled { get; set; }
@@ -174,8 +179,77 @@ namespace Microsoft.Ink
         public event InkCollectorNewPacketsEventHandler NewPackets;
         public event InkOverlayPaintedEventHandler Painted;
 
-        public InkOverlay(IntPtr handle) { Handle = handle; }
+        public InkOverlay(IntPtr handle)
+        {
+            Handle = handle;
+            control = Control.FromHandle(handle);
+            if (control == null)
+                return;
+            control.MouseDown += OnMouseDown;
+            control.MouseMove += OnMouseMove;
+            control.MouseUp += OnMouseUp;
+            control.Paint += OnPaint;
+        }
 
-        public void Dispose() { Enabled = false; }
+        private static Pen InkPen() { return new Pen(Color.Black, 2); }
+
+        private void OnMouseDown(object sender, MouseEventArgs e)
+        {
+            if (!Enabled || EditingMode != InkOverlayEditingMode.Ink || e.Button != MouseButtons.Left)
+                return;
+            current = Ink.CreateStroke(new[] { e.Location });
+            NewPackets?.Invoke(this, new InkCollectorNewPacketsEventArgs(current));
+        }
+
+        private void OnMouseMove(object sender, MouseEventArgs e)
+        {
+            if (current == null || e.Location == current.points[current.points.Length - 1])
+                return;
+            Point last = current.points[current.points.Length - 1];
+            current.points = current.points.Concat(new[] { e.Location }).ToArray();
+            using (Graphics g = control.CreateGraphics())
+            using (Pen pen = InkPen())
+            {
+                g.SmoothingMode = SmoothingMode.AntiAlias;
+                g.DrawLine(pen, last, e.Location);
+            }
+            NewPackets?.Invoke(this, new InkCollectorNewPacketsEventArgs(current));
+        }
+
+        private void OnMouseUp(object sender, MouseEventArgs e)
+        {
+            if (current == null)
+                return;
+            OnMouseMove(sender, e);
+            Stroke s = current;
+            current = null;
+            Stroke?.Invoke(this, new InkCollectorStrokeEventArgs(s));
+        }
+
+        private void OnPaint(object sender, PaintEventArgs e)
+        {
+            e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
+            using (Pen pen = InkPen())
+                foreach (Stroke s in Ink.Strokes)
+                {
+                    if (s.points.Length > 1)
+                        e.Graphics.DrawLines(pen, s.points);
+                    else
+                        e.Graphics.FillEllipse(Brushes.Black, s.points[0].X - 1, s.points[0].Y - 1, 2, 2);
+                }
+            Painted?.Invoke(this, e);
+        }
+
+        public void Dispose()
+        {
+            Enabled = false;
+            current = null;
+            if (control == null)
+                return;
+            control.MouseDown -= OnMouseDown;
+            control.MouseMove -= OnMouseMove;
+            control.MouseUp -= OnMouseUp;
+            control.Paint -= OnPaint;
+        }
     }
 }

@@ -110,6 +110,25 @@ namespace Security.Tests.CyraLor
         }
 
         [Fact]
+        public void MouseOnThePadMakesOneStrokeOfItsPoints()
+        {
+            using (var form = new global::CyraLor.InkForm.InkForm())
+            {
+                var overlay = (Microsoft.Ink.InkOverlay)typeof(global::CyraLor.InkForm.InkForm).GetField("m_InkOverlay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Control pad = Control.FromHandle(overlay.Handle);
+                Point[] points = { new Point(10, 20), new Point(30, 40), new Point(50, 20) };
+                // A press, two moves and a release where the last move ended.
+                string[] events = { "OnMouseDown", "OnMouseMove", "OnMouseMove", "OnMouseUp" };
+                for (int i = 0; i < events.Length; i++)
+                {
+                    Point p = points[Math.Min(i, points.Length - 1)];
+                    typeof(Control).GetMethod(events[i], BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pad, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+                }
+                Assert.Equal(points, Assert.Single(overlay.Ink.Strokes).GetPoints());
+            }
+        }
+
+        [Fact]
         public void InkFormGivesItsStrokesAndTheyAreDrawnUprightInTheBox()
         {
             var form = new global::CyraLor.InkForm.InkForm();
