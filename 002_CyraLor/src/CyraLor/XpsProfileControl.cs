@@ -64,7 +64,7 @@ namespace CyraLor
                 if (sigLevelCombo.Items.Contains(xpsProfile.sigLevel)) sigLevelCombo.SelectedItem = xpsProfile.sigLevel;
                 intentTextBox.Text = xpsProfile.intent;
                 locationTextBox.Text = xpsProfile.location;
-                restrictionsComboBox.SelectedItem = xpsProfile.restriction;            
+                if (restrictionsComboBox.Items.Contains(xpsProfile.restriction)) restrictionsComboBox.SelectedItem = xpsProfile.restriction;            
         }
 
         #region Event Handlers

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Windows.Forms;
 using System.Xml;
 using CyraLor;
 using CyraLor.classes;
@@ -81,6 +82,21 @@ namespace Security.Tests.CyraLor
             Assert.True(ProfileXML.DoesProfileExist("Other"));
             Assert.False(ProfileXML.DoesProfileExist("mine"));
             Assert.Null(ProfileXML.GetProfile("Mine", "xps"));
+        }
+
+        [Fact]
+        public void XpsEditorSavesANewProfileWithTheRestrictionLeftAsItIs()
+        {
+            // The editor's Save refreshes the profiles window, so one is open (its constructor sets m_instance).
+            using (new ManageProfiles())
+            using (var editor = new XpsProfileControl())
+            {
+                editor.SetProfile("New");
+                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                ((TextBox)typeof(XpsProfileControl).GetField("profileTextBox", flags).GetValue(editor)).Text = "Fresh";
+                typeof(XpsProfileControl).GetMethod("SaveButton_Click", flags).Invoke(editor, new object[] { null, EventArgs.Empty });
+                Assert.Equal("None", XpsProfileXML.GetXpsProfile("Fresh").restriction);
+            }
         }
 
 
