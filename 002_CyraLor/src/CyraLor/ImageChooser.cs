@@ -313,12 +313,12 @@ namespace CyraLor
 
             foreach (Control c in imagesFlowPanel.Controls)
             {
-                if (c is PictureBox)
+                if (c is PictureBox && c != picBox && (c as PictureBox).BorderStyle != BorderStyle.None)
                 {
                     (c as PictureBox).BorderStyle = BorderStyle.None;
                 }
             }
-            picBox.BorderStyle = BorderStyle.FixedSingle;
+            if (picBox.BorderStyle != BorderStyle.FixedSingle) picBox.BorderStyle = BorderStyle.FixedSingle;
             m_selectedImage = picBox.Tag as string;
         }
 
