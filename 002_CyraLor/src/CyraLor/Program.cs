@@ -35,6 +35,9 @@ namespace CyraLor
             if (args.Length > 0)
                 return (int)new CommandLine(args).Process();
 
+            // Mono posts every await continuation through one control, made on the first thread that
+            // makes a control: here, not on the start-up status window's own thread, which ends.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             WebService.InitializeWCFHosting();
             Application.Run(new MainForm());
             return 0;
