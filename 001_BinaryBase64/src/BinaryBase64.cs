@@ -188,7 +188,16 @@ namespace BinaryBase64
             {
                 // The box must hold valid Base64; whitespace and line breaks are ignored, anything
                 // else throws FormatException.
-                byte[] buffer = Convert.FromBase64String(base64TextBox.Text);
+                byte[] buffer;
+                try
+                {
+                    buffer = Convert.FromBase64String(base64TextBox.Text);
+                }
+                catch (FormatException ex)
+                {
+                    MessageBox.Show(this, ex.Message, "Invalid Base64", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 File.WriteAllBytes(saveFileDialog.FileName, buffer);
             }
         }
@@ -225,6 +234,10 @@ namespace BinaryBase64
         {
             // Clipboard access needs the STA thread marked on Main, and SetText rejects empty
             // text.
+            if (string.IsNullOrEmpty(this.base64TextBox.Text))
+            {
+                return;
+            }
             System.Windows.Forms.Clipboard.SetText(this.base64TextBox.Text, TextDataFormat.Text);
         }
 
