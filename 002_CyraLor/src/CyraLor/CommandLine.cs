@@ -101,8 +101,8 @@ namespace CyraLor
 
         /// <summary>
         /// Signs one file into output and returns whether it worked. On failure both streams are
-        /// closed and any partial output file is deleted. An extension other than the three handled
-        /// ones does nothing and returns true.
+        /// closed and an output file that was not there before is deleted. An extension other than
+        /// the three handled ones does nothing and returns true.
         /// </summary>
         private bool Sign(string extension, string input, string output, string profileName)
         {
@@ -110,6 +110,7 @@ namespace CyraLor
             MemoryStream signStream = null;
             FileToMemory.LoadFile(input, out plainStream);
             signStream = new MemoryStream();
+            bool outputExisted = File.Exists(output);
             bool success = true;
             try
             {
@@ -143,9 +144,6 @@ namespace CyraLor
                         break;
 
                     case ".xlsx":
-                        // The input is copied to output first. If signing fails the copy is
-                        // removed by the cleanup below.
-                        File.Copy(input, output, true);
                         ExcelSlot xslot = new ExcelSlot(input, null, plainStream, plainStream, null, profileName, true);
                         var excelstatus = xslot.TrySign();
                         if (excelstatus != ErrorNumbers.No_Error)
@@ -175,7 +173,7 @@ namespace CyraLor
                     if (signStream.CanWrite)
                         signStream.Close();
 
-                if (File.Exists(output))
+                if (!outputExisted && File.Exists(output))
                     File.Delete(output);
             }
 
@@ -281,9 +279,12 @@ namespace CyraLor
                 {
                     process.Run();
 
-                    // The Sign result is ignored, and the method still returns SUCCESS after a
-                    // signing failure.
-                    Sign(extension, input, output, profileName);
+                    // A signing failure returns EXCEPTION_ERROR.
+                    if (!Sign(extension, input, output, profileName))
+                    {
+                        process.Stop();
+                        return RESULT.EXCEPTION_ERROR;
+                    }
                 }
                 process.Stop();
                 return RESULT.SUCCESS;
@@ -443,6 +444,7 @@ namespace CyraLor
                                 else
                                 {
                                     logger.AuditDebug("Signing failed!");
+                                    return RESULT.EXCEPTION_ERROR;
                                 }
                                 // check if the file has been flushed to the output folder
                                 logger.AuditDebug("Waiting for data to be flushed");
