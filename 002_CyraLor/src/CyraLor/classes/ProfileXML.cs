@@ -166,6 +166,27 @@ namespace CyraLor.classes
             field.SetValue(this, value);
         }
 
+        protected static string ToXPathLiteral(string value)
+        {
+            if (value == null)
+            {
+                return "''";
+            }
+            // Single quotes are tried first, then double quotes, and concat only when both kinds
+            // are present.
+            if (!value.Contains("'"))
+            {
+                return "'" + value + "'";
+            }
+            if (!value.Contains("\""))
+            {
+                return "\"" + value + "\"";
+            }
+            // Strings holding both quote kinds cannot be one XPath literal, so each ' is split out
+            // as "'" inside concat(). For example, a'b"c becomes concat('a',"'",'b"c').
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+        }
+
         private static XmlDocument LoadConfig()
         {
             return SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
