@@ -48,7 +48,7 @@ namespace CyraLor
 
             logger.AuditDebug("Getting detached profile...");
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='detached'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='detached'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
@@ -114,7 +114,7 @@ namespace CyraLor
 
             // The attribute names and the values are paired by index. outputFolder and extension
             // are not written here.
-            RecreateNode("//profile[@type='detached'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "detached", this.name }, new string[] { "certificate", "csp", "toExtract", "useEmail", "mailAccount", "digestAlgorithm", "signaturePosition", "useTsa", "tsaServer" }, new string[] { this.certificate, this.csp, this.toExtract, this.useEmail, this.mailAccount, this.digestAlgorithm, this.signaturePosition, this.useTsa, this.tsaServer });
+            RecreateNode("//profile[@type='detached'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "detached", this.name }, new string[] { "certificate", "csp", "toExtract", "useEmail", "mailAccount", "digestAlgorithm", "signaturePosition", "useTsa", "tsaServer" }, new string[] { this.certificate, this.csp, this.toExtract, this.useEmail, this.mailAccount, this.digestAlgorithm, this.signaturePosition, this.useTsa, this.tsaServer });
         }
     }
 }
