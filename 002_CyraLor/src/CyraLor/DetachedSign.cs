@@ -114,12 +114,13 @@ namespace CyraLor
                 if (eRes != ErrorNumbers.Success)
                     return eRes;
 
+                bool outputExisted = File.Exists(outputFile);
                 eRes = new DetachedSlot(fullpath, null, inStream, outStream, null, profileName, true).TrySign();
 
                 if (eRes != ErrorNumbers.Success)
                 {
                     logger.AuditError(null, eRes.ToString());
-                    if (File.Exists(outputFile))
+                    if (!outputExisted && File.Exists(outputFile))
                         File.Delete(outputFile);
                 }
                 else
@@ -238,7 +239,7 @@ namespace CyraLor
 
             // Extract profiles skip the certificate and device checks completely.
             var profile = DetachedProfileXML.GetDetachedProfile(SettingsManager.Instance.DetachedDefaultProfile);
-            if (!profile.toExtract.Equals("1"))
+            if (profile.toExtract != "1")
             {
                 ErrorNumbers eCheckForCert = CardActions.Instance().CheckForCertificate(SettingsManager.Instance.DetachedDefaultProfile, DOCTYPE);
                 switch (eCheckForCert)
