@@ -297,7 +297,10 @@ namespace CyraLor
                               MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
                     addButton_Click(null, null);
-                    this.m_changesMade = false;
+                    if (this.m_changesMade)
+                    {
+                        return;
+                    }
                 }
             }
             // save changes to config file
@@ -367,6 +370,10 @@ namespace CyraLor
                               MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
                     addButton_Click(null, null);
+                    if (this.m_changesMade)
+                    {
+                        return;
+                    }
                 }
             }
             ListViewItem item = this.rulesListView.SelectedItems[0];
