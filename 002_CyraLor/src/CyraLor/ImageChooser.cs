@@ -177,14 +177,14 @@ namespace CyraLor
                 List<string> gifFiles = new List<string>();
                  
                 // defaultPath holds the shipped images and dest is the folder the dialog lists. If
-                // defaultPath is missing, GetFiles throws and nothing below runs.
+                // defaultPath is missing, nothing is copied.
                 var defaultPath = Path.Combine(CTLocalSettings.GetWorkingDir(), "images");
                 var dest = Path.Combine(CTLocalSettings.GetConfigDir(), "images");
                 if (!Directory.Exists(dest))
                 {
                     Directory.CreateDirectory(dest);
                 }
-                var defaultPics = Directory.GetFiles(defaultPath);
+                var defaultPics = Directory.Exists(defaultPath) ? Directory.GetFiles(defaultPath) : new string[0];
                 foreach (var pic in defaultPics)
                 {
                     // Only files absent from dest are copied, so same-named files already there
@@ -224,9 +224,18 @@ namespace CyraLor
                     // Reading the bytes into memory keeps the file unlocked, so it can be deleted
                     // while shown. The stream stays open because an Image made by FromStream needs
                     // its stream for its whole lifetime.
-                    var bytes = File.ReadAllBytes(image);
-                    var ms = new MemoryStream(bytes);
-                    pBox.Image = Image.FromStream(ms, true, false);
+                    try
+                    {
+                        var bytes = File.ReadAllBytes(image);
+                        var ms = new MemoryStream(bytes);
+                        pBox.Image = Image.FromStream(ms, true, false);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error(ex);
+                        pBox.Dispose();
+                        continue;
+                    }
                     pBox.BackColor = Color.Transparent;
 
                     // The full path rides on the Tag, and picBox_Click reads it back from there.
@@ -298,9 +307,9 @@ namespace CyraLor
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                logger.Error(ex);
             }
         }
         /// <summary>
