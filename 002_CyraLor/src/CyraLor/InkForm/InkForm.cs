@@ -250,8 +250,8 @@ namespace CyraLor.InkForm
                 // reset the dectection of an repeated down event
               }
               // Without the MOVE flag, mouse_event ignores dx and dy. The click lands where this
-              // cursor position puts it, offset by the form's screen position.
-              Cursor.Position = new Point(Left + scribbleX, Top + scribbleY);
+              // cursor position puts it, offset by the panel's screen position.
+              Cursor.Position = inkPanel.PointToScreen(new Point(scribbleX, scribbleY));
               Win32.mouse_event((uint)Win32.MouseEventFlags.LEFTDOWN, (uint)m_lastPoint.X, (uint)m_lastPoint.Y, 0,
                   new UIntPtr(0));
               Win32.mouse_event((uint)Win32.MouseEventFlags.LEFTDOWN, (uint)newPoint.X, (uint)newPoint.Y, 0, new UIntPtr(0));
@@ -259,7 +259,7 @@ namespace CyraLor.InkForm
             }
             else if (m_pressure == 0 && m_writeMode)
             {
-              Cursor.Position = new Point(Left + scribbleX, Top + scribbleY);
+              Cursor.Position = inkPanel.PointToScreen(new Point(scribbleX, scribbleY));
               Win32.mouse_event((uint)Win32.MouseEventFlags.LEFTUP, (uint)m_lastPoint.X, (uint)m_lastPoint.Y, 0,
                   new UIntPtr(0));
 
@@ -463,6 +463,25 @@ namespace CyraLor.InkForm
         if (components != null)
         {
           components.Dispose();
+        }
+        CloseCurrentContext();
+        if (m_InkOverlay != null)
+        {
+          m_InkOverlay.Dispose();
+          m_InkOverlay = null;
+        }
+        if (m_graphics != null)
+        {
+          m_graphics.Dispose();
+          m_graphics = null;
+        }
+        if (m_pen != null)
+        {
+          m_pen.Dispose();
+        }
+        if (m_backPen != null)
+        {
+          m_backPen.Dispose();
         }
 
       }
