@@ -26,9 +26,9 @@ namespace CyraLor
         private DataTable GetAuditLogTable()
         {
             var auditLogTable = new DataTable();
-            // The columns get no DataType, so they default to string, and TimeGenerated is stored
-            // as text.
-            auditLogTable.Columns.Add(new DataColumn("Date"));
+            // The Date column is typed DateTime; the other columns get no DataType, so they default
+            // to string.
+            auditLogTable.Columns.Add(new DataColumn("Date", typeof(DateTime)));
             auditLogTable.Columns.Add(new DataColumn("Level"));
             auditLogTable.Columns.Add(new DataColumn("Source"));
             auditLogTable.Columns.Add(new DataColumn("Message"));
@@ -51,7 +51,7 @@ namespace CyraLor
         private DataTable GetEmailLogTable()
         {
             var emailLogTable = new DataTable();
-            emailLogTable.Columns.Add(new DataColumn("Date"));
+            emailLogTable.Columns.Add(new DataColumn("Date", typeof(DateTime)));
             emailLogTable.Columns.Add(new DataColumn("Level"));
             emailLogTable.Columns.Add(new DataColumn("Source"));
             emailLogTable.Columns.Add(new DataColumn("File"));
@@ -76,7 +76,7 @@ namespace CyraLor
         private DataTable GetSignLogTable()
         {
             var signLogTable = new DataTable();
-            signLogTable.Columns.Add(new DataColumn("Date"));
+            signLogTable.Columns.Add(new DataColumn("Date", typeof(DateTime)));
             signLogTable.Columns.Add(new DataColumn("Level"));
             signLogTable.Columns.Add(new DataColumn("Source"));
             signLogTable.Columns.Add(new DataColumn("File"));
