@@ -18,7 +18,7 @@ namespace CyraLor
 
             // Only the certificate and mail fields are stored for this type. The attribute and
             // value arrays are paired by position.
-            RecreateNode("//profile[@type='openoffice'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "openoffice", this.name }, new string[] { "certificate", "csp", "useEmail", "mailAccount" }, new string[] { this.certificate, this.csp, this.useEmail, this.mailAccount });
+            RecreateNode("//profile[@type='openoffice'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "openoffice", this.name }, new string[] { "certificate", "csp", "useEmail", "mailAccount" }, new string[] { this.certificate, this.csp, this.useEmail, this.mailAccount });
         }
 
         public static OpenOfficeProfileXML GetOpenOfficeProfile(string profileName)
@@ -35,7 +35,7 @@ namespace CyraLor
             if (cachedProfile != null)
                 return cachedProfile;
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='openoffice'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='openoffice'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
