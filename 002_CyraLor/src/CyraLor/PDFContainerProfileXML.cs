@@ -23,7 +23,7 @@ namespace CyraLor
             logger.AuditDebug("Saving PDFContainer profile...");
             // The type attribute contains a space ("pdf envelope"), and every lookup must use
             // exactly that string to find these nodes.
-            ProfileXML.RecreateNode("//profile[@type='pdf envelope'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "pdf envelope", this.name }, new string[] { "pdfContainerProfile", "pdfText", "attachmentDesc" }, new string[] { this.pdfContainerProfile, this.pdfText, this.attachmentDesc });
+            ProfileXML.RecreateNode("//profile[@type='pdf envelope'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "pdf envelope", this.name }, new string[] { "pdfContainerProfile", "pdfText", "attachmentDesc" }, new string[] { this.pdfContainerProfile, this.pdfText, this.attachmentDesc });
             logger.AuditDebug("PDFContainer profile saved!");
         }
         
@@ -40,7 +40,7 @@ namespace CyraLor
             if (cachedProfile != null)
                 return cachedProfile;
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='pdf envelope'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='pdf envelope'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
