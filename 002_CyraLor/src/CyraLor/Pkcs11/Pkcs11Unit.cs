@@ -195,6 +195,14 @@ namespace CyraLor.Pkcs11
         private void ResetCache()
         {
             m_loggedIn = false;
+            try
+            {
+                (m_session as IDisposable)?.Dispose();
+            }
+            catch (Exception ex)
+            {
+                logger.Warn(ex);
+            }
             m_session = null;
             m_cer2privRsa.Clear();
             m_cer2privEcdsa.Clear();
@@ -232,6 +240,7 @@ namespace CyraLor.Pkcs11
                     }
 
                     logger.AuditError(tex, "Failed to initialize pkcs11 driver");
+                    return;
                 }
                 catch (Exception ex)
                 {
