@@ -21,7 +21,7 @@ namespace CyraLor
 
             // The attribute names and the values are paired by index, so reordering one array
             // without the other swaps saved fields.
-            RecreateNode("//profile[@type='powerpoint'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "powerpoint", this.name }, new string[] { "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "useEmail", "mailAccount" }, new string[] { this.sigLevel, useTSA, tsaURL, this.certificate, this.csp, this.useEmail, this.mailAccount });
+            RecreateNode("//profile[@type='powerpoint'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "powerpoint", this.name }, new string[] { "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "useEmail", "mailAccount" }, new string[] { this.sigLevel, useTSA, tsaURL, this.certificate, this.csp, this.useEmail, this.mailAccount });
         }
 
         public static PowerPointProfileXML GetPowerPointProfile(string profileName)
@@ -39,7 +39,7 @@ namespace CyraLor
             if (cachedProfile != null)
                 return cachedProfile;
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='powerpoint'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='powerpoint'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
