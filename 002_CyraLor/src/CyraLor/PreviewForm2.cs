@@ -139,8 +139,9 @@ namespace CyraLor
                     return false;
                 }
             }
-            // A page outside the document falls back to page 1 with a 100x100 box at 10,10.
-            if (m_pdfReader.NumberOfPages < page || page < 1)
+            // A page outside the document, or one without a rendered image, falls back to page 1
+            // with a 100x100 box at 10,10.
+            if (m_pdfReader.NumberOfPages < page || page < 1 || !m_page2wpfImage.ContainsKey(page))
             {
                 page = 1; //the requested page is not the document, resetting to the first page
                 left = top = 10;
@@ -156,8 +157,8 @@ namespace CyraLor
             }
 
             logger.AuditDebug($"Get image for page: {page}");
-            // Only the first 50 pages get an image. A page number above 50 that is still inside
-            // the document has no entry here, and the indexer throws.
+            // Only the first 50 pages get an image. A page number above 50 was already moved to
+            // page 1 above.
             System.Windows.Controls.Image img = m_page2wpfImage[page];
             double imageWidth = img.Source.Width;
             double imageHeight = img.Source.Height;
@@ -206,6 +207,7 @@ namespace CyraLor
 
                     if (!System.IO.File.Exists(doubleWImgFilePath))
                     {
+                        Directory.CreateDirectory(specialImageDir);
                         string origSignatureFilePath = imageFilePath.Remove(imageFilePath.LastIndexOf("_DoubleW"),
                             imageFilePath.Substring(imageFilePath.LastIndexOf("_DoubleW"), "_DoubleW".Length).Length);
 
