@@ -675,7 +675,7 @@ namespace CyraLor
                     logger.AuditDebug("Stopping remoting...");
                     StopWCFHosting();
 
-                    foreach (Form form in Application.OpenForms)
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
                         try
                         {
