@@ -20,7 +20,7 @@ namespace CyraLor
             base.Save();
             // The attribute name list and the value list are matched by position, so an entry
             // added to one must go in the same place in the other.
-            RecreateNode("//profile[@type='xps'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "xps", this.name }, new string[] { "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "useEmail", "mailAccount", "intent", "location", "restriction" }, new string[] { this.sigLevel, useTSA, tsaURL, this.certificate, this.csp, this.useEmail, this.mailAccount, this.intent, this.location, this.restriction });
+            RecreateNode("//profile[@type='xps'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "xps", this.name }, new string[] { "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "useEmail", "mailAccount", "intent", "location", "restriction" }, new string[] { this.sigLevel, useTSA, tsaURL, this.certificate, this.csp, this.useEmail, this.mailAccount, this.intent, this.location, this.restriction });
         }
 
         public static XpsProfileXML GetXpsProfile(string profileName)
@@ -38,7 +38,7 @@ namespace CyraLor
             if (cachedProfile != null)
                 return cachedProfile;
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='xps'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='xps'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
