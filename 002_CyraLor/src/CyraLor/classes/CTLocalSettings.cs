@@ -31,7 +31,7 @@ namespace CyraLor.classes
 
         public static string GetVersion()
         {
-            if (s_configKeys.ContainsKey(CONFIG_KEY.VERSION))
+            if (s_configKeys.ContainsKey(CONFIG_KEY.VERSION) && s_configKeys[CONFIG_KEY.VERSION] != null)
             {
                 return s_configKeys[CONFIG_KEY.VERSION].ToString();
             }
@@ -152,7 +152,7 @@ namespace CyraLor.classes
                 {
                     s_globalIniPath = Path.Combine(assemblyDir, "CyraLor.ini");
                 }
-                else
+                else if (!File.Exists(Path.Combine(assemblyDir, "config.xml")))
                 {
                     s_globalConfigPath = GetRegistryDesktopPath();
                     if (!String.IsNullOrEmpty(s_globalConfigPath))
@@ -315,7 +315,7 @@ namespace CyraLor.classes
                     s_configKeys[CONFIG_KEY.PKCS11_LIB] = data["CyraLor"]["pkcs11Lib"];
                     // usePkcs11 is read only when pkcs11Lib is present. Without a library entry,
                     // UsePkcs11 stays false.
-                    s_configKeys[CONFIG_KEY.USE_PKCS11] = data["CyraLor"]["usePkcs11"].Equals("1");
+                    s_configKeys[CONFIG_KEY.USE_PKCS11] = "1".Equals(data["CyraLor"]["usePkcs11"]);
                 }
 
                 // These are stored even when the keys are absent. The getters test for null so
@@ -412,7 +412,7 @@ namespace CyraLor.classes
 
                     // Unlike the INI branch, PadMode is compared to the integer 1, so a string "1"
                     // (REG_SZ) selects LOCAL. Only a DWORD value of 1 selects REMOTE.
-                    if (regKeyGlobal.GetValue("PadMode").Equals(1))
+                    if (Equals(1, regKeyGlobal.GetValue("PadMode")))
                     {
                         s_configKeys[CONFIG_KEY.PAD_MODE] = PAD_MODE.REMOTE;
                     }
@@ -704,11 +704,11 @@ namespace CyraLor.classes
 
                 localConfigDoc.Load(localXMLPath);
                 globalConfigDoc.Load(globalXMLPath);
-                // System.Version needs at least "major.minor". A bare "0" or any single number
-                // throws, and the catch turns that into an error message.
-                var localVersion = new Version(SafeXML.GetValue(localConfigDoc.SelectSingleNode("//xmlVersion"), "0"));
+                // System.Version needs at least "major.minor", so a missing node reads as "0.0".
+                // A single number throws, and the catch turns that into an error message.
+                var localVersion = new Version(SafeXML.GetValue(localConfigDoc.SelectSingleNode("//xmlVersion"), "0.0"));
 
-                var globalVersion = new Version(SafeXML.GetValue(globalConfigDoc.SelectSingleNode("//xmlVersion"), "0"));
+                var globalVersion = new Version(SafeXML.GetValue(globalConfigDoc.SelectSingleNode("//xmlVersion"), "0.0"));
 
                 if (globalVersion > localVersion)
                 {
