@@ -191,7 +191,7 @@ namespace CyraLor.classes
             signedInfo.AppendChild(optDataParams);
 
             var XExtension = xdoc.CreateElement("gov.il", "FileName", GOVIL_NAMESPACE);
-            XExtension.InnerXml = filename;
+            XExtension.InnerText = filename;
             optDataParams.AppendChild(XExtension);
 
             var creationTime = xdoc.CreateElement("gov.il", "ContentCreationTime", GOVIL_NAMESPACE);
@@ -471,8 +471,12 @@ namespace CyraLor.classes
                     throw new CTDException(ResEnum.INVALID_XML.ToString());
                 }
 
-                SignXml(xdoc, cert, digestAlgorithm)
-                    .Save(outstream);
+                var signedDoc = SignXml(xdoc, cert, digestAlgorithm);
+                if (signedDoc == null)
+                {
+                    return ResEnum.SIGNATURE_BROKEN;
+                }
+                signedDoc.Save(outstream);
 
                 return ResEnum.SUCCESS;
             }
