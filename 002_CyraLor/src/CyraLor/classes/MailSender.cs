@@ -209,6 +209,8 @@ namespace CyraLor.classes
                                 string user_password = Encoding.ASCII.GetString(decodedPasswordBytes);
                                 //Connect to SMTP server use port option to define port as desired
                                 client.Connect(smtp, port, SecureSocketOptions.Auto);
+                                if (!client.IsSecure)
+                                    throw new InvalidOperationException("A secure connection to the SMTP server could not be established.");
                                 //Authenticate with the stored credentials
                                 client.Authenticate(username, user_password);
                             }
@@ -225,6 +227,18 @@ namespace CyraLor.classes
                     catch (Exception e)
                     {
                         this.ApplyFailure(e, filename, emailRecipientList[0], mailNode.Attributes["from"].Value);
+                    }
+                    finally
+                    {
+                        try
+                        {
+                            if (tmpFileDirName.Length > 0 && Directory.Exists(tmpFileDirName))
+                                Directory.Delete(tmpFileDirName, true);
+                        }
+                        catch (Exception e)
+                        {
+                            logger.AuditError(e);
+                        }
                     }
                 }
             }
