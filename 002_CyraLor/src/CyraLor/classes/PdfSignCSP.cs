@@ -174,7 +174,7 @@ namespace CyraLor.classes
 			byte[] content = new byte[inputStream.Length];
 			inputStream.Read(content, 0, content.Length);
 
-			string pdfContent = Encoding.Default.GetString(content);
+			string pdfContent = Encoding.GetEncoding("ISO-8859-1").GetString(content);
 
 			// The index is taken five characters past the second '%', so the header line is
 			// expected to be "%PDF-" plus a three-character version; a newline is forced right
@@ -195,12 +195,12 @@ namespace CyraLor.classes
 			{
 				string fixedPagesMatch = pagesMatch.Groups[0].Value.Replace("\n", "");
 				pdfContent = pdfContent.Replace(pagesMatch.Groups[0].Value, fixedPagesMatch);
-				content = Encoding.Default.GetBytes(pdfContent);
+				content = Encoding.GetEncoding("ISO-8859-1").GetBytes(pdfContent);
 			}
 
 			if (content.Length != pdfContent.Length)
 			{
-				pdfContent = Encoding.Default.GetString(content);
+				pdfContent = Encoding.GetEncoding("ISO-8859-1").GetString(content);
 			}
 
 			// Everything after the last "%%EOF" marker is dropped; the five added characters keep
@@ -313,7 +313,18 @@ namespace CyraLor.classes
 				{
 					logger.AuditDebug("No sigantures, fixing stream.");
 
+					context.inStream.Seek(0, SeekOrigin.Begin);
 					context.inStream = FixPDF(context.inStream);
+					cbuffer = new RandomAccessFileOrArray(context.inStream);
+					try
+					{
+						reader = new PdfReader(cbuffer, null);
+					}
+					catch (Exception ex)
+					{
+						logger.AuditError(ex);
+						return ErrorNumbers.FileIsCorrupt;
+					}
 
 					// A rebuilt cross-reference table is rewritten through a stamper and read
 					// again so the signature is appended to a consistent file.
@@ -416,8 +427,9 @@ namespace CyraLor.classes
 					context.page = reader.NumberOfPages;
 				}
 
-				// LAST_PAGE is zero, so it must be mapped to the real last page number before use.
-				if (context.page == LAST_PAGE)
+				// LAST_PAGE is zero and ALL_PAGES is negative, so both must be mapped to the real last
+				// page number before use.
+				if (context.page == LAST_PAGE || context.page == ALL_PAGES)
 				{
 					appearance.SetVisibleSignature(siDimensions, reader.NumberOfPages, null);
 				}
@@ -440,7 +452,7 @@ namespace CyraLor.classes
 
 					// The stamp hangs from the top edge of the signature box, down by the scaled
 					// image height.
-					PdfAnnotation annot = PdfAnnotation.CreateStamp(stamper.Writer, new iTextSharp.text.Rectangle(rpXL, rpTopY - hwImage.ScaledHeight, rpXR, rpTopY), null, "hwsig");
+					PdfAnnotation annot = PdfAnnotation.CreateStamp(stamper.Writer, new iTextSharp.text.Rectangle(rpXL, Math.Max(rpTopY, rpBotY) - hwImage.ScaledHeight, rpXR, Math.Max(rpTopY, rpBotY)), null, "hwsig");
 					PdfTemplate template = PdfTemplate.CreateTemplate(stamper.Writer, hwImage.ScaledWidth, hwImage.ScaledHeight);
 					template.AddImage(hwImage);
 					annot.SetAppearance(PdfName.N, template);
