@@ -298,7 +298,7 @@ namespace CyraLor.classes
                         {
                             if (strVal != string.Empty)
                             {
-                                imageData[bytesRead] = (byte)int.Parse(strVal);
+                                imageData[bytesRead] = this.ScaleSample(int.Parse(strVal));
                                 strVal = string.Empty;
                                 bytesRead++; // only count if we have a valid number ready for the image data
                             }
@@ -319,6 +319,23 @@ namespace CyraLor.classes
                     {
                         throw new Exception("The image data is shorter than the header dimensions require.");
                     }
+                    if (header.Depth > 255)
+                    {
+                        // Two bytes per sample, most significant first.
+                        byte[] samples = new byte[dataSize];
+                        for (int i = 0; i < samples.Length; i++)
+                        {
+                            samples[i] = this.ScaleSample((imageData[2 * i] << 8) | imageData[2 * i + 1]);
+                        }
+                        imageData = samples;
+                    }
+                    else
+                    {
+                        for (int i = 0; i < imageData.Length; i++)
+                        {
+                            imageData[i] = this.ScaleSample(imageData[i]);
+                        }
+                    }
                 }
 
                 // Reversing the whole buffer turns each R,G,B triple into B,G,R, which is the byte
@@ -326,7 +343,7 @@ namespace CyraLor.classes
                 // 180 degree rotation below undoes that.
                 this.ReorderBGRtoRGB();
 
-                // A Bitmap built over an existing buffer needs a stride that is a multiple of 4.
+                // Copying the buffer straight into a Bitmap needs a stride that is a multiple of 4.
                 // For example, width 4 at 3 bytes gives 12 and fits, but width 5 gives 15 and is
                 // drawn pixel by pixel instead.
                 if (stride % 4 == 0)
@@ -375,6 +392,18 @@ namespace CyraLor.classes
         }
 
         /// <summary>
+        /// Scales a sample from the header's maximum value to the 0-255 range.
+        /// </summary>
+        private byte ScaleSample(int sample)
+        {
+            if (header.Depth > 0 && header.Depth != 255)
+            {
+                return (byte)((long)sample * 255 / header.Depth);
+            }
+            return (byte)sample;
+        }
+
+        /// <summary>
         /// A helper method to read the value from the stream. For headers only.
         /// </summary>
         /// <param name="binReader">The binary reader object</param>
@@ -400,12 +429,27 @@ namespace CyraLor.classes
         /// <returns>A .NET Bitmap object. This should be in the RGB format.</returns>
         private Bitmap CreateBitMap()
         {
-            // The Bitmap uses this unmanaged buffer in place rather than copying it, so the buffer
-            // has to stay allocated while the bitmap is in use.
-            IntPtr scan0 = Marshal.AllocHGlobal(imageData.Length);
-            Marshal.Copy(imageData, 0, scan0, imageData.Length);
+            // The image data is copied into memory owned by the Bitmap.
+            Bitmap bmp = new Bitmap(header.Width, header.Height, pixelFormat);
+            if (pixelFormat == PixelFormat.Format8bppIndexed)
+            {
+                ColorPalette palette = bmp.Palette;
+                for (int i = 0; i < 256; i++)
+                {
+                    palette.Entries[i] = Color.FromArgb(i, i, i);
+                }
+                if (header.MagicNumber == "P1")
+                {
+                    palette.Entries[0] = Color.White;
+                    palette.Entries[1] = Color.Black;
+                }
+                bmp.Palette = palette;
+            }
+            BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, header.Width, header.Height), ImageLockMode.WriteOnly, pixelFormat);
+            Marshal.Copy(imageData, 0, bmpData.Scan0, stride * header.Height);
+            bmp.UnlockBits(bmpData);
 
-            return new Bitmap(header.Width, header.Height, stride, pixelFormat, scan0);
+            return bmp;
         }
 
         private Bitmap CreateGreyMap()
@@ -457,12 +501,8 @@ namespace CyraLor.classes
                         greyByte = imageData[i];
                         if (this.header.MagicNumber == "P1")
                         {
-                            // P1 samples are 0 or 1. A 1 is widened to 255 so the two values are
-                            // far apart on the 0-255 grey scale.
-                            if (greyByte == 1)
-                            {
-                                greyByte = 255;
-                            }
+                            // P1 samples are 0 or 1, and 1 means black.
+                            greyByte = (byte)(greyByte == 1 ? 0 : 255);
                         }
 
                         greyData[greyCnt] = greyByte;
@@ -474,10 +514,10 @@ namespace CyraLor.classes
                     throw new Exception("Unsupported Pixel Format: " + this.pixelFormat.ToString());
             }
 
-            IntPtr scan0 = Marshal.AllocHGlobal(greyData.Length);
-            Marshal.Copy(greyData, 0, scan0, greyData.Length);
-
-            Bitmap bitmap = new Bitmap(header.Width, header.Height, stride, PixelFormat.Format24bppRgb, scan0);
+            Bitmap bitmap = new Bitmap(header.Width, header.Height, PixelFormat.Format24bppRgb);
+            BitmapData greyBits = bitmap.LockBits(new Rectangle(0, 0, header.Width, header.Height), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+            Marshal.Copy(greyData, 0, greyBits.Scan0, greyData.Length);
+            bitmap.UnlockBits(greyBits);
             // The data is still in the reversed order, so this rotation restores the orientation,
             // as in FromStream.
             bitmap.RotateFlip(RotateFlipType.Rotate180FlipNone);
@@ -508,10 +548,7 @@ namespace CyraLor.classes
                     {
                         case "P1":
                             byte c = imageData[idx];
-                            if (c == 1)
-                            {
-                                c = 255;
-                            }
+                            c = (byte)(c == 1 ? 0 : 255);
                             colour = Color.FromArgb(c, c, c);
                             break;
                         case "P2":
@@ -590,10 +627,7 @@ namespace CyraLor.classes
                         greyByte = imageData[i];
                         if (this.header.MagicNumber == "P1")
                         {
-                            if (greyByte == 1)
-                            {
-                                greyByte = 255;
-                            }
+                            greyByte = (byte)(greyByte == 1 ? 0 : 255);
                         }
                         colour = Color.FromArgb(greyByte, greyByte, greyByte);
                         bitmap.SetPixel(x, y, colour);
