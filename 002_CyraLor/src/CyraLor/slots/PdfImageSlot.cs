@@ -170,7 +170,7 @@ namespace CyraLor.slots
 
                 // For example, an 842 page height, top 100 and height 50 gives 842 - 100 - 50 =
                 // 692.
-                // Rounded, as the box is read with int.Parse below (A4 is 841.89 high).
+                // Rounded to whole units (A4 is 841.89 high).
                 profileXML.top = Math.Round(height - float.Parse(profileXML.top) - float.Parse(profileXML.height)).ToString();
             }
 
@@ -229,9 +229,8 @@ namespace CyraLor.slots
                             retval[i][j] = (float)pts[j];
                         }
                     }
-                    // The box values are parsed again as integers here, while the transform above
-                    // used floats; fractional profile values make int.Parse throw.
-                    iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(int.Parse(profileXML.left), int.Parse(profileXML.top), int.Parse(profileXML.left) + int.Parse(profileXML.width), int.Parse(profileXML.top) + int.Parse(profileXML.height));
+                    // The box values are parsed again here as floats, like the transform above.
+                    iTextSharp.text.Rectangle rect = new iTextSharp.text.Rectangle(float.Parse(profileXML.left), float.Parse(profileXML.top), float.Parse(profileXML.left) + float.Parse(profileXML.width), float.Parse(profileXML.top) + float.Parse(profileXML.height));
                     PdfAnnotation ink_annot = PdfAnnotation.CreateInk(stamper.Writer, rect, "", retval);
                     ink_annot.Flags = iTextSharp.text.pdf.PdfAnnotation.FLAGS_PRINT;
                     ink_annot.Color = iTextSharp.text.BaseColor.Blue;
@@ -257,9 +256,9 @@ namespace CyraLor.slots
                 iTextSharp.text.Image iTextImage = iTextSharp.text.Image.GetInstance(imageContent);
                 // SetAbsolutePosition takes the lower-left corner, which is why top needed the
                 // bottom-origin conversion when the coordinates are reversed.
-                iTextImage.SetAbsolutePosition(int.Parse(profileXML.left), int.Parse(profileXML.top));
-                iTextImage.ScaleAbsoluteWidth(int.Parse(profileXML.width));
-                iTextImage.ScaleAbsoluteHeight(int.Parse(profileXML.height));
+                iTextImage.SetAbsolutePosition(float.Parse(profileXML.left), float.Parse(profileXML.top));
+                iTextImage.ScaleAbsoluteWidth(float.Parse(profileXML.width));
+                iTextImage.ScaleAbsoluteHeight(float.Parse(profileXML.height));
                 PdfContentByte cb = stamper.GetOverContent(int.Parse(profileXML.page));
                 cb.AddImage(iTextImage);
                 stamper.Close();
