@@ -40,10 +40,12 @@ namespace CyraLor.slots
             ClassExtensions.AuditDebug(logger, "Getting PDF profile...");
             PDFProfileXML profile = PDFProfileXML.GetPDFProfile(Profile);
 
-			// GetPDFProfile may return null, and the next line then throws a
-			// NullReferenceException.
+			// GetPDFProfile may return null; signing then stops with an error.
 			if (profile == null)
+			{
 				logger.Debug("Profile ==null");
+				return ErrorNumbers.ProfileDoesNotExist;
+			}
 			else
 				logger.Debug("profile !=null");
 
