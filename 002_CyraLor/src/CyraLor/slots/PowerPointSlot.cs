@@ -59,7 +59,7 @@ namespace CyraLor.slots
             
             try
             {
-                docSign.SignOpenXML(OutputStream, cert, sigMode, "http://www.w3.org/2000/09/xmldsig#rsa-sha1", strURL).WorkingPackage.Close();
+                docSign.SignOpenXML(OutputStream, cert, sigMode, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", strURL).WorkingPackage.Close();
             }
             catch (Exception exc)
             {
