@@ -197,7 +197,7 @@ namespace CyraLor.slots
                     // Set KeyInfo section
                     XmlNode XNKeyInfo = doc.SelectSingleNode("//ns:Signature/ns:KeyInfo", nsm);
 
-                    if (xSignature != null)
+                    if (xSignature != null && XNKeyInfo != null)
                     {
                         // Set public modulus 
                         XmlNode X_modulus = XNKeyInfo.SelectSingleNode("ns:KeyValue/ns:RSAKeyValue/ns:Modulus", nsm);
@@ -212,12 +212,12 @@ namespace CyraLor.slots
                     }
 
                     // Set key name
-                    XmlNode X_keyName = XNKeyInfo.SelectSingleNode("ns:KeyName", nsm);
+                    XmlNode X_keyName = XNKeyInfo?.SelectSingleNode("ns:KeyName", nsm);
                     if (X_keyName != null)
                         X_keyName.InnerText = xcer.Subject;
 
                     // Set certificate data
-                    XmlNode X_certificate = XNKeyInfo.SelectSingleNode("ns:X509Data/ns:X509Certificate", nsm);
+                    XmlNode X_certificate = XNKeyInfo?.SelectSingleNode("ns:X509Data/ns:X509Certificate", nsm);
 
                     if (X_certificate != null)
                         X_certificate.InnerText = Convert.ToBase64String(xcer.RawData);
