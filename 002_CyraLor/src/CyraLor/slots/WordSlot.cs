@@ -48,7 +48,7 @@ namespace CyraLor.slots
 
             DocSign.SIGLEVEL sigLevel = DocSign.SIGLEVEL.HANDWRITTEN;
             string tsa = string.Empty;
-            if (!string.IsNullOrEmpty(profile.useTSA))
+            if (!string.IsNullOrEmpty(profile.useTSA) && profile.useTSA != "0")
             {
                 tsa = profile.tsaURL;
             }
@@ -62,7 +62,7 @@ namespace CyraLor.slots
             timeElapsed.Start();
             try
             {
-                docsign.SignWord(OutputStream, cert, imagePath, "", Convert.ToInt32(profile.left), Convert.ToInt32(profile.top), Convert.ToInt32(profile.width), Convert.ToInt32(profile.height), handWrittenImagePath, sigLevel, "http://www.w3.org/2000/09/xmldsig#rsa-sha1", tsa, pos).WorkingPackage.Close();
+                docsign.SignWord(OutputStream, cert, imagePath, "", Convert.ToInt32(profile.left), Convert.ToInt32(profile.top), Convert.ToInt32(profile.width), Convert.ToInt32(profile.height), handWrittenImagePath, sigLevel, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", tsa, pos).WorkingPackage.Close();
             }
             catch (FileFormatException ex)
             {
