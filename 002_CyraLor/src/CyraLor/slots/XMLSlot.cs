@@ -84,9 +84,9 @@ namespace CyraLor.slots
             {
                 var inputXml = Encoding.UTF8.GetString(OutputStream.ToArray());
                 var preamble = Encoding.UTF8.GetString(Encoding.UTF8.GetPreamble());
-                if (inputXml.StartsWith(preamble) && preamble.Length > 0)
+                if (inputXml.StartsWith(preamble, StringComparison.Ordinal) && preamble.Length > 0)
                 {
-                    inputXml = inputXml.Trim();
+                    inputXml = inputXml.Substring(preamble.Length);
                 }
                 var origXml = new XmlDocument();
                 origXml.LoadXml(inputXml);
