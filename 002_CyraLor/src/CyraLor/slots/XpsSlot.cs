@@ -41,7 +41,7 @@ namespace CyraLor.slots
 
             if (SignedInfo != null)
             {
-                HashAlgorithm golden = SHA1.Create();
+                HashAlgorithm golden = SHA256.Create();
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.LoadXml(SignedInfo.OuterXml);
                 XmlDsigC14NTransform c14n = new XmlDsigC14NTransform() { Algorithm = SignedXml.XmlDsigCanonicalizationUrl };
@@ -49,7 +49,7 @@ namespace CyraLor.slots
                 var hashBytesString = c14n.GetDigestedOutput(golden);
 
 
-                byte[] signed = CardActions.Instance().SignHashRaw(xcer, hashBytesString, SHA1.Create());
+                byte[] signed = CardActions.Instance().SignHashRaw(xcer, hashBytesString, SHA256.Create());
                 if (signed != null)
                 {
                     //Replace the contents of the Signature Value in our document with the base64 String.
@@ -120,7 +120,7 @@ namespace CyraLor.slots
             {
                 XpsRestrictions restrictions = (XpsRestrictions)Enum.Parse(typeof(XpsRestrictions), xpsProfile.restriction);
 
-                SignatureState siga = docSign.SignXPS(OutputStream, xcer, sigLevel, "http://www.w3.org/2000/09/xmldsig#rsa-sha1", tsaURL
+                SignatureState siga = docSign.SignXPS(OutputStream, xcer, sigLevel, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", tsaURL
                 , xpsProfile.intent, xpsProfile.location, restrictions);
 
                 Stream st = docSign.GetHashToResign(siga.WorkingPackage, siga.SignatureUri);
