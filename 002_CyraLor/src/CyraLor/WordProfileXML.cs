@@ -24,7 +24,7 @@ namespace CyraLor
             base.Save();
             // The attribute and value arrays are paired by position. They cover the page field,
             // which the Excel profile does not have.
-            RecreateNode("//profile[@type='word'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "word", this.name }, new string[] { "image", "handWrittenImage", "left", "top", "width", "height", "page", "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "visible", "useEmail", "mailAccount" }, new string[] { image, handWrittenImage, left, top, width, height, page, sigLevel, useTSA, tsaURL, this.certificate, this.csp, visible, this.useEmail, this.mailAccount });
+            RecreateNode("//profile[@type='word'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "word", this.name }, new string[] { "image", "handWrittenImage", "left", "top", "width", "height", "page", "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "visible", "useEmail", "mailAccount" }, new string[] { image, handWrittenImage, left, top, width, height, page, sigLevel, useTSA, tsaURL, this.certificate, this.csp, visible, this.useEmail, this.mailAccount });
         }
 
         public static WordProfileXML GetWordProfile(string profileName)
@@ -41,7 +41,7 @@ namespace CyraLor
             if (cachedProfile != null)
                 return cachedProfile;
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='word'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='word'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
