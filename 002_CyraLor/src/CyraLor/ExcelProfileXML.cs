@@ -32,7 +32,7 @@ namespace CyraLor
             base.Save();
             // This writes fifteen attributes paired by index with the values, and the order must
             // match between the two arrays.
-            RecreateNode("//profile[@type='excel'][@name='" + this.name + "']", "//root", "profile", new string[] { "type", "name" }, new string[] { "excel", this.name }, new string[] { "image", "left", "top", "width", "height", "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "spreadsheet", "visible", "handWrittenImage", "useEmail", "mailAccount" }, new string[] { this.image, this.left, this.top, this.width, this.height, this.sigLevel, useTSA, tsaURL, this.certificate, this.csp, this.spreadsheet, this.visible, this.handWrittenImage, this.useEmail, this.mailAccount });
+            RecreateNode("//profile[@type='excel'][@name=" + ToXPathLiteral(this.name) + "]", "//root", "profile", new string[] { "type", "name" }, new string[] { "excel", this.name }, new string[] { "image", "left", "top", "width", "height", "sigLevel", "useTSA", "tsaURL", "certificate", "csp", "spreadsheet", "visible", "handWrittenImage", "useEmail", "mailAccount" }, new string[] { this.image, this.left, this.top, this.width, this.height, this.sigLevel, useTSA, tsaURL, this.certificate, this.csp, this.spreadsheet, this.visible, this.handWrittenImage, this.useEmail, this.mailAccount });
         }
 
         public static ExcelProfileXML GetExcelProfile(string profileName)
@@ -48,7 +48,7 @@ namespace CyraLor
             if (cachedProfile != null)
                 return cachedProfile;
 
-            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='excel'][@name='" + profileName + "']");
+            XmlNode node = classes.SafeXML.LoadXML(classes.CTLocalSettings.GetLocalConfigPath()).SelectSingleNode("//profile[@type='excel'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
                 logger.AuditDebug("Profile does not exist!");
