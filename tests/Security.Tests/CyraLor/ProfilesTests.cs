@@ -99,6 +99,22 @@ namespace Security.Tests.CyraLor
             }
         }
 
+        [Fact]
+        public void XpsEditorSavesAndReopensAProfileNamedWithAnApostrophe()
+        {
+            using (new ManageProfiles())
+            using (var editor = new XpsProfileControl())
+            {
+                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                editor.SetProfile("New");
+                ((TextBox)typeof(XpsProfileControl).GetField("profileTextBox", flags).GetValue(editor)).Text = "John's";
+                typeof(XpsProfileControl).GetMethod("SaveButton_Click", flags).Invoke(editor, new object[] { null, EventArgs.Empty });
+                editor.SetProfile("John's");
+                typeof(XpsProfileControl).GetMethod("SaveButton_Click", flags).Invoke(editor, new object[] { null, EventArgs.Empty });
+                Assert.Equal(new[] { "Other", "John's" }, XpsProfileXML.GetProfileNames());
+            }
+        }
+
 
         [Fact]
         public void CardActionsFindsTheStoreCertificateAndItsPkcs7SignatureVerifies()
