@@ -71,5 +71,21 @@ namespace Security.Tests.CyraLor
                 Assert.Empty(Field<ListView>(form, "rulesListView").Items.Cast<ListViewItem>().Where(item => item.Text == "Missing"));
             }
         }
+
+        [Fact]
+        public void OkWithAnUnsavedRuleThatFailsValidationKeepsTheDialogOpen()
+        {
+            string folder = NewFolder();
+            using (var form = new EditFolder())
+            using (var timer = new Timer { Interval = 200 })
+            {
+                Fill(form, "Scans", Path.Combine(folder, "none"), folder);
+                // Answers Yes to "The changes to this rule are not saved. Save them now?".
+                timer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) box.DialogResult = DialogResult.Yes; };
+                timer.Start();
+                Click(form, "okButton_Click");
+                Assert.Equal(DialogResult.None, form.DialogResult);
+            }
+        }
     }
 }
