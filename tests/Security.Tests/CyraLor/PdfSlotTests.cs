@@ -61,5 +61,11 @@ namespace Security.Tests.CyraLor
             Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
             Assert.False(File.Exists(output));
         }
+
+        [Fact]
+        public void PdfSlot_UnknownProfile_IsReportedAsMissing()
+        {
+            Assert.Equal(ErrorNumbers.ProfileDoesNotExist, new PdfSlot("a.pdf", null, new MemoryStream(NewPdf()), null, null, "Unknown").TrySign());
+        }
     }
 }
