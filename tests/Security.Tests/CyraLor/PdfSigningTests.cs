@@ -189,5 +189,36 @@ namespace Security.Tests.CyraLor
             Assert.Equal("note", annot.GetAsString(PdfName.Contents).ToUnicodeString());
             Assert.Equal(PdfAnnotation.FLAGS_LOCKED | PdfAnnotation.FLAGS_PRINT, annot.GetAsNumber(PdfName.F).IntValue);
         }
+
+        [Fact]
+        public void SignPDF_AllPages_HandwrittenStampHangsFromTheBoxOnEveryPage()
+        {
+            var ms = new MemoryStream();
+            var doc = new Document();
+            PdfWriter.GetInstance(doc, ms);
+            doc.Open();
+            doc.Add(new Paragraph("one"));
+            doc.NewPage();
+            doc.Add(new Paragraph("two"));
+            doc.Close();
+            var ctx = new PdfSignCSP.Context
+            {
+                inStream = new MemoryStream(ms.ToArray()), outStream = new MemoryStream(), signCert = f.Cert, isVisible = true,
+                rectangle = new[] { 10, 10, 110, 60 }, page = PdfSignCSP.ALL_PAGES, dAlg = PdfSignCSP.DigestAlgorithm.SHA256,
+                handWrittenImage = Image.GetInstance(Resources1.signatureEU, BaseColor.Black),
+                reason = "test", contact = "", location = "", signatureFilterType = PdfSignCSP.PADES_FILTER
+            };
+            Assert.Equal(ErrorNumbers.Success, PdfSignCSP.SignPDF(ctx, Image.GetInstance(Resources1.signatureEU, BaseColor.Black)));
+            byte[] signed = ctx.outStream.ToArray();
+            Verified(signed);
+            var reader = new PdfReader(signed);
+            for (int page = 1; page <= 2; page++)
+            {
+                PdfArray annots = reader.GetPageN(page).GetAsArray(PdfName.Annots);
+                PdfDictionary stamp = Enumerable.Range(0, annots.Size).Select(annots.GetAsDict).Single(a => PdfName.Stamp.Equals(a.GetAsName(PdfName.Subtype)));
+                // The box's upper edge is 10 below the page's top.
+                Assert.Equal(reader.GetPageSize(page).Top - 10, stamp.GetAsArray(PdfName.Rect).GetAsNumber(3).FloatValue);
+            }
+        }
     }
 }
