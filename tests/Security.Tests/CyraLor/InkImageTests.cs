@@ -146,5 +146,15 @@ namespace Security.Tests.CyraLor
             for (int i = 0; i < expected.Length; i++)
                 Assert.Equal(expected[i], inkList.GetAsNumber(i).FloatValue);
         }
+
+        [Fact]
+        public void InkIsStampedInABoxWithFractionalValues()
+        {
+            var ink = new Microsoft.Ink.Ink();
+            ink.CreateStroke(new[] { new Point(0, 200), new Point(200, 0) });
+            var profile = new PDFImageProfileXML { isInk = true, base64Image = Convert.ToBase64String(ink.Save()), left = 20.5.ToString(), top = "100", width = "100", height = 50.5.ToString(), page = "1" };
+            PdfArray rect = new PdfReader(Stamp(BlankPdf(), profile)).GetPageN(1).GetAsArray(PdfName.Annots).GetAsDict(0).GetAsArray(PdfName.Rect);
+            Assert.Equal(new[] { 20.5f, 100, 120.5f, 150.5f }, Enumerable.Range(0, 4).Select(i => rect.GetAsNumber(i).FloatValue));
+        }
     }
 }
