@@ -95,7 +95,22 @@ namespace Security.Tests.BinaryBase64
             WithConverter(form =>
             {
                 Field<TextBox>(form, "base64TextBox").Text = "not base64!";
-                Assert.Throws<FormatException>(() => ClickAnswering(form, "saveFileButton", file));
+                string shown = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form open in Application.OpenForms)
+                    {
+                        if (open.GetType().Name != "MessageBoxForm") continue;
+                        shown = open.Text;
+                        open.Close();
+                        break;
+                    }
+                };
+                timer.Start();
+                try { ClickAnswering(form, "saveFileButton", file); }
+                finally { timer.Dispose(); }
+                Assert.Equal("Invalid Base64", shown);
             });
             Assert.False(File.Exists(file));
         }
