@@ -133,6 +133,12 @@ namespace Security.Tests.BinaryBase64
         }
 
         [Fact]
+        public void CopyWithEmptyBoxDoesNotThrow()
+        {
+            WithConverter(form => Field<Button>(form, "copyToClipboardButton").PerformClick());
+        }
+
+        [Fact]
         public void ClipboardCopyAndPaste()
         {
             WithConverter(form =>
