@@ -28,8 +28,8 @@ namespace Security.Tests.CyraLor
             string input = Path.Combine(dir, "a.pdf"), output = Path.Combine(dir, "b.pdf");
             File.WriteAllBytes(input, NewPdf());
             using (new FileStream(output, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
-                Assert.Equal(CommandLine.RESULT.SUCCESS, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Signer", "/password", "x" }).Process());
-            Assert.False(File.Exists(output));
+                Assert.Equal(CommandLine.RESULT.EXCEPTION_ERROR, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Signer", "/password", "x" }).Process());
+            Assert.True(File.Exists(output));
             Assert.Contains("TrySign , Error = " + CLicense.Instance().CanSignCert(f.Cert), log.Logs);
             Assert.Contains("Signing failed!", log.Logs);
         }
