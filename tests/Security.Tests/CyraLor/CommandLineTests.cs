@@ -33,5 +33,17 @@ namespace Security.Tests.CyraLor
             Assert.Contains("TrySign , Error = " + CLicense.Instance().CanSignCert(f.Cert), log.Logs);
             Assert.Contains("Signing failed!", log.Logs);
         }
+
+        [Fact]
+        public void CommandLine_Inp_XlsxSigningFails_OutputThatWasThereIsKept()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "xlsx-cmd-" + Process.GetCurrentProcess().Id);
+            Directory.CreateDirectory(dir);
+            string input = Path.Combine(dir, "a.xlsx"), output = Path.Combine(dir, "b.xlsx");
+            File.WriteAllText(input, "new");
+            File.WriteAllText(output, "kept");
+            Assert.Equal(CommandLine.RESULT.EXCEPTION_ERROR, new CommandLine(new[] { "/inp", input, "/out", output, "/profile", "Signer" }).Process());
+            Assert.Equal("kept", File.ReadAllText(output));
+        }
     }
 }
