@@ -70,6 +70,16 @@ namespace Security.Tests.CyraLor
         }
 
         [Fact]
+        public void RefusedExtractionKeepsTheFileAlreadyThere()
+        {
+            new DetachedProfileXML { name = "Extract", toExtract = "1", signaturePosition = "Attached" }.Save();
+            File.WriteAllBytes(Path.Combine(m_dir, "doc.xml"), Content);
+            File.WriteAllBytes(Path.Combine(m_dir, "doc.xml.sig"), Sign("Detached"));
+            Assert.Equal(ErrorNumbers.InvalidCMS, DetachedSign.SignDetached(Path.Combine(m_dir, "doc.xml.sig"), "Extract", m_dir));
+            Assert.Equal(Content, File.ReadAllBytes(Path.Combine(m_dir, "doc.xml")));
+        }
+
+        [Fact]
         public void DetachedSignatureHoldsNoContentAndVerifiesOnlyTheSignedBytes()
         {
             byte[] signature = Sign("Detached", "SHA1");
