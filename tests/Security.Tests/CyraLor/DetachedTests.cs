@@ -112,5 +112,12 @@ namespace Security.Tests.CyraLor
             Assert.True(DetachedSignature.VerifyGovilEnveloping(new MemoryStream(Encoding.UTF8.GetBytes(signed))));
             Assert.False(DetachedSignature.VerifyGovilEnveloping(new MemoryStream(Tampered(Encoding.UTF8.GetBytes(signed), data))));
         }
+
+        [Fact]
+        public void EnvelopingSignatureOfAFileNamedWithAnAmpersandVerifies()
+        {
+            string signed = DetachedSignature.SignEnveloping(Content, m_cert, "SHA256", "R&D.xml", ".xml").OuterXml;
+            Assert.True(DetachedSignature.VerifyGovilEnveloping(new MemoryStream(Encoding.UTF8.GetBytes(signed))));
+        }
     }
 }
