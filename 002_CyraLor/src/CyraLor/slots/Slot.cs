@@ -185,10 +185,10 @@ namespace CyraLor.slots
                 c14n.Algorithm = @"http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
 
                 c14n.LoadInput(sigdoc);
-                HashAlgorithm hashAlg = SHA1.Create();
+                HashAlgorithm hashAlg = SHA256.Create();
                 byte[] hash = c14n.GetDigestedOutput(hashAlg);
 
-                byte[] sigdata = CardActions.Instance().SignHashRaw(xcer, hash, SHA1.Create());
+                byte[] sigdata = CardActions.Instance().SignHashRaw(xcer, hash, SHA256.Create());
 
                 if (sigdata != null)
                 {
