@@ -90,7 +90,7 @@ namespace CyraLor.slots
                 }
                 var origXml = new XmlDocument();
                 origXml.LoadXml(inputXml);
-                string xml = docSign.SignXML(inputXml, cert, sigMode, "http://www.w3.org/2000/09/xmldsig#rsa-sha1", strURL);
+                string xml = docSign.SignXML(inputXml, cert, sigMode, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", strURL);
                 origXml.DocumentElement.InnerXml += xml;
 
                 ValidateXML(origXml.OuterXml);
