@@ -213,5 +213,19 @@ namespace Security.Tests.CyraLor
             Assert.Contains("SignedProperties", signature);
             Assert.False(check(doc.OuterXml.Replace("Hello", "Jello")));
         }
+
+        [Fact]
+        public void XmlRsaSha256SignatureMadeAgainThroughTheCardVerifies()
+        {
+            string signature = new DocSign.DocSign().SignXML("<doc>Hello</doc>", Cert, DocSign.SIGLEVEL.XMLDsig, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", "");
+            // As XMLSlot does: the signature value is made again through the card (Slot.ReSignXml).
+            var resigned = new XmlDocument();
+            resigned.Load(new global::CyraLor.slots.XMLSlot("a.xml", null, null, null, null, "x", false).ReSignXml(new MemoryStream(Encoding.UTF8.GetBytes(signature)), Cert));
+            var doc = new XmlDocument();
+            doc.LoadXml("<doc>Hello" + resigned.DocumentElement.OuterXml + "</doc>");
+            var s = new SignedXml(doc);
+            s.LoadXml((XmlElement)doc.GetElementsByTagName("Signature")[0]);
+            Assert.True(s.CheckSignature());
+        }
     }
 }
