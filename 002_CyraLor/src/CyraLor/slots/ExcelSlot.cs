@@ -60,8 +60,7 @@ namespace CyraLor.slots
             SIGLEVEL level = SIGLEVEL.None;
 
             string tsa = string.Empty;
-            // Any non-empty useTSA value, including "0", turns on the timestamp URL.
-            if(!string.IsNullOrEmpty(profile.useTSA))
+            if(!string.IsNullOrEmpty(profile.useTSA) && profile.useTSA != "0")
             {
                 tsa = profile.tsaURL;
             }
