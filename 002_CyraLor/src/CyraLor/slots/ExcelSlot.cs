@@ -71,9 +71,9 @@ namespace CyraLor.slots
             try
             {
 
-                // The Excel signature always uses RSA-SHA1 and SIGLEVEL.None, whatever digest the
+                // The Excel signature always uses RSA-SHA256 and SIGLEVEL.None, whatever digest the
                 // profile holds. Closing WorkingPackage finishes writing into OutputStream.
-                stamp.SignExcel(OutputStream, cert, imagePath, "", profile.spreadsheet, Convert.ToInt32(profile.left), Convert.ToInt32(profile.top), Convert.ToInt32(profile.width), Convert.ToInt32(profile.height), level, "http://www.w3.org/2000/09/xmldsig#rsa-sha1", tsa).WorkingPackage.Close();
+                stamp.SignExcel(OutputStream, cert, imagePath, "", profile.spreadsheet, Convert.ToInt32(profile.left), Convert.ToInt32(profile.top), Convert.ToInt32(profile.width), Convert.ToInt32(profile.height), level, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", tsa).WorkingPackage.Close();
             }
             catch (FileFormatException ffEx)
             {
