@@ -104,6 +104,7 @@ namespace CyraLor.slots
         {
             logger.AuditDebug("TrySign");
 
+            bool outputExisted = File.Exists(OutputFileName);
             ErrorNumbers result = Sign();
 
             if (result != ErrorNumbers.Success)
@@ -124,7 +125,7 @@ namespace CyraLor.slots
             if (OutputStream != null && OutputStream == null && OutputStream.CanWrite)
                 OutputStream.Close();
 
-            if (result != ErrorNumbers.Success && File.Exists(OutputFileName))
+            if (result != ErrorNumbers.Success && !outputExisted && File.Exists(OutputFileName))
             {
                 File.Delete(OutputFileName);
             }
