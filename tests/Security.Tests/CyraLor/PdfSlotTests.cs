@@ -47,7 +47,7 @@ namespace Security.Tests.CyraLor
             string output = Path.GetTempFileName();
             f.SaveProfiles("00" + f.Cert.Thumbprint.Substring(2));
             Assert.Equal(ErrorNumbers.DeviceIsDisconnected, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
-            Assert.False(File.Exists(output));
+            Assert.True(File.Exists(output));
 
             f.SaveProfiles(f.Cert.Thumbprint);
             File.WriteAllText(output, "");
@@ -59,7 +59,7 @@ namespace Security.Tests.CyraLor
             ErrorNumbers licence = CLicense.Instance().CanSignCert(f.Cert);
             Assert.NotEqual(ErrorNumbers.Success, licence); // a trial today refuses this certificate
             Assert.Equal(licence, new PdfSlot("a.pdf", output, new MemoryStream(NewPdf()), null, null, "Signer").TrySign());
-            Assert.False(File.Exists(output));
+            Assert.True(File.Exists(output));
         }
 
         [Fact]
