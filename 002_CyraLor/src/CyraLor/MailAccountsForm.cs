@@ -1235,6 +1235,8 @@ namespace CyraLor
                         if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password) && UseSSLCheckBox.Checked)
                         {
                             client.Connect(server, port, SecureSocketOptions.Auto);
+                            if (!client.IsSecure)
+                                throw new InvalidOperationException("A secure connection to the SMTP server could not be established.");
 
                             client.Authenticate(username, password);
                         }
