@@ -12,7 +12,7 @@ using HL = Net.Pkcs11Interop.HighLevelAPI;
 
 namespace Net.Sf.Pkcs11
 {
-    public class Session
+    public class Session : System.IDisposable
     {
         private readonly HL.ISession m_session;
 
@@ -101,6 +101,12 @@ namespace Net.Sf.Pkcs11
             parts.Position = 0;
             m_digestParts = null;
             return TokenException.Call(() => m_session.Digest(m_digestMechanism, parts));
+        }
+
+        /// <summary>Closes the session on the token (C_CloseSession).</summary>
+        public void Dispose()
+        {
+            m_session.Dispose();
         }
 
         public void OpenEtokenFlash()
