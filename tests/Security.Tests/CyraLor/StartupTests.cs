@@ -39,6 +39,24 @@ namespace Security.Tests.CyraLor
         }
 
         [Fact]
+        public void LocalConfigWithoutXmlVersionIsUpgradedToTheShippedOne()
+        {
+            UserFolder.Init();
+            string local = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(local, "<root><profile type=\"pdf\" name=\"Default\" /></root>");
+            RUN_MODE mode = CTLocalSettings.GetRunMode();
+            CTLocalSettings.SetRunMode(RUN_MODE.CMD);   // an error goes to the error output, not to a message box
+            try { CTVersion.VerifyConfigVersion(local); }
+            finally { CTLocalSettings.SetRunMode(mode); }
+
+            var shipped = new XmlDocument();
+            shipped.Load(CTLocalSettings.GetGlobalConfigPath());
+            var upgraded = new XmlDocument();
+            upgraded.Load(local);
+            Assert.Equal(shipped.SelectSingleNode("//xmlVersion").InnerText, upgraded.SelectSingleNode("//xmlVersion")?.InnerText);
+        }
+
+        [Fact]
         public void EmbeddedResourcesLoad()
         {
             var demo = new X509Certificate2(global::CyraLor.Resources1.VelladexTrustDemoPFX, "");
