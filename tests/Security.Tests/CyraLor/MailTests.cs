@@ -80,6 +80,21 @@ namespace Security.Tests.CyraLor
         }
 
         [Fact]
+        public void NoCopyOfTheMailedFileIsLeftInTheTempFolder()
+        {
+            LicenceTests.Licence();
+            using (var smtp = new SmtpListener())
+            {
+                SetAccount("cleanup", smtp.Port, Rules);
+                string name = "acme_" + System.DateTime.Now.Ticks + ".pdf";
+                new MailSender().SendMail(name, new MemoryStream(new byte[] { 37, 80, 68, 70 }), "cleanup");
+
+                Assert.Single(smtp.Mails);
+                Assert.DoesNotContain(Directory.GetDirectories(Path.GetTempPath()), d => File.Exists(Path.Combine(d, name)));
+            }
+        }
+
+        [Fact]
         public void AccountFormRefusesAnEmptyServerOrSubjectAndSendsTheTestMail()
         {
             Config();
