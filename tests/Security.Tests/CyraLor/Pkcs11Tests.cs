@@ -18,7 +18,8 @@ namespace Security.Tests.CyraLor
     /// <summary>
     /// SoftHSM2 plays the token: two tokens ("one", "two") in a temp folder, each holding the same
     /// throwaway RSA key and self-signed certificate; pkcs11Lib points at the SoftHSM2 module.
-    /// Slot 1 only ever sees a wrong PIN, since a token stays logged in once a PIN was right.
+    /// Slot 1 is never left logged in: a token stays logged in while a session that gave the right PIN
+    /// is open, and a wrong PIN is then not asked for.
     /// </summary>
     public sealed class SoftHsmTokens : IDisposable
     {
@@ -87,6 +88,19 @@ done";
             var refused = Assert.Throws<CTDException>(() => unit.SetPincode("9999"));
             Assert.Equal("Incorrect PIN", refused.Message);
             Assert.Equal(ErrorNumbers.PasswordIncorrect, refused.ErrorNumber);
+        }
+
+        [Fact]
+        public void ASigningErrorClosesTheSessionSoThePinIsAskedForAgain()
+        {
+            var unit = new Pkcs11Unit();
+            unit.Init(SoftHsmTokens.Module, 1);
+            unit.SetPincode(SoftHsmTokens.Pin);
+            Assert.Null(unit.Sign(new byte[] { 1 }, unit.GetCertificates().Single(), "MD5", true));   // no sign operation: an error resets the unit
+
+            var next = new Pkcs11Unit();
+            next.Init(SoftHsmTokens.Module, 1);
+            Assert.Throws<CTDException>(() => next.SetPincode("9999"));
         }
 
         [Fact]
