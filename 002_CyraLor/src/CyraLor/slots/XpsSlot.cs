@@ -41,15 +41,15 @@ namespace CyraLor.slots
 
             if (SignedInfo != null)
             {
-                HashAlgorithm golden = SHA256.Create();
+                HashAlgorithm hashAlgorithm = SHA256.Create();
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.LoadXml(SignedInfo.OuterXml);
                 XmlDsigC14NTransform c14n = new XmlDsigC14NTransform() { Algorithm = SignedXml.XmlDsigCanonicalizationUrl };
                 c14n.LoadInput(xDoc);
-                var hashBytesString = c14n.GetDigestedOutput(golden);
+                var digest = c14n.GetDigestedOutput(hashAlgorithm);
 
 
-                byte[] signed = CardActions.Instance().SignHashRaw(xcer, hashBytesString, SHA256.Create());
+                byte[] signed = CardActions.Instance().SignHashRaw(xcer, digest, SHA256.Create());
                 if (signed != null)
                 {
                     //Replace the contents of the Signature Value in our document with the base64 String.
@@ -120,17 +120,17 @@ namespace CyraLor.slots
             {
                 XpsRestrictions restrictions = (XpsRestrictions)Enum.Parse(typeof(XpsRestrictions), xpsProfile.restriction);
 
-                SignatureState siga = docSign.SignXPS(OutputStream, xcer, sigLevel, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", tsaURL
+                SignatureState signatureState = docSign.SignXPS(OutputStream, xcer, sigLevel, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", tsaURL
                 , xpsProfile.intent, xpsProfile.location, restrictions);
 
-                Stream st = docSign.GetHashToResign(siga.WorkingPackage, siga.SignatureUri);
+                Stream st = docSign.GetHashToResign(signatureState.WorkingPackage, signatureState.SignatureUri);
                 MemoryStream resignedStream = ResignXML_XPS(xcer, st);
 
 
                 st.Seek(0, SeekOrigin.Begin);
                 st.SetLength(0);
                 st.Write(resignedStream.ToArray(), 0, Convert.ToInt32(resignedStream.Length));
-                siga.WorkingPackage.Close();
+                signatureState.WorkingPackage.Close();
             }
             catch (Exception exc)
             {
