@@ -62,9 +62,7 @@ namespace CyraLor.slots
                     //Convert our document to byteArray and then stream, some problems with special Characters.
                     //We can either cut off the BOM (unlikely)
                     //or we can create a encoder without the bom.
-                    XmlDocument outDoc = new XmlDocument();
-                    outDoc = doc;
-                    Byte[] byteArray = enc.GetBytes(outDoc.OuterXml);
+                    Byte[] byteArray = enc.GetBytes(doc.OuterXml);
                     String outputString = enc.GetString(byteArray, 0, byteArray.Length);
                     Regex r = new Regex(@">(\s+)<");
                     outputString = r.Replace(outputString, "><", outputString.Length - 1);
