@@ -347,11 +347,11 @@ namespace CyraLor
 
                 logger.AuditDebug("The profile exits");
 
-                PDFProfileXML ppDetails = PDFProfileXML.GetPDFProfile(profile);
+                PDFProfileXML pdfProfile = PDFProfileXML.GetPDFProfile(profile);
 
-                PasswordsCache.SetCertificatePassword(ppDetails.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
+                PasswordsCache.SetCertificatePassword(pdfProfile.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
 
-                if (!CardActions.Instance().IsDeviceConencted(ppDetails))
+                if (!CardActions.Instance().IsDeviceConencted(pdfProfile))
                 {
                     retVal.FileData = null;
                     retVal.ResCode = ErrorNumbers.DeviceIsDisconnected;
@@ -362,12 +362,12 @@ namespace CyraLor
 
                 try
                 {
-                    CardActions.Instance().SetCertificatePassword(ppDetails.certificate, ppDetails.csp, password);
+                    CardActions.Instance().SetCertificatePassword(pdfProfile.certificate, pdfProfile.csp, password);
                 }
-                catch (CTDException cc)
+                catch (CTDException ex)
                 {
                     retVal.FileData = null;
-                    retVal.ResCode = cc.ErrorNumber;
+                    retVal.ResCode = ex.ErrorNumber;
                     return retVal;
                 }
 
@@ -425,18 +425,18 @@ namespace CyraLor
                     return retVal;
                 }
 
-                WordProfileXML ppDetails = WordProfileXML.GetWordProfile(profile);
+                WordProfileXML wordProfile = WordProfileXML.GetWordProfile(profile);
 
-                PasswordsCache.SetCertificatePassword(ppDetails.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
+                PasswordsCache.SetCertificatePassword(wordProfile.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
 
                 try
                 {
-                    CardActions.Instance().SetCertificatePassword(ppDetails.certificate, ppDetails.csp, password);
+                    CardActions.Instance().SetCertificatePassword(wordProfile.certificate, wordProfile.csp, password);
                 }
-                catch (CTDException cc)
+                catch (CTDException ex)
                 {
                     retVal.FileData = null;
-                    retVal.ResCode = cc.ErrorNumber;
+                    retVal.ResCode = ex.ErrorNumber;
                     return retVal;
                 }
 
@@ -495,18 +495,18 @@ namespace CyraLor
                     return retVal;
                 }
 
-                ExcelProfileXML ppDetails = ExcelProfileXML.GetExcelProfile(profile);
+                ExcelProfileXML excelProfile = ExcelProfileXML.GetExcelProfile(profile);
 
-                PasswordsCache.SetCertificatePassword(ppDetails.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
+                PasswordsCache.SetCertificatePassword(excelProfile.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
 
                 try
                 {
-                    CardActions.Instance().SetCertificatePassword(ppDetails.certificate, ppDetails.csp, password);
+                    CardActions.Instance().SetCertificatePassword(excelProfile.certificate, excelProfile.csp, password);
                 }
-                catch (CTDException cc)
+                catch (CTDException ex)
                 {
                     retVal.FileData = null;
-                    retVal.ResCode = cc.ErrorNumber;
+                    retVal.ResCode = ex.ErrorNumber;
                     return retVal;
                 }
 
@@ -565,19 +565,19 @@ namespace CyraLor
                     return retVal;
                 }
 
-                DetachedProfileXML ppDetails = DetachedProfileXML.GetDetachedProfile(profile);
+                DetachedProfileXML detachedProfile = DetachedProfileXML.GetDetachedProfile(profile);
 
-                PasswordsCache.SetCertificatePassword(ppDetails.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
+                PasswordsCache.SetCertificatePassword(detachedProfile.certificate, password, PasswordsCache.PasswordPolicyEnum.USE_FOR_SESSION);
 
                 try
                 {
-                    CardActions.Instance().SetCertificatePassword(ppDetails.certificate, ppDetails.csp, password);
+                    CardActions.Instance().SetCertificatePassword(detachedProfile.certificate, detachedProfile.csp, password);
                 }
-                catch (CTDException cc)
+                catch (CTDException ex)
                 {
-                    logger.AuditError(cc);
+                    logger.AuditError(ex);
                     retVal.FileData = null;
-                    retVal.ResCode = cc.ErrorNumber;
+                    retVal.ResCode = ex.ErrorNumber;
                     return retVal;
                 }
 
@@ -589,13 +589,13 @@ namespace CyraLor
 
                 slots.DetachedSlot currSlot = new slots.DetachedSlot(filename, filename, reader, msWriter, null, profile, true);
 
-                ErrorNumbers sigReut = currSlot.TrySign();
+                ErrorNumbers signResult = currSlot.TrySign();
 
-                if (sigReut != ErrorNumbers.Success)
+                if (signResult != ErrorNumbers.Success)
                 {
-                    logger.AuditError(null, "Failed to sign plain text: " + sigReut.ToString());
+                    logger.AuditError(null, "Failed to sign plain text: " + signResult.ToString());
                     retVal.FileData = null;
-                    retVal.ResCode = sigReut;
+                    retVal.ResCode = signResult;
                     return retVal;
                 }
 
