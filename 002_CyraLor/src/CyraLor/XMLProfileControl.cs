@@ -176,8 +176,8 @@ namespace CyraLor
         {
             // The panel stays hidden while the modal accounts dialog is open.
             this.Hide();
-            MailAccountsForm mlfm = new MailAccountsForm();
-            mlfm.ShowDialog();
+            MailAccountsForm mailAccountsForm = new MailAccountsForm();
+            mailAccountsForm.ShowDialog();
             // The selection is saved before Clear drops it. If that account no longer exists after
             // the refill, the list is left with nothing selected.
             string mailAccount = mailAccountsCombo.SelectedItem as string;

@@ -164,8 +164,8 @@ namespace CyraLor
             // This control is hidden while the modal accounts dialog is open.
             Hide();
 
-            MailAccountsForm maf = new MailAccountsForm();
-            maf.ShowDialog();
+            MailAccountsForm mailAccountsForm = new MailAccountsForm();
+            mailAccountsForm.ShowDialog();
             // The current choice is remembered before the list is cleared. If that account still
             // exists after the dialog, it is selected again.
             string selectedMailAccount = mailAccountsCombo.SelectedItem as string;
