@@ -540,24 +540,24 @@ namespace CyraLor.Pkcs11
         /// <summary>
         /// Helper function that returns a private key of type RSA on crypto module, the holder of the certificate.
         /// </summary>
-        /// <param name="xcer2">the certificate reference.</param>
+        /// <param name="certificate">the certificate reference.</param>
         /// <returns>a cryptographic private key on crypto module</returns>
-        private RSAPrivateKey FindRsaPrivateKey(X509Certificate2 xcer2)
+        private RSAPrivateKey FindRsaPrivateKey(X509Certificate2 certificate)
         {
             RSAPrivateKey prv = null;
             try
             {
-                if (m_cer2privRsa.ContainsKey(xcer2))
+                if (m_cer2privRsa.ContainsKey(certificate))
                 {
-                    return m_cer2privRsa[xcer2];
+                    return m_cer2privRsa[certificate];
                 }
 
-                Org.BouncyCastle.X509.X509CertificateParser par = new Org.BouncyCastle.X509.X509CertificateParser();
+                Org.BouncyCastle.X509.X509CertificateParser certificateParser = new Org.BouncyCastle.X509.X509CertificateParser();
 
                 // This cast works only for RSA certificates. Other key types give a null here and
                 // the resulting exception is caught below, which resets the cache and returns
                 // null.
-                byte[] mod = (par.ReadCertificate(xcer2.RawData).GetPublicKey() as Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters).Modulus.ToByteArrayUnsigned();
+                byte[] certificateModulus = (certificateParser.ReadCertificate(certificate.RawData).GetPublicKey() as Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters).Modulus.ToByteArrayUnsigned();
 
                 m_session.FindObjectsInit(new P11Attribute[]
                 {
@@ -573,10 +573,10 @@ namespace CyraLor.Pkcs11
                 while (entries != null && entries.Count() != 0)
                 {
                     // The token's modulus must be encoded in the same unsigned big-endian form as
-                    // mod. A leading zero byte on either side makes the lengths differ, and
+                    // certificateModulus. A leading zero byte on either side makes the lengths differ, and
                     // Compare then reports no match.
-                    byte[] modcrypto = (entries[0] as RSAPrivateKey).Modulus.Encode();
-                    if (Compare(modcrypto, mod))
+                    byte[] tokenModulus = (entries[0] as RSAPrivateKey).Modulus.Encode();
+                    if (Compare(tokenModulus, certificateModulus))
                     {
                         break;
                     }
@@ -597,7 +597,7 @@ namespace CyraLor.Pkcs11
                 // The cache is keyed by the X509Certificate2 instance. Because that type does not
                 // override equality, passing a new instance for the same certificate searches the
                 // token again.
-                m_cer2privRsa[xcer2] = prv;
+                m_cer2privRsa[certificate] = prv;
             }
             catch (Exception ex)
             {
@@ -611,23 +611,23 @@ namespace CyraLor.Pkcs11
         /// <summary>
         /// Helper function that returns a private key of type ECDSA on crypto module, the holder of the certificate.
         /// </summary>
-        /// <param name="xcer2">the certificate reference.</param>
+        /// <param name="certificate">the certificate reference.</param>
         /// <returns>a cryptographic private key on crypto module</returns>
-        private ECDSAPrivateKey FindEcdsaPrivateKey(X509Certificate2 xcer2)
+        private ECDSAPrivateKey FindEcdsaPrivateKey(X509Certificate2 certificate)
         {
             ECDSAPrivateKey prv = null;
             try
             {
-                if (m_cer2privEcdsa.ContainsKey(xcer2))
+                if (m_cer2privEcdsa.ContainsKey(certificate))
                 {
-                    return m_cer2privEcdsa[xcer2];
+                    return m_cer2privEcdsa[certificate];
                 }
 
-                Org.BouncyCastle.X509.X509CertificateParser par = new Org.BouncyCastle.X509.X509CertificateParser();
+                Org.BouncyCastle.X509.X509CertificateParser certificateParser = new Org.BouncyCastle.X509.X509CertificateParser();
 
                 // The parse result is not used. It only makes an unreadable certificate throw
                 // before any token search begins.
-                par.ReadCertificate(xcer2.RawData);
+                certificateParser.ReadCertificate(certificate.RawData);
 
                 m_session.FindObjectsInit(new P11Attribute[]
                 {
@@ -646,7 +646,7 @@ namespace CyraLor.Pkcs11
                 }
 
                 prv = entries[0] as ECDSAPrivateKey;
-                m_cer2privEcdsa[xcer2] = prv;
+                m_cer2privEcdsa[certificate] = prv;
             }
             catch (Exception ex)
             {
@@ -684,8 +684,8 @@ namespace CyraLor.Pkcs11
                 {
                     foreach (var cer in certs)
                     {
-                        X509Certificate2 xcer2 = new X509Certificate2((cer as X509PublicKeyCertificate).Value.Encode());
-                        m_certificates.Add(xcer2);
+                        X509Certificate2 certificate = new X509Certificate2((cer as X509PublicKeyCertificate).Value.Encode());
+                        m_certificates.Add(certificate);
                     }
                 }
 
@@ -864,15 +864,15 @@ namespace CyraLor.Pkcs11
         /// Verify that a signature is valid.
         /// </summary>
         /// <param name="signedHash">signed hash value (block_ids::signature).</param>
-        /// <param name="xcer2">certificate</param>
+        /// <param name="certificate">certificate</param>
         /// <returns>true if verified successfully.</returns>
-        public bool Verify(byte[] signedHash, X509Certificate2 xcer2)
+        public bool Verify(byte[] signedHash, X509Certificate2 certificate)
         {
-            Org.BouncyCastle.X509.X509CertificateParser par = new Org.BouncyCastle.X509.X509CertificateParser();
+            Org.BouncyCastle.X509.X509CertificateParser certificateParser = new Org.BouncyCastle.X509.X509CertificateParser();
 
             // Verification is done in software with BouncyCastle and does not use the token
             // session.
-            var cert = par.ReadCertificate(xcer2.RawData);
+            var cert = certificateParser.ReadCertificate(certificate.RawData);
 
             var cms = new CmsSignedData(signedHash);
             // Every signer must verify against the one certificate given. A CMS structure with no
