@@ -197,7 +197,7 @@ namespace CyraLor.Pkcs11
             m_loggedIn = false;
             try
             {
-                (m_session as IDisposable)?.Dispose();
+                m_session?.Dispose();
             }
             catch (Exception ex)
             {
