@@ -22,8 +22,8 @@ namespace CyraLor.classes
         public byte[] SignPkcs7(X509Certificate2 xcer, byte[] hash, byte[] data, HashAlgorithm hashAlg, bool useTsa, string tsaUrl)
         {
             //create signed Attr
-            // cerOID is the signature algorithm (RSA or ECDSA with the digest), set in each branch below.
-            string cerOID = null;
+            // signatureAlgorithmOid is the signature algorithm (RSA or ECDSA with the digest), set in each branch below.
+            string signatureAlgorithmOid = null;
             string digestName = CardActions.GetAlgorithmName(hashAlg).ToString();
             m_digestOID = CardActions.ToOid(CardActions.GetAlgorithmName(hashAlg));
             // These attributes are signed while they still start with the SET tag. The first byte
@@ -42,14 +42,14 @@ namespace CyraLor.classes
                 }
 
 
-                cerOID = Org.BouncyCastle.Security.SignerUtilities.GetObjectIdentifier(digestName + "withECDSA").Id;
+                signatureAlgorithmOid = Org.BouncyCastle.Security.SignerUtilities.GetObjectIdentifier(digestName + "withECDSA").Id;
                 signData = m_pkcs11Unit.Sign(signedAttr, xcer, digestName, false);
             }
             else
             {
                 signData = new byte[xcer.PublicKey.Key.KeySize >> 3];
 
-                CardActions.RsaPkcs1Oids.TryGetValue(digestName, out cerOID);
+                CardActions.RsaPkcs1Oids.TryGetValue(digestName, out signatureAlgorithmOid);
                 signData = m_pkcs11Unit.Sign(signedAttr, xcer, digestName, true);
             }
             // Convert ASN.1 "set-tag" to ASN.1 "explicit context-specific-tag-0".
@@ -57,7 +57,7 @@ namespace CyraLor.classes
             Debug.WriteLine($"signData = { signData.ToHexString() }");
 
 
-            byte[] returnedSigedData = CryptoUtils.BuildSignerDataObject(xcer, m_digestOID, cerOID, signedAttr, signData, data, useTsa, tsaUrl);
+            byte[] returnedSigedData = CryptoUtils.BuildSignerDataObject(xcer, m_digestOID, signatureAlgorithmOid, signedAttr, signData, data, useTsa, tsaUrl);
 
             return returnedSigedData;
 
