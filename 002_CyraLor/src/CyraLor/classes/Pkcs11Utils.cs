@@ -57,9 +57,7 @@ namespace CyraLor.classes
             Debug.WriteLine($"signData = { signData.ToHexString() }");
 
 
-            byte[] returnedSigedData = CryptoUtils.BuildSignerDataObject(xcer, m_digestOID, signatureAlgorithmOid, signedAttr, signData, data, useTsa, tsaUrl);
-
-            return returnedSigedData;
+            return CryptoUtils.BuildSignerDataObject(xcer, m_digestOID, signatureAlgorithmOid, signedAttr, signData, data, useTsa, tsaUrl);
 
         }
 
