@@ -244,10 +244,10 @@ namespace CyraLor
 
             try
             {
-                XmlDocument cons = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
+                XmlDocument config = SafeXML.LoadXML(CTLocalSettings.GetLocalConfigPath());
                 // Finds profiles matching the document type. If there is exactly one it is used
                 // directly; zero or several open the picker dialog.
-                XmlNodeList profiles = cons.SelectNodes("//profile[@type='" + documenttype + "']");
+                XmlNodeList profiles = config.SelectNodes("//profile[@type='" + documenttype + "']");
 
                 string profileName = null;
                 if (profiles.Count == 1)
