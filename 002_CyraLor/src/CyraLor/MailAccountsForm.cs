@@ -30,7 +30,7 @@ namespace CyraLor
 {
     public class MailAccountsForm : Form
     {
-        private bool m_changesMade1;
+        private bool m_changesMade;
         private IContainer components;
         private ListView mailsListView;
         private ColumnHeader AccountName;
@@ -94,11 +94,11 @@ namespace CyraLor
         {
             get
             {
-                return m_changesMade1;
+                return m_changesMade;
             }
             set
             {
-                m_changesMade1 = value;
+                m_changesMade = value;
                 UndoEmailAccountButton.Enabled = value;
                 UpdateEmailAccountButton.Enabled = value;
                 NewEmailAccountButton.Enabled = !value;

@@ -22,7 +22,7 @@ namespace CyraLor
         public string SelectedRuleName;
         public List<Rule> Rules = new List<Rule>();
 
-        private bool m_changesMadeInternal1;
+        private bool m_changesMadeInternal;
 
         private static Logger logger = LogManager.GetCurrentClassLogger();
 
@@ -34,11 +34,11 @@ namespace CyraLor
         {
             get
             {
-                return m_changesMadeInternal1;
+                return m_changesMadeInternal;
             }
             set
             {
-                m_changesMadeInternal1 = value;
+                m_changesMadeInternal = value;
                 UndoRuleButton.Enabled = value;
                 UpdateRuleButton.Enabled = value;
                 NewRuleButton.Enabled = !value;
