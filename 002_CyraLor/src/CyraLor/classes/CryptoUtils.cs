@@ -121,10 +121,10 @@ namespace CyraLor.classes
                     {
                         TSAClientBouncyCastle tsa = new TSAClientBouncyCastle(tsaUrl);
 
-                        SHA256 shaMD2 = SHA256.Create();
+                        SHA256 sha256 = SHA256.Create();
                         // The TSA imprint is the SHA-256 of the signature value itself, so the
                         // token dates the signature and not the document.
-                        byte[] digestTsa = shaMD2.ComputeHash(signature);
+                        byte[] digestTsa = sha256.ComputeHash(signature);
                         byte[] tsaToken = tsa.GetTimeStampToken(null, digestTsa);
 
                         if (tsaToken != null)

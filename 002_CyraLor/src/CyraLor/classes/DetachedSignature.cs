@@ -321,10 +321,10 @@ namespace CyraLor.classes
                 //update the signature value
                 try
                 {
-                    var rsaCSP = cert.GetRSAPrivateKey() as RSACng;
-                    if (rsaCSP != null)
+                    var rsaCng = cert.GetRSAPrivateKey() as RSACng;
+                    if (rsaCng != null)
                     {
-                        newSig = rsaCSP.SignHash(
+                        newSig = rsaCng.SignHash(
                             digest,
                             new HashAlgorithmName(digestAlgorithm),
                             RSASignaturePadding.Pkcs1);
