@@ -61,8 +61,7 @@ namespace CyraLor.classes
                                     // local machine, decoded as ASCII. Any failure here disables
                                     // database logging.
                                     byte[] passByte = ProtectedData.Unprotect(Convert.FromBase64String(node.InnerXml.Trim()), null, DataProtectionScope.LocalMachine);
-                                    string ss = System.Text.Encoding.ASCII.GetString(passByte);
-                                    sqlBuilder.Password = ss;
+                                    sqlBuilder.Password = System.Text.Encoding.ASCII.GetString(passByte);
                                 }
                                 catch
                                 {
