@@ -1,5 +1,4 @@
 using ClosedXML.Excel;
-using ComdaOpenXml;
 using CyraLor.classes;
 using MailKit.Net.Smtp;
 using MailKit.Security;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using CyraLor.classes;
 using System.Xml;
-using CyraLor.P7M;
 
 
 namespace CyraLor

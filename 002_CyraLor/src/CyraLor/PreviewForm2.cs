@@ -1,7 +1,4 @@
 using CyraLor.classes;
-using CyraLor.classes.adapters;
-using CyraLor.classes.api_methods;
-using CyraLor.services_ctd.classes;
 using iTextSharp.text.pdf;
 using NLog;
 using PdfiumViewer;

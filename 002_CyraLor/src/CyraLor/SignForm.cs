@@ -1,5 +1,3 @@
-using CyraLor.Util;
-using CyraLor.Util.Storage;
 using CyraLor.classes;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Com.Velladex.CyraLor.crypto;
 using TorreliaUserControls;
 using CyraLor.classes;
 using System;

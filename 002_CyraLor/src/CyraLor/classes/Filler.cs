@@ -2,7 +2,6 @@ using CTHooks;
 using CTHooks.ExternalSign;
 using CTHooks.ExternalSign.CTPcSc;
 using CyraLor.classes;
-using Microsoft.SmartCard.PcscSpecifics;
 using NLog;
 using System;
 using System.Drawing;
