@@ -184,10 +184,10 @@ namespace CyraLor.InkForm
     /// <summary>
     /// WintabDN WTPacket event handler
     /// </summary>
-    /// <param name="sender_I">Our app</param>
-    /// <param name="eventArgs_I">Wintab packet data captured in our MyWTPacketEventHandler method</param>
-    private void MyWTPacketEventHandler(object sender_I,
-      MessageReceivedEventArgs eventArgs_I)
+    /// <param name="sender">Our app</param>
+    /// <param name="eventArgs">Wintab packet data captured in our MyWTPacketEventHandler method</param>
+    private void MyWTPacketEventHandler(object sender,
+      MessageReceivedEventArgs eventArgs)
     {
 
       // Packets can still arrive after CloseCurrentContext has cleared m_wtData.
@@ -202,7 +202,7 @@ namespace CyraLor.InkForm
         if (m_maxPkts == 1)
         {
           // The packet message's WParam carries the serial number used to fetch that packet.
-          uint wParam = (uint)(int)eventArgs_I.Message.WParam;
+          uint wParam = (uint)(int)eventArgs.Message.WParam;
 
           WintabPacket pkt = m_wtData.GetDataPacket(
             wParam);
@@ -280,11 +280,11 @@ namespace CyraLor.InkForm
     /// <summary>
     /// Opens a Wintab digitizing context whose output area is mapped to the given size.
     /// </summary>
-    /// <param name="width_I"></param>
-    /// <param name="height_I"></param>
+    /// <param name="width"></param>
+    /// <param name="height"></param>
     /// <param name="ctrlSysCursor"></param>
     /// <returns></returns>
-    private CWintabContext OpenTestDigitizerContext(int width_I, int height_I, bool ctrlSysCursor)
+    private CWintabContext OpenTestDigitizerContext(int width, int height, bool ctrlSysCursor)
     {
       // Returns null when no default digitizing context exists.
       CWintabContext wtContext = null;
@@ -305,8 +305,8 @@ namespace CyraLor.InkForm
           wtContext.OutOrgX = wtContext.OutOrgY = 0;
           // The output extents scale the tablet range so packet coordinates arrive in panel
           // pixels, from 0 to 400.
-          wtContext.OutExtX = width_I;
-          wtContext.OutExtY = height_I;
+          wtContext.OutExtX = width;
+          wtContext.OutExtY = height;
 
           // Ctrl the sys cursor, or let Windows also respond to pen movement
           if (ctrlSysCursor)
@@ -327,19 +327,19 @@ namespace CyraLor.InkForm
     /// <summary>
     /// Opens a test digitizing context, opens it, and starts WintabDN's data capture.
     /// </summary>
-    /// <param name="ctxHeight_I">The conexts output height</param>
-    /// <param name="ctxWidth_I"></param>
-    /// <param name="ctrlSysCursor_I"></param>
-    private void InitDataCapture(int ctxHeight_I,
-      int ctxWidth_I,
-      bool ctrlSysCursor_I)
+    /// <param name="ctxHeight">The conexts output height</param>
+    /// <param name="ctxWidth"></param>
+    /// <param name="ctrlSysCursor"></param>
+    private void InitDataCapture(int ctxHeight,
+      int ctxWidth,
+      bool ctrlSysCursor)
     {
       try
       {
         CloseCurrentContext();
 
-        this.m_logContext = OpenTestDigitizerContext(ctxWidth_I,
-          ctxHeight_I, ctrlSysCursor_I);
+        this.m_logContext = OpenTestDigitizerContext(ctxWidth,
+          ctxHeight, ctrlSysCursor);
 
         if (m_logContext != null)
         {
