@@ -160,14 +160,14 @@ namespace CyraLor.InkForm
           }
           Console.WriteLine(CWintabInfo.GetDeviceInfo());
           // A throw from any of these queries lands in the catch and shows the red light.
-          CWintabContext kDefCtx2 = CWintabInfo.GetDefaultDigitizingContext(ECTXOptionValues.CXO_SYSTEM);
-          CWintabContext kDefSysCtx2 = CWintabInfo.GetDefaultSystemContext();
-          uint kDefDevIndex2 = CWintabInfo.GetDefaultDeviceIndex();
-          uint kAxisX2 = CWintabInfo.GetDeviceAxis(-1, EAxisDimension.AXIS_X);
-          uint kAxisY2 = CWintabInfo.GetDeviceAxis(-1, EAxisDimension.AXIS_Y);
-          uint kAxisZ2 = CWintabInfo.GetDeviceAxis(-1, EAxisDimension.AXIS_Z);
-          bool kIsLHOrient2 = false;
-          CWintabInfo.GetDeviceOrientation(out kIsLHOrient2);
+          CWintabContext defaultDigitizingContext = CWintabInfo.GetDefaultDigitizingContext(ECTXOptionValues.CXO_SYSTEM);
+          CWintabContext defaultSystemContext = CWintabInfo.GetDefaultSystemContext();
+          uint defaultDeviceIndex = CWintabInfo.GetDefaultDeviceIndex();
+          uint axisX = CWintabInfo.GetDeviceAxis(-1, EAxisDimension.AXIS_X);
+          uint axisY = CWintabInfo.GetDeviceAxis(-1, EAxisDimension.AXIS_Y);
+          uint axisZ = CWintabInfo.GetDeviceAxis(-1, EAxisDimension.AXIS_Z);
+          bool isLeftHanded = false;
+          CWintabInfo.GetDeviceOrientation(out isLeftHanded);
         }
         else
         {
