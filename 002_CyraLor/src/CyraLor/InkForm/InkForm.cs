@@ -210,8 +210,8 @@ namespace CyraLor.InkForm
           // A zero context means no packet data came back, so the message is ignored.
           if (pkt.pkContext != 0)
           {
-            m_pkX = (int)pkt.pkX;
-            m_pkY = (int)pkt.pkY;
+            m_pkX = pkt.pkX;
+            m_pkY = pkt.pkY;
 
             m_pressure = pkt.pkNormalPressure.pkAbsoluteNormalPressure;
 
@@ -236,9 +236,9 @@ namespace CyraLor.InkForm
               m_pkTimeLast = m_pkTime;
             }
 
-            // Integer division happens before the cast. Pressure 450 gives width 2, and any
-            // pressure under 200 gives 0.
-            m_pen.Width = (float)(m_pressure / 200);
+            // Integer division happens before the conversion to float. Pressure 450 gives width
+            // 2, and any pressure under 200 gives 0.
+            m_pen.Width = m_pressure / 200;
             // Above 80 counts as pen down. From 1 to 80 no event is sent, and only exactly 0 ends
             // a stroke.
             if (m_pressure > 80)
