@@ -217,7 +217,6 @@ namespace CyraLor.InkForm
 
             m_pkTime = pkt.pkTime;
 
-            int inkPanelWidth = this.inkPanel.Width;
             int inkPanelHeight = this.inkPanel.Height;
 
             int scribbleX = m_pkX;
@@ -424,11 +423,6 @@ namespace CyraLor.InkForm
 
     private void OkButton_Click(object sender, EventArgs e)
     {
-      SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.Filter = "ISF files | *.isf";
-
-
-      Rectangle MyInkRect = m_InkOverlay.Ink.GetBoundingBox();
       MemoryStream memStream = new MemoryStream();
       byte[] imageData = m_InkOverlay.Ink.Save();
       memStream.Write(imageData, 0, imageData.Length);
