@@ -137,7 +137,7 @@ namespace Security.Tests.CyraLor
             overlay.Ink.CreateStroke(new[] { new Point(100, 400), new Point(300, 200), new Point(500, 400) });
             typeof(global::CyraLor.InkForm.InkForm).GetMethod("OkButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
             Assert.Equal(DialogResult.OK, form.DialogResult);
-            Assert.NotNull(form.IsfBitmap);
+            Assert.NotNull(form.InkBitmap);
 
             var profile = new PDFImageProfileXML { isInk = true, base64Image = Convert.ToBase64String(form.IsfImage), left = "20", top = "100", width = "100", height = "50", page = "1" };
             PdfArray inkList = new PdfReader(Stamp(BlankPdf(), profile)).GetPageN(1).GetAsArray(PdfName.Annots).GetAsDict(0).GetAsArray(PdfName.Inklist).GetAsArray(0);

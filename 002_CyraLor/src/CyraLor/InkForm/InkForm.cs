@@ -14,7 +14,7 @@ namespace CyraLor.InkForm
 	public class InkForm : System.Windows.Forms.Form
 	{
     public byte[] IsfImage;
-    public Bitmap IsfBitmap;
+    public Bitmap InkBitmap;
     private enum InkDrawStateEnum
     {
       Ink = 0,
@@ -436,7 +436,7 @@ namespace CyraLor.InkForm
         memStream.Seek(0, SeekOrigin.Begin);
         // The stream stays open because an Image made with FromStream needs its stream for the
         // image's lifetime.
-        IsfBitmap = (Bitmap)Image.FromStream(memStream);
+        InkBitmap = (Bitmap)Image.FromStream(memStream);
 
         // Setting DialogResult closes the form when it is shown modally.
         DialogResult = DialogResult.OK;

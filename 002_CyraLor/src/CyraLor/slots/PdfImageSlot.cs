@@ -146,7 +146,7 @@ namespace CyraLor.slots
                         }
                     }
 
-                    LastAcquiredInkBitmap = f.IsfBitmap;
+                    LastAcquiredInkBitmap = f.InkBitmap;
                     return retval;
                 }
 
