@@ -238,14 +238,14 @@ namespace CyraLor
             int newWidth = origImgWidth * 2;
             int newHeight = origImgHeight;
 
-            ImageCodecInfo jgpEncoder = null;
+            ImageCodecInfo encoder = null;
 
             using (System.Drawing.Image imageIn = System.Drawing.Image.FromFile(imageFilePath))
             {
                 if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Jpeg))
                 {
-                    jgpEncoder = ImageCodecInfo.GetImageEncoders().First(e => e.FormatID == System.Drawing.Imaging.ImageFormat.Jpeg.Guid);
-                    if (jgpEncoder != null)
+                    encoder = ImageCodecInfo.GetImageEncoders().First(e => e.FormatID == System.Drawing.Imaging.ImageFormat.Jpeg.Guid);
+                    if (encoder != null)
                     {
                         using (Bitmap bmp = new Bitmap(newWidth, newHeight)) // First open the image in a bitmap.
                         {
@@ -263,7 +263,7 @@ namespace CyraLor
                             // Quality 100 keeps the copied signature from gaining compression
                             // artifacts.
                             enc.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
-                            bmp.Save(doubleWFilePath, jgpEncoder, enc);
+                            bmp.Save(doubleWFilePath, encoder, enc);
                         }
                     }
                     else
@@ -274,8 +274,8 @@ namespace CyraLor
                 }
                 else if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Png))
                 {
-                    jgpEncoder = ImageCodecInfo.GetImageEncoders().First(e => e.FormatID == System.Drawing.Imaging.ImageFormat.Png.Guid);
-                    if (jgpEncoder != null)
+                    encoder = ImageCodecInfo.GetImageEncoders().First(e => e.FormatID == System.Drawing.Imaging.ImageFormat.Png.Guid);
+                    if (encoder != null)
                     {
                         using (System.Drawing.Image imageNew = System.Drawing.Image.FromFile(imageFilePath)) // First open the image in a image variable.
                         {
@@ -462,10 +462,10 @@ namespace CyraLor
                         string tmpFilename = Path.Combine(Path.GetTempPath(), $"ctd_{page}.jpeg");
                         // Pdfium pages are zero-based and iTextSharp pages one-based, hence page -
                         // 1. At 72 dpi one pixel matches one PDF unit of 1/72 inch.
-                        System.Drawing.Image d2 = doc.Render(page - 1, 72F, 72F, false); //check =true also took 72-150 dpi is standard
-                        d2.Save(tmpFilename);
+                        System.Drawing.Image renderedPage = doc.Render(page - 1, 72F, 72F, false); //check =true also took 72-150 dpi is standard
+                        renderedPage.Save(tmpFilename);
 
-                        img.Source = GetWPFImage(d2);
+                        img.Source = GetWPFImage(renderedPage);
                         m_page2wpfImage[page] = img;
                         logger.Info("SUcessfully created");
 
@@ -524,9 +524,9 @@ namespace CyraLor
             logger.Info($"Removing temp images from {Path.GetTempPath()}, total images = {len}");
 
             // Loop over the files found in the directory and delete the files whose names contain ctd
-            foreach (FileInfo tempRFiles_loopVariable in di.GetFiles("*.jpeg") ?? Enumerable.Empty<FileInfo>())
+            foreach (FileInfo file in di.GetFiles("*.jpeg") ?? Enumerable.Empty<FileInfo>())
             {
-                if (tempRFiles_loopVariable.Name.Contains("ctd")) System.IO.File.Delete(tempRFiles_loopVariable.FullName);
+                if (file.Name.Contains("ctd")) System.IO.File.Delete(file.FullName);
                 logger.Info($"Sucessfully removed");
             }
         }
