@@ -162,10 +162,10 @@ namespace CyraLor
 
             // This converts PDF units to image units by ratio. For example, left 100 on a 600-wide
             // page shown 800 wide becomes 133.3.
-            double actualLeft = (double)left / (double)pageSize.Width * imageWidth;
-            double actualWidth = (double)width / (double)pageSize.Width * imageWidth;
-            double actualTop = (double)top / (double)pageSize.Height * imageHeight;
-            double actualHeight = (double)height / (double)pageSize.Height * imageHeight;
+            double actualLeft = (double)left / pageSize.Width * imageWidth;
+            double actualWidth = (double)width / pageSize.Width * imageWidth;
+            double actualTop = (double)top / pageSize.Height * imageHeight;
+            double actualHeight = (double)height / pageSize.Height * imageHeight;
 
             System.Windows.Controls.Canvas.SetLeft(adornerPreviewControl.previewPicture, System.Windows.Controls.Canvas.GetLeft(img) + actualLeft);
             System.Windows.Controls.Canvas.SetTop(adornerPreviewControl.previewPicture, System.Windows.Controls.Canvas.GetTop(img) + actualTop);
