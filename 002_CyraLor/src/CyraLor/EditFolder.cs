@@ -21,18 +21,18 @@ namespace CyraLor
         {
             InitializeComponent();
 
-            Translator.TranslateControl((Control)RuleNameLabel, "RULE_NAME");
-            Translator.TranslateControl((Control)InputFolderLabel, "INPUT_FOLDER");
-            Translator.TranslateControl((Control)OutputFolderLabel, "OUTPUT_FOLDER");
-            Translator.TranslateControl((Control)errorFolderLabel, "ERROR_FOLDER");
-            Translator.TranslateControl((Control)TypeLabel, "TYPE");
-            Translator.TranslateControl((Control)ProfileLabel, "PROFILE");
-            Translator.TranslateControl((Control)SaveAddNewRuleButton, "SAVE_ADD_NEW_RULE");
-            Translator.TranslateControl((Control)DeleteRuleButton, "DELETE_RULE");
-            Translator.TranslateControl((Control)OkButton, "OK");
-            Translator.TranslateControl((Control)CancelButton, "CANCEL");
-            Translator.TranslateControl((Control)RuleGroupBox, "RULE");
-            Translator.TranslateControl((Control)continueSigningCheckBox, "CONTINUE_SIGNING_ON_FAILURE");
+            Translator.TranslateControl(RuleNameLabel, "RULE_NAME");
+            Translator.TranslateControl(InputFolderLabel, "INPUT_FOLDER");
+            Translator.TranslateControl(OutputFolderLabel, "OUTPUT_FOLDER");
+            Translator.TranslateControl(errorFolderLabel, "ERROR_FOLDER");
+            Translator.TranslateControl(TypeLabel, "TYPE");
+            Translator.TranslateControl(ProfileLabel, "PROFILE");
+            Translator.TranslateControl(SaveAddNewRuleButton, "SAVE_ADD_NEW_RULE");
+            Translator.TranslateControl(DeleteRuleButton, "DELETE_RULE");
+            Translator.TranslateControl(OkButton, "OK");
+            Translator.TranslateControl(CancelButton, "CANCEL");
+            Translator.TranslateControl(RuleGroupBox, "RULE");
+            Translator.TranslateControl(continueSigningCheckBox, "CONTINUE_SIGNING_ON_FAILURE");
             Translator.TranslateDirection(rulesTableLayout);
             
 

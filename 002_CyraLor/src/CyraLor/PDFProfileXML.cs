@@ -99,7 +99,7 @@ namespace CyraLor
             XmlNode node = document.SelectSingleNode("//profile[@type='pdf'][@name=" + ToXPathLiteral(profileName) + "]");
             if (node == null)
             {
-                logger.AuditError((System.Exception)null, "Profile does not exist!");
+                logger.AuditError(null, "Profile does not exist!");
                 return null;
             }
             else

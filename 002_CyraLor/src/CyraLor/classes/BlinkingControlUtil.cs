@@ -32,17 +32,17 @@ namespace CyraLor.classes
             sw.Start();
             // Half of cycleTime, rounded. Keep cycleTime at 2 or more: 0 makes the modulo below
             // throw, and 1 rounds halfCycle to zero.
-            short halfCycle = (short)Math.Round((double)cycleTime * 0.5);
+            short halfCycle = (short)Math.Round(cycleTime * 0.5);
             while (true)
             {
                 // Yields on each pass so the calling thread stays responsive.
                 await Task.Delay(1);
                 // Triangle wave from 1 to 0 and back. With cycleTime 1000, 0 ms gives colorStop,
                 // 500 ms gives colorStart and 750 ms gives halfway.
-                double colorRatio = (double)Math.Abs(sw.ElapsedMilliseconds % cycleTime - halfCycle)/(double)halfCycle;
-                int R = ((short)Math.Round(((double)colorStop.R - (double)colorStart.R) * colorRatio)) + colorStart.R;
-                int G = ((short)Math.Round(((double)colorStop.G - (double)colorStart.G) * colorRatio)) + colorStart.G;
-                int B = ((short)Math.Round(((double)colorStop.B - (double)colorStart.B) * colorRatio)) + colorStart.B;
+                double colorRatio = (double)Math.Abs(sw.ElapsedMilliseconds % cycleTime - halfCycle)/halfCycle;
+                int R = ((short)Math.Round((colorStop.R - colorStart.R) * colorRatio)) + colorStart.R;
+                int G = ((short)Math.Round((colorStop.G - colorStart.G) * colorRatio)) + colorStart.G;
+                int B = ((short)Math.Round((colorStop.B - colorStart.B) * colorRatio)) + colorStart.B;
                 Color color = Color.FromArgb(R,G,B);
 
                 if (bckClr) visualControl.BackColor = color;

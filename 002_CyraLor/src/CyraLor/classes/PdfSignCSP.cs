@@ -404,10 +404,10 @@ namespace CyraLor.classes
 				rectBotY = rect[3];
 				// The rectangle arrives with Y growing downward from the top of page 1; both edges
 				// are flipped against the page top into PDF coordinates, which grow upward.
-				rpTopY = cropBox.Top - (float)rectBotY;
-				rpBotY = cropBox.Top - (float)rectTopY;
-				rpXL = (float)rect[0];
-				rpXR = (float)rect[2];
+				rpTopY = cropBox.Top - rectBotY;
+				rpBotY = cropBox.Top - rectTopY;
+				rpXL = rect[0];
+				rpXR = rect[2];
 				rpXDiff = (float)rect[2] - (float)rect[0];
 				rpYDiff = Math.Abs(rpTopY - rpBotY);
 
@@ -415,7 +415,7 @@ namespace CyraLor.classes
 				// height.
 				if (rpBotY < 0.0)
 				{
-					rpBotY = (float)0;
+					rpBotY = 0;
 					rpTopY = rpBotY + rpYDiff;
 				}
 
@@ -446,7 +446,7 @@ namespace CyraLor.classes
 
 					// Scale the image while keeping the signature's aspect ratio.
 					var aspectRatio = Math.Abs(rpXDiff) / hwImage.Width;
-					hwImage.ScaleToFit(Math.Abs(rpXDiff), ((rpBotY - rpTopY) * (float)aspectRatio));
+					hwImage.ScaleToFit(Math.Abs(rpXDiff), ((rpBotY - rpTopY) * aspectRatio));
 
 					hwImage.SetAbsolutePosition(0, 0);
 
@@ -456,7 +456,7 @@ namespace CyraLor.classes
 					PdfTemplate template = PdfTemplate.CreateTemplate(stamper.Writer, hwImage.ScaledWidth, hwImage.ScaledHeight);
 					template.AddImage(hwImage);
 					annot.SetAppearance(PdfName.N, template);
-					annot.Flags = (int)PdfAnnotation.FLAGS_PRINT;
+					annot.Flags = PdfAnnotation.FLAGS_PRINT;
 
 					// Only page numbers of one or more, LAST_PAGE and ALL_PAGES add the stamp; any
 					// other negative value adds nothing.
@@ -553,7 +553,7 @@ namespace CyraLor.classes
 
 			var exclusions = new System.util.NullValueDictionary<PdfName, int>();
 			// Give two times the space, in case the hash alg is truncated etc.
-			exclusions.Add(PdfName.Contents, ((int)estimatedSize * 2) + 2);
+			exclusions.Add(PdfName.Contents, (estimatedSize * 2) + 2);
 			// PreClose must run before the range stream is read, since it fixes the byte ranges
 			// around the reserved gap.
 			appearance.PreClose(exclusions);
@@ -593,7 +593,7 @@ namespace CyraLor.classes
 
 				if (encodedCms == null)
 				{
-					logger.AuditError((Exception)null, "signerInfo object returned empty");
+					logger.AuditError(null, "signerInfo object returned empty");
 					return ErrorNumbers.FailedToGenerateSig;
 				}
 			}
@@ -612,7 +612,7 @@ namespace CyraLor.classes
 			// Check that we have enough space for the signature.
 			if (estimatedSize < encodedCms.Length)
 			{
-				logger.AuditError((Exception)null, "Not enough space: signerInfo object size - " + encodedCms.Length);
+				logger.AuditError(null, "Not enough space: signerInfo object size - " + encodedCms.Length);
 
 				// Update calculated size.
 				CryptoBouncy.SetSigSize(context.signCert, hashAlg, context.addTimeStamp, context.tsaServer, encodedCms.Length + 2);
