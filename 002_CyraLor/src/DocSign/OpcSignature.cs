@@ -200,7 +200,7 @@ namespace DocSign
         {
             // A key the framework cannot reach (a card) gives no private key here; the callers that
             // make the signature value again through the card then get a placeholder value first.
-            signedXml.SigningKey = cert.HasPrivateKey || !resignedLater ? (AsymmetricAlgorithm)cert.GetRSAPrivateKey() : RSA.Create();
+            signedXml.SigningKey = cert.HasPrivateKey || !resignedLater ? cert.GetRSAPrivateKey() : RSA.Create();
             signedXml.SignedInfo.SignatureMethod = sigMethodUri;
             signedXml.Signature.Id = sigId;
             KeyInfo keyInfo = new KeyInfo();
@@ -294,7 +294,7 @@ namespace DocSign
 
         private static byte[] Digest(string digestUri, byte[] data)
         {
-            using (HashAlgorithm hash = digestUri == SignedXml.XmlDsigSHA256Url ? (HashAlgorithm)SHA256.Create() : SHA1.Create())
+            using (HashAlgorithm hash = digestUri == SignedXml.XmlDsigSHA256Url ? SHA256.Create() : SHA1.Create())
                 return hash.ComputeHash(data);
         }
 

@@ -620,7 +620,7 @@ namespace CyraLor.classes
                         string destPath = String.Empty;
                         foreach (var currentFile in files)
                         {
-                            fileName = Path.GetFileName(currentFile) as String;
+                            fileName = Path.GetFileName(currentFile);
                             destPath = Path.Combine(localImagesXmlPath, fileName);
                             File.Copy(currentFile, destPath, true);
                         }
@@ -638,7 +638,7 @@ namespace CyraLor.classes
                         string destPath = String.Empty;
                         foreach (var currentFile in files)
                         {
-                            fileName = Path.GetFileName(currentFile) as String;
+                            fileName = Path.GetFileName(currentFile);
                             destPath = Path.Combine(localSpecImagesXmlPath, fileName);
                             File.Copy(currentFile, destPath, true);
                         }

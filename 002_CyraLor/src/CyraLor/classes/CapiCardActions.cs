@@ -94,7 +94,7 @@ namespace CyraLor
             }
             try
             {
-                uint param = info.dwKeySpec == NativeAPI.AT_SIGNATURE ? NativeAPI.PP_SIGNATURE_PIN : (uint)CryptoUtils.PP_KEYEXCHANGE_PIN;
+                uint param = info.dwKeySpec == NativeAPI.AT_SIGNATURE ? NativeAPI.PP_SIGNATURE_PIN : CryptoUtils.PP_KEYEXCHANGE_PIN;
                 if (!NativeAPI.CryptSetProvParam(hProv, param, Encoding.ASCII.GetBytes(password + "\0"), 0))
                     logger.AuditError("CryptSetProvParam failed: " + System.Runtime.InteropServices.Marshal.GetLastWin32Error());
             }

@@ -130,7 +130,7 @@ namespace CyraLor.slots
 
                         for (int j = 0; j < pts.Length; j++)
                         {
-                            retval[i][j] = (float)pts[j];
+                            retval[i][j] = pts[j];
                         }
 
                         // Odd indexes are y values, which assumes the packet data holds only x,y
@@ -226,7 +226,7 @@ namespace CyraLor.slots
                         retval[i] = new float[pts.Length];
                         for (int j = 0; j < pts.Length; j++)
                         {
-                            retval[i][j] = (float)pts[j];
+                            retval[i][j] = pts[j];
                         }
                     }
                     // The box values are parsed again here as floats, like the transform above.
