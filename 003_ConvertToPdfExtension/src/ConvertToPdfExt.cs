@@ -98,7 +98,7 @@ namespace ConvertToPdfExtension
                         // This keeps the name of the file being worked on, so the catch block can
                         // name it in its message.
                         srcFilename = Path.GetFileName(path);
-                        string fileTemp = Path.GetFileNameWithoutExtension(path);
+                        string baseName = Path.GetFileNameWithoutExtension(path);
                         string fileExt = ".pdf";
 
                         Int32 currCnt = 0;
@@ -113,9 +113,9 @@ namespace ConvertToPdfExtension
                         // name is only known to be free at the moment of the check.
                         while (!finish)
                         {
-                            newFileName = currCnt == 0 ? string.Format(postfix, fileTemp, string.Empty, fileExt) :
-                                             currCnt == 1 ? string.Format(postfix, fileTemp, " - Copy", fileExt) :
-                                             string.Format(postfix, fileTemp, string.Format(" - Copy ({0})", currCnt), fileExt);
+                            newFileName = currCnt == 0 ? string.Format(postfix, baseName, string.Empty, fileExt) :
+                                             currCnt == 1 ? string.Format(postfix, baseName, " - Copy", fileExt) :
+                                             string.Format(postfix, baseName, string.Format(" - Copy ({0})", currCnt), fileExt);
                             if (File.Exists(Path.Combine(Path.GetDirectoryName(path), newFileName)))
                                 currCnt++;
                             else
@@ -176,24 +176,24 @@ namespace ConvertToPdfExtension
                     if (File.Exists(path))
                     {
                         srcFilename = Path.GetFileName(path);
-                        string fileTemp = Path.GetFileNameWithoutExtension(path);
+                        string baseName = Path.GetFileNameWithoutExtension(path);
                         string fileExt = ".pdf";
 
                         Int32 currCnt = 0;
                         bool finish = false;
                         string postfix = AppStrings.ConvertFilePostfix;
-                        string dstFileName = string.Empty;
+                        string pdfFileName = string.Empty;
                         while (!finish)
                         {
-                            dstFileName = currCnt == 0 ? string.Format(postfix, fileTemp, string.Empty, fileExt) :
-                                             currCnt == 1 ? string.Format(postfix, fileTemp, " - Copy", fileExt) :
-                                             string.Format(postfix, fileTemp, string.Format(" - Copy ({0})", currCnt), fileExt);
-                            if (File.Exists(Path.Combine(Path.GetDirectoryName(path), dstFileName)))
+                            pdfFileName = currCnt == 0 ? string.Format(postfix, baseName, string.Empty, fileExt) :
+                                             currCnt == 1 ? string.Format(postfix, baseName, " - Copy", fileExt) :
+                                             string.Format(postfix, baseName, string.Format(" - Copy ({0})", currCnt), fileExt);
+                            if (File.Exists(Path.Combine(Path.GetDirectoryName(path), pdfFileName)))
                                 currCnt++;
                             else
                                 finish = true;
                         }
-                        string dstFilename = Path.Combine(Path.GetDirectoryName(path), dstFileName);
+                        string dstFilename = Path.Combine(Path.GetDirectoryName(path), pdfFileName);
                         string errMsg = ConvertImageToPdf(path, dstFilename);
                         if (!string.IsNullOrEmpty(errMsg))
                         {
@@ -219,9 +219,9 @@ namespace ConvertToPdfExtension
                             string signFileName = string.Empty;
                             while (!finish)
                             {
-                                signFileName = currCnt == 0 ? string.Format(postfix, fileTemp, string.Empty, fileExt) :
-                                                 currCnt == 1 ? string.Format(postfix, fileTemp, " - Copy", fileExt) :
-                                                 string.Format(postfix, fileTemp, string.Format(" - Copy ({0})", currCnt), fileExt);
+                                signFileName = currCnt == 0 ? string.Format(postfix, baseName, string.Empty, fileExt) :
+                                                 currCnt == 1 ? string.Format(postfix, baseName, " - Copy", fileExt) :
+                                                 string.Format(postfix, baseName, string.Format(" - Copy ({0})", currCnt), fileExt);
                                 if (File.Exists(Path.Combine(Path.GetDirectoryName(path), signFileName)))
                                     currCnt++;
                                 else
