@@ -22,7 +22,6 @@ namespace ConvertToPdfExtension
             bool result = true;
             foreach (var path in SelectedItemPaths)
             {
-                string extension = Path.GetExtension(path);
                 // The menu appears only if every selected path ends in .jpg, .jpeg or .png,
                 // compared without regard to case. One other file hides it for the whole
                 // selection, and an empty selection leaves it shown.
@@ -227,8 +226,7 @@ namespace ConvertToPdfExtension
                                 else
                                     finish = true;
                             }
-                            var result = Result.SUCCESS;
-                            result = SignPDF(dstFilename, Path.Combine(Path.GetDirectoryName(path), signFileName));
+                            var result = SignPDF(dstFilename, Path.Combine(Path.GetDirectoryName(path), signFileName));
                             // In multi mode only a successful signature counts, so a converted but
                             // unsigned file does not add to the total.
                             if (isMultipleMode)
