@@ -127,11 +127,10 @@ namespace BriraTro
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            char separatorChar = Path.DirectorySeparatorChar;
             // The file path mixes Path.DirectorySeparatorChar with a fixed backslash. A write
             // failure, for example when the folder is missing, is swallowed so the handler itself
             // never throws.
-            string errorFilePath = path + separatorChar.ToString() + "CyraLor" + @"\exception.txt";
+            string errorFilePath = path + Path.DirectorySeparatorChar.ToString() + "CyraLor" + @"\exception.txt";
             var exception = (Exception)e.ExceptionObject;
             string errorStr = "Unhandled Exception\n";
             errorStr += (exception.Message + "\n");
