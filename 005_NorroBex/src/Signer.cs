@@ -26,9 +26,9 @@ namespace NorroBex
 
         public int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            int Mask = INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA;
-            pdwSupportedOptions = Mask;
-            pdwEnabledOptions = Mask;
+            int mask = INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            pdwSupportedOptions = mask;
+            pdwEnabledOptions = mask;
             return S_OK;
         }
 
