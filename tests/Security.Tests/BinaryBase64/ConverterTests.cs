@@ -13,6 +13,9 @@ namespace Security.Tests.BinaryBase64
         // Runs the test on an STA thread with the Converter shown, as Program.Main shows it.
         static void WithConverter(Action<Converter> test)
         {
+            // Mono's file dialog opens in the desktop folder and stops on a message box where it is
+            // missing, as on a fresh machine.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             Exception failure = null;
             var thread = new Thread(() =>
             {

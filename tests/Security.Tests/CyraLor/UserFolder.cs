@@ -19,6 +19,9 @@ namespace Security.Tests.CyraLor
                 string root = Path.Combine(Path.GetTempPath(), "cyralor-tests-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(root);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+                // Mono's file dialogs open in the desktop folder and stop on a message box where it
+                // is missing, as on a fresh machine.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 typeof(CTLocalSettings).GetField("s_localConfigPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 // Without the shipped config.xml the program would stop on an error message box.
                 if (!File.Exists(CTLocalSettings.GetGlobalConfigPath()))
