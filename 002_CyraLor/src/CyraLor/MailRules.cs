@@ -24,6 +24,12 @@ namespace CyraLor
 
         private bool m_changesMadeInternal;
 
+        /// <summary>
+        /// The rule the editor was last filled from. When the selection moves, the pending edits
+        /// are saved to this rule, as the selection has already left it.
+        /// </summary>
+        private ListViewItem m_editedItem;
+
         private static Logger logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>
@@ -340,7 +346,7 @@ namespace CyraLor
                 // passes.
                 if (!AddingNewRule && mailRulesListView.Items.Count > 0 && mailRulesListView.SelectedItems.Count > 0)
                 {
-                    selectedMailRule = mailRulesListView.SelectedItems[0];
+                    selectedMailRule = m_editedItem ?? mailRulesListView.SelectedItems[0];
                     prevRuleName = selectedMailRule.SubItems[0].Text;
                 }
 
@@ -591,7 +597,7 @@ namespace CyraLor
 
                 if (mailRulesListView.SelectedItems != null && mailRulesListView.SelectedItems.Count > 0)
                 {
-                    var selectedItem = mailRulesListView.SelectedItems[0];
+                    var selectedItem = m_editedItem = mailRulesListView.SelectedItems[0];
                     recipientNameTextBox.Text = selectedItem.SubItems[0].Text;
                     expressionTextBox.Text = selectedItem.SubItems[1].Text;
                     valueTextBox.Text = selectedItem.SubItems[2].Text;
@@ -864,7 +870,7 @@ namespace CyraLor
             // The selection is captured first, because mailRules_Shown may select the first item.
             if (mailRulesListView.Items.Count > 0 && mailRulesListView.SelectedItems.Count > 0)
             {
-                selectedListViewItem = mailRulesListView.SelectedItems[0];
+                selectedListViewItem = m_editedItem = mailRulesListView.SelectedItems[0];
             }
 
             mailRules_Shown(null,null);

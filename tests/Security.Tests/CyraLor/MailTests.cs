@@ -179,6 +179,25 @@ namespace Security.Tests.CyraLor
             Assert.Equal(@"^(.{1,})\.pdf$|invoice|acme@example.test", saved.Attributes["expression"].Value + "|" + saved.Attributes["value"].Value + "|" + saved.Attributes["email"].Value);
         }
 
+        [Fact]
+        public void PendingEditsAreSavedToTheirRuleWhenTheUserSelectsAnother()
+        {
+            string[][] rules = { new[] { "acme", @"^(.{1,})\.pdf$", "acme", "acme@example.test" }, new[] { "beta", @"^(.{1,})\.pdf$", "beta", "beta@example.test" } };
+            SetAccount("switch", 25, rules);
+            using (new DialogDriver(null))
+            using (var form = new MailRules("switch", "", rules.Select(r => new MailRules.Rule(r[0], r[1], r[2], r[3])).ToList()))
+            {
+                form.Show();
+                var list = Field<ListView>(form, "mailRulesListView");
+                list.Items[1].Selected = true;
+                list.Items[0].Selected = true;
+                Field<TextBox>(form, "emailTextBox").Text = "acme2@example.test";
+                list.Items[1].Selected = true;   // the save prompt is answered OK
+            }
+            var saved = SafeXML.LoadXML(Config()).SelectNodes("//mail[@name='switch']/mailRule").Cast<XmlElement>().Select(r => r.GetAttribute("name") + " " + r.GetAttribute("email"));
+            Assert.Equal(new[] { "acme acme2@example.test", "beta beta@example.test" }, saved);
+        }
+
         // Answers the modal dialogs the forms open: a file dialog gets the file name and Save/Open,
         // a message box OK (its text is kept in Shown).
         sealed class DialogDriver : System.IDisposable
