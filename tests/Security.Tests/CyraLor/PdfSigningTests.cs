@@ -169,6 +169,58 @@ namespace Security.Tests.CyraLor
         }
 
         [Fact]
+        public void CryptoBouncy_GetCRL_RefusesARevokedCertificateOnEveryCall()
+        {
+            // A CA whose CRL, served on 127.0.0.1, lists the signer's certificate.
+            var ca = TestCertificate.Keys();
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            var gen = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+            gen.SetSerialNumber(BigInteger.ValueOf(7));
+            gen.SetIssuerDN(new X509Name("CN=Revoking Test CA"));
+            gen.SetSubjectDN(new X509Name("CN=Revoked Test Signer"));
+            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            gen.SetNotAfter(DateTime.UtcNow.AddDays(30));
+            gen.SetPublicKey(ca.Public);
+            gen.AddExtension(X509Extensions.CrlDistributionPoints, false, new CrlDistPoint(new[] { new DistributionPoint(
+                new DistributionPointName(new GeneralNames(new GeneralName(GeneralName.UniformResourceIdentifier, url + "ca.crl"))), null, null) }));
+            BcCert revoked = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", ca.Private));
+            var crlGen = new Org.BouncyCastle.X509.X509V2CrlGenerator();
+            crlGen.SetIssuerDN(new X509Name("CN=Revoking Test CA"));
+            crlGen.SetThisUpdate(DateTime.UtcNow.AddDays(-1));
+            crlGen.SetNextUpdate(DateTime.UtcNow.AddDays(7));
+            crlGen.AddCrlEntry(revoked.SerialNumber, DateTime.UtcNow.AddDays(-1), CrlReason.KeyCompromise);
+            byte[] crl = crlGen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", ca.Private)).GetEncoded();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            var ctx = listener.GetContext();
+                            ctx.Response.OutputStream.Write(crl, 0, crl.Length);
+                            ctx.Response.Close();
+                        }
+                    }
+                    catch (Exception) { }
+                });
+                CTLocalSettings.s_configKeys[CONFIG_KEY.INCLUDE_CRL_IN_CADES] = true;
+                try
+                {
+                    Assert.Throws<CTDException>(() => CryptoBouncy.GetCRL(revoked));
+                    Assert.Throws<CTDException>(() => CryptoBouncy.GetCRL(revoked));
+                }
+                finally { CTLocalSettings.s_configKeys.Remove(CONFIG_KEY.INCLUDE_CRL_IN_CADES); }
+            }
+        }
+
+        [Fact]
         public void PdfCommentSlot_AddFreeText_AddsLockedAnnotation()
         {
             // The slot reads the Windows font path "c:/windows/fonts/arial.ttf"; off Windows that is a

@@ -238,7 +238,7 @@ namespace CyraLor.classes
                         crl = crlParser.ReadCrl(crlBytes);
                         if (crl.IsRevoked(xcer))
                         {
-                            s_cachedCrls[xcer] = null;
+                            s_cachedCrls.Remove(xcer);
                             throw new CTDException("Certificate is listed in the certificate revocation list. Cannot use this certificate for signing.");
                         }
                     }
@@ -259,7 +259,7 @@ namespace CyraLor.classes
 
                     if (crl.IsRevoked(xcer))
                     {
-                        s_cachedCrls[xcer] = null;
+                        s_cachedCrls.Remove(xcer);
                         throw new CTDException("Certificate is listed in the certificate revocation list. Cannot use this certificate for signing.");
                     }
                 }
