@@ -94,11 +94,11 @@ namespace Security.Tests.CyraLor
         }
 
         // The engine past the licence check, with the settings a PDF profile gives (PdfSlot.Sign).
-        byte[] Sign(byte[] pdf, bool visible, bool tsa, PdfSignCSP.DigestAlgorithm alg = PdfSignCSP.DigestAlgorithm.SHA256)
+        byte[] Sign(byte[] pdf, bool visible, bool tsa, PdfSignCSP.DigestAlgorithm alg = PdfSignCSP.DigestAlgorithm.SHA256, X509Certificate2 cert = null)
         {
             var ctx = new PdfSignCSP.Context
             {
-                inStream = new MemoryStream(pdf), outStream = new MemoryStream(), signCert = f.Cert, isVisible = visible,
+                inStream = new MemoryStream(pdf), outStream = new MemoryStream(), signCert = cert ?? f.Cert, isVisible = visible,
                 rectangle = new[] { 10, 10, 110, 60 }, page = 1, dAlg = alg, addTimeStamp = tsa, tsaServer = f.TsaUrl,
                 reason = "test", contact = "", location = "", signatureFilterType = PdfSignCSP.PADES_FILTER
             };
@@ -166,6 +166,10 @@ namespace Security.Tests.CyraLor
         {
             Assert.Equal(new[] { "123456789" }, CryptoBouncy.GetSigners(Sign(NewPdf(), false, false, PdfSignCSP.DigestAlgorithm.SHA1)));
             Assert.Empty(CryptoBouncy.GetSigners(NewPdf()));
+            // A signer whose name has no common name.
+            var keys = TestCertificate.Keys();
+            var noCommonName = TestCertificate.WithKey(TestCertificate.SelfSigned(keys, "SERIALNUMBER=ID-42,O=Example Test"), keys);
+            Assert.Equal(new[] { "42" }, CryptoBouncy.GetSigners(Sign(NewPdf(), false, false, cert: noCommonName)));
         }
 
         [Fact]

@@ -306,7 +306,7 @@ namespace CyraLor.classes
 
                 foreach (Org.BouncyCastle.X509.X509Certificate x in certificatesNew)
                 {
-                    if (!x.SubjectDN.GetValueList(X509Name.CN)[0].ToString().ToLower().Contains("velladex"))
+                    if (!(x.SubjectDN.GetValueList(X509Name.CN).FirstOrDefault() ?? string.Empty).ToLower().Contains("velladex"))
                     {
                         try
                         {
@@ -326,7 +326,7 @@ namespace CyraLor.classes
                         catch
                         {
                             // Handle systems where serialNumber is part of the CN
-                            String cn = x.SubjectDN.GetValueList(X509Name.CN)[0].ToString();
+                            String cn = x.SubjectDN.GetValueList(X509Name.CN).FirstOrDefault() ?? string.Empty;
 
                             Regex r = new Regex(".*?([0-9]*)$");
                             Match m = r.Match(cn);
