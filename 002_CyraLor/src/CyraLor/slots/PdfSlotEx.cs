@@ -95,6 +95,9 @@ namespace CyraLor.slots
                     case "SHA256":
                         dAlg = PdfSignCSP.DigestAlgorithm.SHA256;
                         break;
+                    case "SHA384":
+                        dAlg = PdfSignCSP.DigestAlgorithm.SHA384;
+                        break;
                     case "SHA512":
                         dAlg = PdfSignCSP.DigestAlgorithm.SHA512;
                         break;
