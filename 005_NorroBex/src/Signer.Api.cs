@@ -422,6 +422,8 @@ namespace NorroBex
                 } catch (Exception ex) {
                     logger.Error(ex);
                     throw new Exception(Result.DOWNLOAD_FAILED.ToString());
+                } finally {
+                    File.Delete(tempfile);
                 }
             }
 
