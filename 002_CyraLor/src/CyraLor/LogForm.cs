@@ -34,11 +34,11 @@ namespace CyraLor
             auditLogTable.Columns.Add(new DataColumn("Message"));
 
             var eventLog = new EventLog("CyraLor",".","CyraLor");
-            // Only entries with InstanceId 2 are read as audit records, capped at the first 1000
-            // in log order. Each message is split on '|', and field 0 is skipped. A message with
+            // Only entries with InstanceId 2 are read as audit records, capped at the newest 1000,
+            // kept in log order. Each message is split on '|', and field 0 is skipped. A message with
             // fewer than four fields makes s[3] throw IndexOutOfRangeException, which stops the
             // whole load.
-            eventLog.Entries.Cast<EventLogEntry>().Where(entry => entry.InstanceId == 2).Take(1000).ToList().ForEach(e =>
+            eventLog.Entries.Cast<EventLogEntry>().Where(entry => entry.InstanceId == 2).Reverse().Take(1000).Reverse().ToList().ForEach(e =>
             {
                 var s = e.Message.Split('|');
                 auditLogTable.Rows.Add(e.TimeGenerated, s[1], s[2], s[3]);
@@ -63,7 +63,7 @@ namespace CyraLor
             var eventLog = new EventLog("CyraLor", ".", "CyraLor");
             // InstanceId 4 marks e-mail records. Fields 1 to 7 fill the seven columns after Date,
             // so every message needs at least eight '|'-separated fields.
-            eventLog.Entries.Cast<EventLogEntry>().Where(entry => entry.InstanceId == 4).Take(1000).ToList().ForEach(e =>
+            eventLog.Entries.Cast<EventLogEntry>().Where(entry => entry.InstanceId == 4).Reverse().Take(1000).Reverse().ToList().ForEach(e =>
             {
                 var s = e.Message.Split('|');
                 emailLogTable.Rows.Add(e.TimeGenerated, s[1], s[2], s[3], s[4], s[5], s[6], s[7]);
@@ -88,7 +88,7 @@ namespace CyraLor
             var eventLog = new EventLog("CyraLor", ".", "CyraLor");
             // InstanceId 3 marks signing records. Like the e-mail log, each message needs at least
             // eight '|'-separated fields.
-            eventLog.Entries.Cast<EventLogEntry>().Where(entry => entry.InstanceId == 3).Take(1000).ToList().ForEach(e =>
+            eventLog.Entries.Cast<EventLogEntry>().Where(entry => entry.InstanceId == 3).Reverse().Take(1000).Reverse().ToList().ForEach(e =>
             {
                 var s = e.Message.Split('|');
                 signLogTable.Rows.Add(e.TimeGenerated, s[1], s[2], s[3], s[4], s[5], s[6], s[7]);

@@ -79,6 +79,9 @@ namespace Security.Tests.CyraLor
             LogManager.Configuration = new NLog.Config.XmlLoggingConfiguration(Path.Combine(Temp, "nlog.config"));
             WriteConfig("<root />");
             string file = "signed-" + Guid.NewGuid() + ".pdf";
+            // More entries than the screen lists come first: the newest is shown all the same.
+            for (int i = 0; i < 1000; i++)
+                LogManager.GetLogger("PdfSlot").Sign("older.pdf", "CN=Tester", "Default", "", 1.5);
             LogManager.GetLogger("PdfSlot").Sign(file, "CN=Tester", "Default", "", 1.5);
             LogManager.Flush();
 
