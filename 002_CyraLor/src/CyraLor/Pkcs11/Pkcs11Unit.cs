@@ -629,14 +629,27 @@ namespace CyraLor.Pkcs11
                 // before any token search begins.
                 certificateParser.ReadCertificate(certificate.RawData);
 
+                // The key is the EC private key that shares its CKA_ID with the certificate object
+                // on the token.
+                m_session.FindObjectsInit(new P11Attribute[]
+                {
+                    new ObjectClassAttribute(CKO.CERTIFICATE),
+                        new ByteArrayAttribute((uint)CKA.VALUE, certificate.RawData)
+                });
+                P11Object[] certificates = m_session.FindObjects(1);
+                m_session.FindObjectsFinal();
+
+                if (certificates == null || !certificates.Any())
+                {
+                    return null;
+                }
+
                 m_session.FindObjectsInit(new P11Attribute[]
                 {
                     new ObjectClassAttribute(CKO.PRIVATE_KEY),
-                        new KeyTypeAttribute(CKK.EC)
+                        new KeyTypeAttribute(CKK.EC),
+                        (certificates[0] as X509PublicKeyCertificate).Id
                 });
-                // The first EC private key on the token is taken without being compared to the
-                // certificate. With several EC keys, the key cached for this certificate is
-                // whichever one the token lists first.
                 P11Object[] entries = m_session.FindObjects(1);
                 m_session.FindObjectsFinal();
 

@@ -37,7 +37,8 @@ namespace Net.Sf.Pkcs11.Objects
                     // CKC_X_509 is 0; other certificate types stay plain objects.
                     if (ReadUInt(session, handle, CKA.CERTIFICATE_TYPE) == 0)
                     {
-                        return new X509PublicKeyCertificate(handle, new ByteArrayAttribute((uint)CKA.VALUE, ReadBytes(session, handle, CKA.VALUE)));
+                        return new X509PublicKeyCertificate(handle, new ByteArrayAttribute((uint)CKA.VALUE, ReadBytes(session, handle, CKA.VALUE)),
+                            new ByteArrayAttribute((uint)CKA.ID, ReadBytes(session, handle, CKA.ID)));
                     }
                     break;
                 case CKO.HW_FEATURE:
@@ -92,9 +93,13 @@ namespace Net.Sf.Pkcs11.Objects
         /// <summary>The DER encoding of the certificate (CKA_VALUE).</summary>
         public ByteArrayAttribute Value { get; }
 
-        internal X509PublicKeyCertificate(HL.IObjectHandle handle, ByteArrayAttribute value) : base(handle)
+        /// <summary>The identifier the certificate shares with its key pair on the token (CKA_ID).</summary>
+        public ByteArrayAttribute Id { get; }
+
+        internal X509PublicKeyCertificate(HL.IObjectHandle handle, ByteArrayAttribute value, ByteArrayAttribute id) : base(handle)
         {
             Value = value;
+            Id = id;
         }
     }
 

@@ -67,6 +67,7 @@ namespace Net.Sf.Pkcs11.Wrapper
         VALUE = 0x11,
         CERTIFICATE_TYPE = 0x80,
         KEY_TYPE = 0x100,
+        ID = 0x102,
         MODULUS = 0x120,
         HW_FEATURE_TYPE = 0x300
     }
