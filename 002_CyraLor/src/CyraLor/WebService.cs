@@ -454,9 +454,7 @@ namespace CyraLor
                     retVal.ResCode = err;
                     return retVal;
                 }
-                byte[] fileData = new byte[msWriter.Length];
-                msWriter.Seek(0, SeekOrigin.Begin);
-                msWriter.Read(fileData, 0, fileData.Length);
+                byte[] fileData = msWriter.ToArray();
                 msWriter.Close();
 
                 retVal.FileData = Convert.ToBase64String(fileData);
@@ -524,9 +522,7 @@ namespace CyraLor
                     retVal.ResCode = err;
                     return retVal;
                 }
-                byte[] fileData = new byte[msWriter.Length];
-                msWriter.Seek(0, SeekOrigin.Begin);
-                msWriter.Read(fileData, 0, fileData.Length);
+                byte[] fileData = msWriter.ToArray();
                 msWriter.Close();
 
                 retVal.FileData = Convert.ToBase64String(fileData);
