@@ -237,7 +237,7 @@ namespace CyraLor
                 logger.AuditDebug("Profile found");
 
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                path = $"{path}{Path.DirectorySeparatorChar}CyraLor{Path.DirectorySeparatorChar}{Path.GetFileName(Path.ChangeExtension(Path.GetTempFileName(), ".jpg"))}";
+                path = $"{path}{Path.DirectorySeparatorChar}CyraLor{Path.DirectorySeparatorChar}images{Path.DirectorySeparatorChar}{Path.GetFileName(Path.ChangeExtension(Path.GetTempFileName(), ".jpg"))}";
 
                 byte[] rawImage = new byte[0];
 

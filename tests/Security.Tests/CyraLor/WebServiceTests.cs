@@ -98,6 +98,14 @@ namespace Security.Tests.CyraLor
                 xml.DocumentElement.AppendChild(xml.ImportNode(signed.GetXml(), true));
                 Assert.True(service.VerifyPlain(Encoding.UTF8.GetBytes(xml.OuterXml), "Default", "a.xml"));
                 Assert.False(service.VerifyPlain(Encoding.UTF8.GetBytes(xml.OuterXml.Replace("100", "900")), "Default", "a.xml"));
+
+                // The stamp image set through the service is stored where the PDF slot reads images from.
+                var png = new MemoryStream();
+                global::CyraLor.Resources1.signatureEU.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                var details = new WebService.ProfileDetails { base64EncodedImage = Convert.ToBase64String(png.ToArray()), left = 10, top = 20, width = 100, height = 50, page = 1 };
+                Assert.Equal(ErrorNumbers.Success, service.SetProfileData("pdf", "Default", details).ResCode);
+                string image = PDFProfileXML.GetPDFProfile("Default").image;
+                Assert.True(File.Exists(Path.Combine(CTLocalSettings.GetConfigDir(), "images", Path.GetFileName(image))));
             }
             finally
             {
