@@ -63,6 +63,9 @@ namespace Security.Tests.NorroBex
             Assert.Equal(expected, Detached.SignDetached(desktop, new byte[] { 1, 2, 3 }.ToStream(), "Default", "", "a.bin", ref p7s));
             Assert.Equal(expected == Result.SUCCESS, pdf != null && word != null && excel != null && p7s != null);
             Assert.Equal(Result.PROFILE_NOT_FOUND, Word.SignWord(desktop, Docx().ToStream(), "No such profile", "", "a.docx", ref word));
+            // The box given with a certificate is that signing's own: the first PDF profile keeps its saved one.
+            Assert.Equal(expected, PDF.SignPDFEx_Thumbprint(desktop, PdfSigningTests.NewPdf().ToStream(), "", "77", "88", "50", "50", f.Cert.Thumbprint, "1", "0", "SHA256", "0", "", "", "a.pdf", ref pdf));
+            Assert.Equal("0", PDFProfileXML.GetPDFProfile(PDFProfileXML.GetProfileNames()[0]).left);
         }
 
         [Fact]

@@ -30,6 +30,9 @@ namespace CyraLor.slots
 
             logger.AuditDebug("Getting PDF profile...");
             PDFProfileXML profileXML = PDFProfileXML.GetPDFProfile(Profile);
+            // The fields set below are this signing's own: the cached copy is dropped, so later
+            // reads of the profile get the saved one.
+            ProfileXML.ClearCache();
             profileXML.certificate = this.m_profileXML.certificate;
             profileXML.height = this.m_profileXML.height;
             profileXML.width = this.m_profileXML.width;
@@ -142,6 +145,7 @@ namespace CyraLor.slots
                     appendable = signatureAppendable,
                     dAlg = dAlg,
                     addTimeStamp = profileXML.useTsa.Equals("1"),
+                    addTimeStampLabel = profileXML.useTimeStampLabel.Equals("1"),
                     tsaServer = profileXML.tsaServer,
                     page = int.Parse(profileXML.page),
                     handWrittenImage = handWrittenImage,
