@@ -950,8 +950,12 @@ namespace NorroBex
                     logger.Debug($"DetachedVerify checking signature...");
                     if (verifySigner) {
                         logger.Debug($"DetachedVerify full check with signer validation.");
-                        signedCms.CheckSignature(false);
-                        signerValid = true;
+                        try {
+                            signedCms.CheckSignature(false);
+                            signerValid = true;
+                        } catch (Exception e) {
+                            logger.Error(e);
+                        }
                     }
 
                     signedCms.CheckSignature(true);

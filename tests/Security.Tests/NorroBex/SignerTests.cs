@@ -92,7 +92,8 @@ namespace Security.Tests.NorroBex
             Assert.Equal(f.Cert.Subject, subject);
             signer.DetachedVerify(new byte[] { 9 }, p7s.ToArray(), false, out valid, out _, out _);
             Assert.False(valid);
-            signer.DetachedVerify(content, p7s.ToArray(), true, out _, out bool signerValid, out _);
+            signer.DetachedVerify(content, p7s.ToArray(), true, out valid, out bool signerValid, out _);
+            Assert.True(valid);
             Assert.False(signerValid); // the throwaway certificate has no trusted root
         }
 
