@@ -97,6 +97,17 @@ namespace Security.Tests.NorroBex
             Assert.False(signerValid); // the throwaway certificate has no trusted root
         }
 
+        [Fact]
+        public void ConvertTiffToPDF_PutsThePageWholeOnAPageOfItsSize()
+        {
+            var tiff = new MemoryStream();
+            new System.Drawing.Bitmap(200, 300, System.Drawing.Imaging.PixelFormat.Format24bppRgb).Save(tiff, System.Drawing.Imaging.ImageFormat.Tiff);
+            var reader = new iTextSharp.text.pdf.PdfReader(signer.ConvertTiffToPDF(tiff.ToArray()));
+            Assert.Equal(1, reader.NumberOfPages);
+            Assert.Equal(300f, reader.GetPageSize(1).Height);
+            Assert.Contains("200 0 0 300 0 0 cm", System.Text.Encoding.ASCII.GetString(reader.GetPageContent(1)));
+        }
+
         static byte[] Docx()
         {
             var ms = new MemoryStream();

@@ -401,10 +401,13 @@ namespace CyraLor.classes
                     iTextSharp.text.Image image = TiffImage.GetTiffImage(fileAccess, i);
                     if (doc == null)
                     {
-                        doc = new Document(new Rectangle(0, 0, image.Width, image.Height));
+                        doc = new Document(new Rectangle(0, 0, image.Width, image.Height), 0, 0, 0, 0);
                         PdfWriter writer = PdfWriter.GetInstance(doc, outputStream);
                         doc.Open();
                     }
+                    // Each page takes its own image's size.
+                    doc.SetPageSize(new Rectangle(0, 0, image.Width, image.Height));
+                    doc.NewPage();
                     doc.Add(image);
                 }
                 //'close the output document
