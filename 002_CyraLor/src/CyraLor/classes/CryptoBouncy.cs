@@ -226,7 +226,7 @@ namespace CyraLor.classes
                     X509Crl crl = crlParser.ReadCrl(s_cachedCrls[xcer]);
                     DateTime nextUpdate = crl.NextUpdate.Value;
 
-                    if (crl.NextUpdate.Value < DateTime.Now)
+                    if (crl.NextUpdate.Value < DateTime.UtcNow)
                     {
                         byte[] crlBytes = GetCrlEncoded(xcer, null);
                         if (crlBytes == null)
