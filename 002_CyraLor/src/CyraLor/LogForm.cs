@@ -181,7 +181,7 @@ namespace CyraLor
                 var column = e.Element as DataGridViewTextBoxColumn;
                 if (column != null && column.Name == "Date")
                 {
-                    this.AuditLogDataGrid.Columns["Date"].DefaultCellStyle.Format = "dd/MM/yyyy hh:mm:ss";
+                    this.AuditLogDataGrid.Columns["Date"].DefaultCellStyle.Format = "dd/MM/yyyy HH:mm:ss";
                 }
             }
         }
