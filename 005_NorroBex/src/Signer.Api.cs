@@ -849,7 +849,7 @@ namespace NorroBex
 
             Result result = this.CheckAutomationLicense();
             if (result == Result.SUCCESS) {
-                Folders.StartFolderSigning(desktopAssembly, rule, password);
+                result = Folders.StartFolderSigning(desktopAssembly, rule, password);
             }
 
             return result;
