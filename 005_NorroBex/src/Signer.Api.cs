@@ -1044,7 +1044,7 @@ namespace NorroBex
                 }
 
                 using (MemoryStream ms = new MemoryStream()) {
-                    System.Xml.XmlWriter xw = System.Xml.XmlWriter.Create(ms);
+                    System.Xml.XmlWriter xw = System.Xml.XmlWriter.Create(ms, new System.Xml.XmlWriterSettings { Encoding = new UTF8Encoding(false) });
                     xw.WriteStartDocument(true);
                     xw.WriteStartElement("root");
 
