@@ -312,12 +312,12 @@ namespace CyraLor
                 mailRulesErrorProvider.SetError(emailTextBox, Translator.TranslateWord("WRONG_EMAIL_FORMAT"));
                 return false;
             }
-            // The duplicate check compares names case-insensitively against the items in the list
-            // view.
-            if (mailRulesListView.Items.Count > 0 && !string.IsNullOrEmpty(recipientName))
+            // The duplicate check compares names case-insensitively against all the rules, also
+            // those the filters hide from the list view.
+            if (Rules.Count > 0 && !string.IsNullOrEmpty(recipientName))
             {
-                ListViewItem src;
-                if ((src = mailRulesListView.Items.Cast<ListViewItem>().Where(x => x.SubItems[0].Text.ToLower() == recipientName.ToLower()).FirstOrDefault()) != null)
+                Rule src;
+                if ((src = Rules.Where(x => x.Name.ToLower() == recipientName.ToLower()).FirstOrDefault()) != null)
                 {
                     mailRulesErrorProvider.SetError(recipientNameTextBox, Translator.TranslateWord("DUPLICATE_NAME_FOUND"));
                     return false;
@@ -598,6 +598,8 @@ namespace CyraLor
                 if (mailRulesListView.SelectedItems != null && mailRulesListView.SelectedItems.Count > 0)
                 {
                     var selectedItem = m_editedItem = mailRulesListView.SelectedItems[0];
+                    // Choosing a rule to edit ends a new rule that was started and not saved.
+                    AddingNewRule = false;
                     recipientNameTextBox.Text = selectedItem.SubItems[0].Text;
                     expressionTextBox.Text = selectedItem.SubItems[1].Text;
                     valueTextBox.Text = selectedItem.SubItems[2].Text;

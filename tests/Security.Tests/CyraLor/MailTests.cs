@@ -180,7 +180,7 @@ namespace Security.Tests.CyraLor
         }
 
         [Fact]
-        public void PendingEditsAreSavedToTheirRuleWhenTheUserSelectsAnother()
+        public void EditsAreSavedToTheRuleTheEditorHoldsAndNamesStayUnique()
         {
             string[][] rules = { new[] { "acme", @"^(.{1,})\.pdf$", "acme", "acme@example.test" }, new[] { "beta", @"^(.{1,})\.pdf$", "beta", "beta@example.test" } };
             SetAccount("switch", 25, rules);
@@ -193,9 +193,22 @@ namespace Security.Tests.CyraLor
                 list.Items[0].Selected = true;
                 Field<TextBox>(form, "emailTextBox").Text = "acme2@example.test";
                 list.Items[1].Selected = true;   // the save prompt is answered OK
+
+                // A new rule is started, then an existing rule chosen instead: Update edits that rule.
+                list.SelectedItems.Clear();
+                Call(form, "newRuleButton_Click");
+                list.Items[1].Selected = true;
+                Field<TextBox>(form, "recipientNameTextBox").Text = "beta2";
+                Call(form, "updateMailRuleButton_Click");
+
+                // A name the filter hides is a duplicate all the same.
+                Field<TextBox>(form, "RuleNameFilterTextBox").Text = "ac";
+                Call(form, "newRuleButton_Click");   // "use the current rule's data" is answered yes
+                Field<TextBox>(form, "recipientNameTextBox").Text = "beta2";
+                Call(form, "updateMailRuleButton_Click");
             }
             var saved = SafeXML.LoadXML(Config()).SelectNodes("//mail[@name='switch']/mailRule").Cast<XmlElement>().Select(r => r.GetAttribute("name") + " " + r.GetAttribute("email"));
-            Assert.Equal(new[] { "acme acme2@example.test", "beta beta@example.test" }, saved);
+            Assert.Equal(new[] { "acme acme2@example.test", "beta2 beta@example.test" }, saved);
         }
 
         // Answers the modal dialogs the forms open: a file dialog gets the file name and Save/Open,
